@@ -1,0 +1,9 @@
+using System.Web.Http;
+
+
+namespace ValviZa.Controllers
+{
+    public partial class OnlineController : ApiController
+    {
+    }
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using System.Web.Http;
+using SelsaNor_ModelLayer;
+using BussinessLayer.Channels;
+using ModelsLayer;
+using Newtonsoft.Json;
+using System.Net.Http.Headers;
+using CryptoLib;
+
+namespace ValviZa.Controllers
+{
+    public partial class WarehouseController : ApiController
+    {
+        [HttpPost]
+        public async Task<object> GetDeviceSalesReport(dynamic obj)
+        {
+            try
+            {
+                SelsaNor_ModelLayer.FilterData flter = new SelsaNor_ModelLayer.FilterData();
+                flter.SearchFilter = obj.SearchFilter;
+                flter.SearchText = obj.SearchText;
+
+                BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse();
+                var objResult = blSelsaNor_Warehouse.GetDeviceSalesReport(obj);
+
+
+                List<DeviceSalesResponse> SalesReportDataResult = JsonConvert.DeserializeObject<List<DeviceSalesResponse>>(objResult);
+
+
+                if (flter.SearchFilter == "EmailAddress")
+                {
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.EmailId == flter.SearchText).ToList();
+                }
+                else if (flter.SearchFilter == "OrderDetailID")
+                {
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                }
+                else if (flter.SearchFilter == "IMEI")
+                {
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.IMEI == flter.SearchText).ToList();
+                }
+                else if (flter.SearchFilter == "SerialNumber")
+                {
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                }
+                else if (flter.SearchFilter == "OrderId")
+                {
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                }
+
+
+                return SalesReportDataResult;
+
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("API:ValviZa, Method : GetDeviceSalesReport, Exception : " + ex.Message, FileLogger.MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+
+        }
+
+
+        [HttpPost]
+        public async Task<object> AddUnexpectedDevice(ModelsLayer.UnexpectedDeviceModel obj)
+        {
+            try
+            {
+                var httpheader = Request.Headers;
+                obj.CacheManagerID = 1;
+                BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse(obj);
+                var objResult = blSelsaNor_Warehouse.AddUnexpectedDevice(obj);
+                List<object> UnexpectedDeviceResponse = JsonConvert.DeserializeObject<List<object>>(objResult);
+
+                return UnexpectedDeviceResponse;
+
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("API:ValviZa, Method : AddUnexpectedDevice, Exception : " + ex.Message, FileLogger.MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+        }
+
+        [HttpPost]
+        public async Task<object> AddUnexpectedDevice_Jalrira(ModelsLayer.UnexpectedDeviceModel obj)
+        {
+            try
+            {
+                var httpheader = Request.Headers;
+                obj.CacheManagerID = 1;
+                BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse(obj);
+                var objResult = blSelsaNor_Warehouse.AddUnexpectedDevice_Selsanor(obj);
+                List<object> UnexpectedDeviceResponse = JsonConvert.DeserializeObject<List<object>>(objResult);
+
+                return UnexpectedDeviceResponse;
+
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("API:ValviZa, Method : AddUnexpectedDevice, Exception : " + ex.Message, FileLogger.MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+        }
+
+        [HttpPost]
+        public async Task<object> GetChannelTypeDetails(SelsaNor_ModelLayer.PartnerChannelInfo obj)
+        {
+            try
+            {
+                BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse();
+                var objResult = blSelsaNor_Warehouse.GetChannelTypeDetails(obj);
+
+                var objFinalResult = JsonConvert.DeserializeObject<object>(objResult);
+
+                return objFinalResult;
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("API:ValviZa, Method : GetChannelTypeDetails, Exception : " + ex.Message, FileLogger.MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+        }
+
+        [HttpPost]
+        public async Task<object> GetQuotedHistoryReportCustomerData(dynamic obj)
+        {
+            try
+            {
+                BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse();
+
+                var objResult = blSelsaNor_Warehouse.GetQuotedHistoryReportCustomerData(obj);
+
+                List<SelsaNor_ModelLayer.QuotedReportCustomerResponse> objFinalResult = JsonConvert.DeserializeObject<List<SelsaNor_ModelLayer.QuotedReportCustomerResponse>>(objResult);
+
+                BussinessLayer.Channels.blSelsaNor_Common blSelsaNor_Common = new BussinessLayer.Channels.blSelsaNor_Common();
+
+                if (objFinalResult != null)
+                {
+
+                    foreach (var item in objFinalResult)
+                    {
+                        item.SellerFName = CryptoLib.Crypto.DecryptString(item.SellerFName) + " " + CryptoLib.Crypto.DecryptString(item.SellerLName);
+                        item.IdentityType = item.IdentityType;
+                        item.EmailId = CryptoLib.Crypto.DecryptString(item.EmailId);
+                        item.Address1 = CryptoLib.Crypto.DecryptString(item.Address1);
+                        item.Address2 = CryptoLib.Crypto.DecryptString(item.Address2);
+                        item.Address3 = CryptoLib.Crypto.DecryptString(item.Address3);
+                        item.City = CryptoLib.Crypto.DecryptString(item.City);
+                        item.PostCode = CryptoLib.Crypto.DecryptString(item.PostCode);
+                        item.ContactNumber = CryptoLib.Crypto.DecryptString(item.ContactNumber);
+                        item.StateCode = CryptoLib.Crypto.DecryptString(item.StateCode);
+                        item.IDnumber = CryptoLib.Crypto.DecryptString(item.IDnumber);
+                        item.PlaceNumber = CryptoLib.Crypto.DecryptString(item.PlaceNumber);
+                        item.Country = item.Country;
+                    }
+                    return objFinalResult[0];
+                }
+                else
+                {
+                    return objFinalResult;
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("API:ValviZa, Method : GetQuotedHistoryReportCustomerData, Exception : " + ex.Message, FileLogger.MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+        }
+
+    }
+}

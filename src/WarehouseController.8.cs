@@ -1,0 +1,95 @@
+using BussinessLayer.Channels;
+using SelsaNor_ModelLayer;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web.Http;
+using Newtonsoft.Json;
+
+namespace ValviZa.Controllers
+{
+    public partial class WarehouseController : ApiController
+    {
+        /// <summary>
+        /// This method call to return value filtered on user selection
+        /// </summary>
+        /// <param name="obj"></param>
+        public async Task<object> GetDeviceReport(dynamic obj)
+        {
+            // Any exception raised below, including a failed number conversion of the search text
+            // or a null field on a record, is caught and answered with a 500 instead of a partial
+            // list.
+            try
+            {
+                blSelsaNor_Warehouse objcelldeBL = new blSelsaNor_Warehouse();
+
+                FilterData flter = new FilterData()
+                {
+                    SearchFilter = obj.SearchFilter,
+                    SearchText = obj.SearchText,
+                    DeviceStatus = obj.DeviceStatus
+                };
+
+                // The whole request object goes to the business layer, so the filtering below runs
+                // in memory on every record it returns as JSON.
+                var tntk = objcelldeBL.GetDeviceReport(obj);
+                List<DeviceStatusResponse> receivedMatcherList = JsonConvert.DeserializeObject<List<DeviceStatusResponse>>(tntk);
+
+                if (flter.SearchFilter == "OrderID")
+                {
+                    // The search text is converted once per record; text that is not a number
+                    // throws on the first record and ends in the error response.
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                }
+                else if (flter.SearchFilter == "OrderDetailID")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                }
+                else if (flter.SearchFilter == "Channel")
+                {
+                    // Channel and payment type match whole values ignoring case, while model and
+                    // box name match any case-sensitive substring.
+                    receivedMatcherList = receivedMatcherList.Where(x => x.Channel.ToLower() == Convert.ToString(flter.SearchText.ToLower())).ToList();
+                }
+                else if (flter.SearchFilter == "IMEI")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.IMEI == flter.SearchText).ToList();
+                }
+                else if (flter.SearchFilter == "SerialNumber")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                }
+                else if (flter.SearchFilter == "DeviceModel")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.DeviceModel.Contains(flter.SearchText)).ToList();
+                }
+                else if (flter.SearchFilter == "BoxName")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                }
+                else if (flter.SearchFilter == "PaymentType")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
+                }
+
+                // An empty status skips this step, but a null status still filters and keeps only
+                // records whose status is null.
+                if (flter.DeviceStatus != "")
+                {
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                }
+                // An unknown search field applies no field filter, so only the status filter
+                // narrows the list.
+                return receivedMatcherList;
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogMessage("API:ValviZa, Method : GetDeviceReport, Exception : " + ex.Message, FileLogger.MessageType.ERROR);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
+            }
+        }
+    }
+}
