@@ -1,0 +1,1 @@
+<%@ Application Inherits="ValviZa.Api.WebApiApplication" Language="C#" %>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="ValviZa.WebApiApplication" Language="C#" %>
