@@ -13,8 +13,9 @@ mkdir -p "$RUN/tmp" "$RUN/logs" "$(dirname "$VALVIZA_DB")"
 [ -n "${SKIP_BUILD:-}" ] || dotnet build "$ROOT/ValviZa.slnx" -nologo -v q
 
 STUB="http://127.0.0.1:$STUB_PORT"
-for app in ValviZa ValviZa.Api; do
-  cat > "$ROOT/src/$app/local.config" <<XML
+for app in ValviZa ValviZa.Api; do # each run serves links to the web root, beside its own local.config
+  rm -rf "$RUN/www/$app" && mkdir -p "$RUN/www/$app" && ln -s "$ROOT/src/$app"/* "$RUN/www/$app/"
+  cat > "$RUN/www/$app/local.config" <<XML
 <appSettings>
   <add key="LogFolder" value="$RUN/logs/$app" />
   <add key="APIURI" value="http://127.0.0.1:$API_PORT/" />
@@ -55,16 +56,16 @@ http {
   proxy_temp_path $RUN/tmp/proxy;
   uwsgi_temp_path $RUN/tmp/uwsgi;
   scgi_temp_path $RUN/tmp/scgi;
-$(server "$GATEWAY_PORT" "$ROOT/src/ValviZa" "$RUN/gateway.sock")
-$(server "$API_PORT" "$ROOT/src/ValviZa.Api" "$RUN/api.sock")
+$(server "$GATEWAY_PORT" "$RUN/www/ValviZa" "$RUN/gateway.sock")
+$(server "$API_PORT" "$RUN/www/ValviZa.Api" "$RUN/api.sock")
 }
 CONF
 
 trap 'trap - INT TERM EXIT; kill 0 2>/dev/null' INT TERM EXIT
 rm -f "$RUN/gateway.sock" "$RUN/api.sock"
 python3 "$ROOT/stubs/stubs.py" "$STUB_PORT" "$RUN/stubs-data.json" &
-fastcgi-mono-server4 /applications=/:"$ROOT/src/ValviZa" /socket=unix:"$RUN/gateway.sock" >"$RUN/logs/gateway.out" 2>&1 &
-fastcgi-mono-server4 /applications=/:"$ROOT/src/ValviZa.Api" /socket=unix:"$RUN/api.sock" >"$RUN/logs/api.out" 2>&1 &
+fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa" /socket=unix:"$RUN/gateway.sock" >"$RUN/logs/gateway.out" 2>&1 &
+fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa.Api" /socket=unix:"$RUN/api.sock" >"$RUN/logs/api.out" 2>&1 &
 nginx -c "$RUN/nginx.conf" -p "$RUN" -g 'daemon off;' &
 echo "gateway http://127.0.0.1:$GATEWAY_PORT/  back-end API http://127.0.0.1:$API_PORT/  stand-ins $STUB/"
 wait
