@@ -36,8 +36,16 @@ namespace ValviZa.Tests
             process = Process.Start(start);
             Gateway = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + gatewayPort + "/"), Timeout = TimeSpan.FromSeconds(100) };
             Api = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + apiPort + "/"), Timeout = TimeSpan.FromSeconds(100) };
-            WaitFor(Gateway);
-            WaitFor(Api);
+            try
+            {
+                WaitFor(Gateway);
+                WaitFor(Api);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         private static int FreePort()
