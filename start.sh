@@ -24,6 +24,7 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="SelsaNor_TransactionServiceUrl" value="$STUB/transaction/" />
   <add key="CellDe_TransactionServiceUrl" value="$STUB/cellde/" />
   <add key="microServiceApiUrl" value="$STUB/vas/" />
+  <add key="MCollectServiceUrl" value="$STUB/mcollect/" />
 </appSettings>
 XML
 done
@@ -35,6 +36,7 @@ server() { # port, web root, socket
     root $2;
     location / {
       include /etc/nginx/fastcgi_params;
+      fastcgi_param CONTENT_LENGTH \$fcgi_content_length; # a request without body says 0, as IIS does, so GET body parameters bind to null
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
       fastcgi_pass unix:$3;
@@ -50,6 +52,7 @@ error_log $RUN/logs/nginx-error.log;
 events { worker_connections 256; }
 http {
   access_log off;
+  map \$content_length \$fcgi_content_length { '' 0; default \$content_length; }
   client_max_body_size 50m;
   client_body_temp_path $RUN/tmp/body;
   fastcgi_temp_path $RUN/tmp/fastcgi;

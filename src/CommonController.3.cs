@@ -1,5 +1,4 @@
 using BussinessLayer.Channels;
-using CellDe_ModelLayer.Models;
 using FileLogger;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using ValviZa.Utility;
 using System.Data;
 using System.Net.Http.Headers;
 using System.Web.Caching;
-using CellDe_ModelLayer.ModelResources;
 
 namespace ValviZa.Controllers
 {

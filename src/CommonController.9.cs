@@ -171,7 +171,7 @@ namespace ValviZa.Controllers
             try
             {
                 logger.LogMessage("Start Controller:CommonController, Method : ManageTradebility", MessageType.Information);
-                string SPID = "";
+                string SPID = "0";
                 string EEP = "";
                 int langid = 1; //Default english
                 HttpRequest request = HttpContext.Current.Request;
@@ -199,7 +199,7 @@ namespace ValviZa.Controllers
                     {
                         throw new ArgumentException("Invalid EnterPrisePartnerID header value.");
                     }
-                    var urls = JsonConvert.DeserializeObject<WebsiteCommon>(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(TemplateLocation + EEP + "/" + langid + "/WebsiteURL.json")));
+                    var urls = JsonConvert.DeserializeObject<WebsiteCommon>(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(TemplateLocation + (EEP != "" ? EEP + "/" + langid : "DefaultTemplate") + "/WebsiteURL.json")));
                     if (EEP != "")
                     {
                         TemplateFolderPath = TemplateLocation + EEP + "/" + langid + System.Configuration.ConfigurationManager.AppSettings["TradebleTemplatepath"].ToString();

@@ -18,7 +18,7 @@ namespace ValviZa.Controllers
     [CompressFilter]
     public class CommonController : ApiController
     {
-        private FileLogger.FileLogger logger;
+        private FileLogger.FileLogger logger = FileLogger.FileLogger.SingleInstance;
 
         [HttpPost]
         [Route("gateway/UserLoginCheck")]
@@ -160,7 +160,7 @@ namespace ValviZa.Controllers
         public async Task<object> GetPhoneModelInfoByIMEI(dynamic obj, bool IsMcheckSearch = false)
         {
             obj = new System.IO.StreamReader((Request.Content.ReadAsStreamAsync()).Result).ReadToEnd();
-            return await blCommon.GetPhoneModelInfoByIMEI(obj, false);
+            return await blCommon.GetPhoneModelInfoByIMEI(obj, IsMcheckSearch);
         }
 
         [HmacAuthentication]

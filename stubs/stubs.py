@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for the servers the programs call and that are not part of them: the SelsaNor master, partner
-and transaction services, the CellDe transaction service and the VAS API. It answers only the paths the code
+and transaction services, the CellDe transaction service, the VAS API and MCollect. It answers only the paths the code
 calls, computes each answer from what it holds, and keeps its data in a JSON file (seeded from data.json).
 
 Usage: stubs.py PORT DATAFILE
@@ -44,6 +44,12 @@ def iwatch_size_bands(body, model_id):
 def iwatch_tests(body, subscriber_product_id, test_type_id):
     return [t for t in DATA['iwatch_tests']
             if t['SubscriberProductID'] == int(subscriber_product_id) and t['TestTypeID'] == int(test_type_id)]
+
+
+# MCollect: the device information it collected; the code asks for the latest
+@route('GET', r'/mcollect/api/GetDeviceInfo')
+def mcollect_device_info(body):
+    return DATA['mcollect_devices'][-1]
 
 
 class Handler(BaseHTTPRequestHandler):

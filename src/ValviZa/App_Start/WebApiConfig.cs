@@ -7,6 +7,7 @@ namespace ValviZa
         public static void Register(HttpConfiguration config)
         {
             config.MapHttpAttributeRoutes();
+            config.Filters.Add(new ValviZa.Utility.RewindRequestBodyFilter());
         }
     }
 }
