@@ -21,6 +21,7 @@ namespace BussinessLayer
                     "-q --enable-local-file-access \"" + input + "\" \"" + output + "\"")
                 { UseShellExecute = false, RedirectStandardError = true, CreateNoWindow = true };
                 start.EnvironmentVariables["XDG_RUNTIME_DIR"] = folder;
+                start.EnvironmentVariables["QT_QPA_PLATFORM"] = "offscreen";
                 using (var process = Process.Start(start))
                 {
                     string errors = process.StandardError.ReadToEnd();
