@@ -199,3 +199,94 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+
+-- Payment file generation (issue 19): customers, orders and their payment information (shared with the Online issues), payment types, payment files and their rows
+CREATE TABLE IF NOT EXISTS Customer (
+    CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    MobileNumber TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    Address3 TEXT,
+    City TEXT,
+    StateCode TEXT,
+    PostCode TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Orders (
+    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER REFERENCES Customer(CustomerID),
+    EnterprisePartnerID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
+    IMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Price NUMERIC,
+    Status TEXT,
+    QuotedDate DATETIME,
+    InspectedDate DATETIME
+);
+CREATE TABLE IF NOT EXISTS PaymentType (
+    PaymentTypeID INTEGER PRIMARY KEY,
+    PaymentType TEXT NOT NULL UNIQUE COLLATE NOCASE
+);
+CREATE TABLE IF NOT EXISTS PaymentInformation (
+    CustomerPaymentID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER NOT NULL REFERENCES Customer(CustomerID),
+    PaymentTypeID INTEGER NOT NULL REFERENCES PaymentType(PaymentTypeID),
+    CurrencyType TEXT,
+    AccountName TEXT,
+    AccountNumber TEXT,
+    BSB TEXT,
+    BranchCode TEXT,
+    BankName TEXT,
+    AccountType TEXT,
+    IsEncrypted BIT NOT NULL DEFAULT 0,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS PaymentFile (
+    PaymentFileID INTEGER PRIMARY KEY AUTOINCREMENT,
+    PaymentTypeID INTEGER NOT NULL REFERENCES PaymentType(PaymentTypeID),
+    FileName TEXT NOT NULL,
+    PaymentStatus TEXT NOT NULL DEFAULT 'Generated',
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME
+);
+CREATE TABLE IF NOT EXISTS PaymentFileDetail (
+    PaymentFileDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    PaymentFileID INTEGER NOT NULL REFERENCES PaymentFile(PaymentFileID),
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    CustomerPaymentID INTEGER REFERENCES PaymentInformation(CustomerPaymentID),
+    Amount NUMERIC NOT NULL,
+    PaymentStatus TEXT NOT NULL DEFAULT 'Generated',
+    UpdatedDateUTC DATETIME
+);
+INSERT OR IGNORE INTO PaymentType (PaymentTypeID, PaymentType) VALUES (1, 'Bank transfer'), (2, 'PayPal'), (3, 'Cheque'), (4, 'Cash');
+-- Three customers with inspected orders (no route of these programs completes an order's inspection yet); Ann's bank details are
+-- stored encrypted with the shipped CryptoKey, as AddCustomerPaymentInformation stores them when IsEncrypted is set
+INSERT OR IGNORE INTO Customer (CustomerID, EnterprisePartnerID, FirstName, LastName, EmailAddress, MobileNumber, Address1, Address2, City, StateCode, PostCode) VALUES
+    (901, 1, 'Ann', 'Example', 'ann@example.com', '0400000001', '1 First Street', 'Unit 2', 'Sydney', 'NSW', '2000'),
+    (902, 1, 'Ben', 'Sample', 'ben@example.com', '0400000002', '5 Second Road', NULL, 'Melbourne', 'VIC', '3000'),
+    (903, 1, 'Cleo', 'Test', 'cleo@example.com', '0400000003', '9 Third Lane', NULL, 'Brisbane', 'QLD', '4000');
+INSERT OR IGNORE INTO PaymentInformation (CustomerPaymentID, CustomerID, PaymentTypeID, CurrencyType, AccountName, AccountNumber, BSB, BankName, AccountType, IsEncrypted) VALUES
+    (901, 901, 1, 'AUD', 'g42jQZa38eLivmZ3QsdyrHlJZ7cSuV4/gTSbgHPYYe8=', '3QvdNAtVA4zG00nQ0ceoe9vqpTUqwA8Wgm/OG1VTR50=', 'YvMTTfOEKUoTIs3zfMSdZRrgs0QhgChU/VOc/K3Qq7s=', 'Demo Bank', 'Savings', 1),
+    (902, 902, 2, 'AUD', 'ben@example.com', NULL, NULL, NULL, NULL, 0),
+    (903, 903, 3, 'AUD', 'Cleo Test', NULL, NULL, NULL, NULL, 0);
+INSERT OR IGNORE INTO Orders (OrderID, CustomerID, EnterprisePartnerID, CreatedDateUTC) VALUES
+    (901, 901, 1, '2026-11-02 09:00:00'), (902, 902, 1, '2026-11-03 10:00:00'), (903, 903, 1, '2026-11-04 11:00:00');
+INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, DeviceModelID, Price, Status, QuotedDate, InspectedDate) VALUES
+    (9011, 901, '353288110000011', 'SN9011', 1, 350, 'Accepted', '2026-11-02 09:00:00', '2026-11-10 09:00:00'),
+    (9012, 901, '358538110000012', 'SN9012', 4, 280, 'Accepted', '2026-11-02 09:00:00', '2026-11-10 09:30:00'),
+    (9013, 901, '354071150000013', 'SN9013', 3, 420, 'Rejected', '2026-11-02 09:00:00', '2026-11-10 10:00:00'),
+    (9021, 902, '353288110000021', 'SN9021', 2, 390, 'Accepted', '2026-11-03 10:00:00', '2026-11-11 09:00:00'),
+    (9022, 902, '354071150000022', 'SN9022', 3, 450, 'Accepted', '2026-11-03 10:00:00', '2026-11-11 09:30:00'),
+    (9031, 903, '353288110000031', 'SN9031', 1, 340, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:00:00'),
+    (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
+    (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
