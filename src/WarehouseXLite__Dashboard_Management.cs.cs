@@ -766,7 +766,7 @@ namespace ValviZa.Controllers
 
                 
                     logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController ,Method : GetEnterpriseClientVolumeConsumeStatus, Response:" + obj1, MessageType.Info);
-                    return Request.CreateResponse(HttpStatusCode.OK, obj1[0]);
+                    return Request.CreateResponse(HttpStatusCode.OK, "Warning: No Record found");
                 
             }
             catch (Exception ex)

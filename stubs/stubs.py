@@ -52,6 +52,257 @@ def mcollect_device_info(body):
     return DATA['mcollect_devices'][-1]
 
 
+# Warehouse X Lite dashboard (partner service): enterprise clients, their back-office users, licences, logos,
+# inspection types and the user ids behind the volume consumed; answers in the ResponseMessage1 envelope
+def reply(ok, message, data=None):
+    return {'IsSuccess': ok, 'Message': message, 'Data': data, 'Error': None}
+
+
+def next_id(rows, key):
+    return max([r[key] for r in rows] + [0]) + 1
+
+
+def lite_client(client_id):
+    return next((c for c in DATA['lite_clients'] if c['EnterPriseClientID'] == client_id), None)
+
+
+def lite_user_view(u):
+    return {k: v for k, v in u.items() if k != 'Password'}
+
+
+def lite_consumption(c):
+    ids = [str(u['UserID']) for u in DATA['lite_users'] if u['EnterPriseClientID'] == c['EnterPriseClientID']]
+    total = sum(l['TotalVolume'] for l in DATA['lite_licences'] if l['EnterPriseClientID'] == c['EnterPriseClientID'])
+    return {'EnterPriseClientID': c['EnterPriseClientID'], 'EnterPriseClientName': c['EnterPriseClientName'],
+            'TotalVolume': total, 'UserIds': ','.join(ids), 'VolumeConsumed': 0}
+
+
+@route('POST', r'/partner/api/getEnterpriseClientData')
+def lite_client_data(body):
+    rows = [c for c in DATA['lite_clients'] if body.get('EnterPriseClientID') in (0, None, c['EnterPriseClientID'])]
+    return reply(True, 'Success', rows) if rows else reply(False, 'No Record found', [])
+
+
+# the rows of the clients that already hold the name or mail address, as JSON text; none means the client was created
+@route('POST', r'/partner/api/createEnterpriseClient')
+def lite_create_client(body):
+    name, mail, login = body.get('EnterPriseClientName'), body.get('EmailAddress'), body.get('Username')
+    if not (name and mail and login and body.get('Password')):
+        return reply(False, 'Client name, e-mail address, user name and password are required')
+    same = [c for c in DATA['lite_clients']
+            if c['EnterPriseClientName'].lower() == name.lower() or c['EmailAddress'].lower() == mail.lower()]
+    if same:
+        return reply(True, 'Enterprise client already exists', json.dumps(same))
+    if any(u['UserName'].lower() == login.lower() for u in DATA['lite_users']):
+        return reply(False, 'User name already taken')
+    client = {'EnterPriseClientID': next_id(DATA['lite_clients'], 'EnterPriseClientID'), 'EnterPriseClientName': name,
+              'EmailAddress': mail}
+    DATA['lite_clients'].append(client)
+    DATA['lite_users'].append({'UserID': next_id(DATA['lite_users'], 'UserID'), 'EnterPriseClientID': client['EnterPriseClientID'],
+                               'FirstName': name, 'LastName': '', 'EmailAddress': mail, 'UserName': login, 'Password': body['Password']})
+    save()
+    return reply(True, 'Enterprise client %d created' % client['EnterPriseClientID'], '[]')
+
+
+@route('POST', r'/partner/api/updateEnterpriseClient')
+def lite_update_client(body):
+    client = lite_client(body.get('EnterPriseClientID'))
+    if client is None:
+        return reply(False, 'No Record found')
+    for key in ('EnterPriseClientName', 'EmailAddress'):
+        if body.get(key):
+            client[key] = body[key]
+    save()
+    return reply(True, 'Enterprise client updated', [client])
+
+
+@route('GET', r'/partner/api/GetAll_Users/(-?\d+)')
+def lite_users(body, client_id):
+    if lite_client(int(client_id)) is None:
+        return reply(False, 'No Record found')
+    return reply(True, 'Success', [lite_user_view(u) for u in DATA['lite_users'] if u['EnterPriseClientID'] == int(client_id)])
+
+
+@route('POST', r'/partner/api/AddUpdate_Users')
+def lite_add_update_user(body):
+    users, login = DATA['lite_users'], body.get('UserName') or ''
+    user = next((u for u in users if u['UserID'] == body.get('UserID')), None)
+    if body.get('UserID') and user is None:
+        return reply(False, 'No user %s' % body['UserID'])
+    if any(u['UserName'].lower() == login.lower() and u is not user for u in users):
+        return reply(False, 'User name already taken')
+    if user is not None:
+        user.update({k: body[k] for k in ('FirstName', 'LastName', 'EmailAddress', 'UserName') if body.get(k)})
+        save()
+        return reply(True, 'Success', 'User %d updated' % user['UserID'])
+    if lite_client(body.get('EnterPriseClientID')) is None or not (login and body.get('Password')):
+        return reply(False, 'An existing enterprise client, a user name and a password are required')
+    user = {k: body.get(k) for k in ('EnterPriseClientID', 'FirstName', 'LastName', 'EmailAddress', 'UserName', 'Password')}
+    user['UserID'] = next_id(users, 'UserID')
+    users.append(user)
+    save()
+    return reply(True, 'Success', 'User %d added' % user['UserID'])
+
+
+@route('POST', r'/partner/api/update-user-password')
+def lite_user_password(body):
+    user = next((u for u in DATA['lite_users'] if u['UserName'].lower() == (body.get('UserName') or '').lower()), None)
+    if user is None or user['Password'] != body.get('Password'):
+        return reply(False, 'Wrong user name or password')
+    if not body.get('NewPassword'):
+        return reply(False, 'The new password is empty')
+    user['Password'] = body['NewPassword']
+    save()
+    return reply(True, 'Password updated')
+
+
+@route('GET', r'/partner/api/GetEnterpriseClientLicence/(-?\d+)')
+def lite_licences(body, client_id):
+    if lite_client(int(client_id)) is None:
+        return reply(False, 'No Record found')
+    types = {t['LicenceTypeID']: t['LicenceType'] for t in DATA['lite_licence_types']}
+    categories = {c['LicenceCategoryID']: c['LicenceCategory'] for c in DATA['lite_licence_categories']}
+    return reply(True, 'Success', [dict(l, LicenceType=types.get(l['LicenceTypeID']), LicenceCategory=categories.get(l['LicenceCategoryID']))
+                                   for l in DATA['lite_licences'] if l['EnterPriseClientID'] == int(client_id)])
+
+
+@route('POST', r'/partner/api/CreateUpdateEnterPriseClientLicence')
+def lite_save_licence(body):
+    keys = ('EnterPriseClientID', 'LicenceTypeID', 'LicenceCategoryID', 'TotalVolume', 'StartDate', 'EndDate')
+    licence = next((l for l in DATA['lite_licences'] if l['LicenceID'] == body.get('LicenceID')), None)
+    if body.get('LicenceID') and licence is None:
+        return reply(False, 'No licence %s' % body['LicenceID'])
+    if (lite_client(body.get('EnterPriseClientID')) is None
+            or body.get('LicenceTypeID') not in [t['LicenceTypeID'] for t in DATA['lite_licence_types']]
+            or body.get('LicenceCategoryID') not in [c['LicenceCategoryID'] for c in DATA['lite_licence_categories']]
+            or (body.get('TotalVolume') or 0) <= 0):
+        return reply(False, 'A licence needs an existing client, licence type and category and a volume above 0')
+    if licence is None:
+        licence = {'LicenceID': next_id(DATA['lite_licences'], 'LicenceID')}
+        DATA['lite_licences'].append(licence)
+    licence.update({k: body.get(k) for k in keys})
+    save()
+    return reply(True, 'Licence %d saved' % licence['LicenceID'], licence)
+
+
+@route('GET', r'/partner/api/GetEnterPriseClientLicenceType')
+def lite_licence_types(body):
+    return reply(True, 'Success', DATA['lite_licence_types'])
+
+
+@route('GET', r'/partner/api/GetEnterPriseClientLicenceCategory')
+def lite_licence_categories(body):
+    return reply(True, 'Success', DATA['lite_licence_categories'])
+
+
+@route('GET', r'/partner/api/GetEnterpriseClientLogo')
+def lite_logos(body):
+    return reply(True, 'Success', [dict(l, EnterPriseClientName=lite_client(l['EnterPriseClientID'])['EnterPriseClientName'])
+                                   for l in DATA['lite_logos']])
+
+
+@route('POST', r'/partner/api/CreateEnterPriseClientLogo')
+def lite_save_logo(body):
+    if lite_client(body.get('EnterPriseClientID')) is None or not body.get('LogoImage'):
+        return reply(False, 'A logo needs an existing client and an image')
+    DATA['lite_logos'] = [l for l in DATA['lite_logos'] if l['EnterPriseClientID'] != body['EnterPriseClientID']]
+    DATA['lite_logos'].append({k: body.get(k) for k in ('EnterPriseClientID', 'LogoName', 'LogoImage')})
+    save()
+    return reply(True, 'Logo saved')
+
+
+@route('GET', r'/partner/api/GETEnterPriseClientInspectionType')
+def lite_inspection_types(body):
+    return reply(True, 'Success', DATA['lite_inspection_types'])
+
+
+# the user ids of a client with users (none: an empty list), and of every client for the report
+@route('POST', r'/partner/api/GetEnterpriseClientUserDetails')
+def lite_client_user_ids(body):
+    client = lite_client(body.get('EnterPriseClientID'))
+    row = lite_consumption(client) if client else None
+    return [row] if row and row['UserIds'] else []
+
+
+@route('POST', r'/partner/api/GetEnterpriseVolumeConsumeReport')
+def lite_consumption_report(body):
+    return [lite_consumption(c) for c in DATA['lite_clients'] if body.get('EnterPriseClientID') in (0, None, c['EnterPriseClientID'])]
+
+
+# Transaction service: the volume consumed is the number of inspections the given users made
+@route('POST', r'/transaction/api/GetEnterpriseClientVolumeConsumeStatus')
+def lite_volume_consumed(body):
+    ids = {int(i) for i in (body.get('UserIds') or '').split(',') if i.strip()}
+    return dict(body, VolumeConsumed=sum(1 for t in DATA['lite_inspections'] if t['UserID'] in ids))
+
+
+# Firmware releases of the subscriber products and their download paths (partner service)
+def firmware(firmware_id):
+    return next((f for f in DATA['firmware_info'] if f['FirmwareInfoID'] == firmware_id), None)
+
+
+def firmware_path(firmware_id):
+    return next((p['FirmwarePath'] for p in DATA['firmware_paths'] if p['FirmwareInfoID'] == firmware_id), None)
+
+
+@route('POST', r'/partner/api/InsertFirmwareInfo')
+def firmware_insert(body):
+    product, version = body.get('SubscriberProductID') or 0, body.get('FirmwareVersion')
+    if product <= 0 or not version:
+        return reply(False, 'A subscriber product and a firmware version are required')
+    if any(f['SubscriberProductID'] == product and f['FirmwareVersion'] == version for f in DATA['firmware_info']):
+        return reply(False, 'Firmware version %s of product %d already recorded' % (version, product))
+    row = {k: body.get(k) for k in ('SubscriberProductID', 'FirmwareName', 'FirmwareVersion', 'ReleaseNotes')}
+    row['FirmwareInfoID'] = next_id(DATA['firmware_info'], 'FirmwareInfoID')
+    DATA['firmware_info'].append(row)
+    save()
+    return reply(True, 'Firmware information inserted', row)
+
+
+@route('POST', r'/partner/api/DeleteFirmwareInfo')
+def firmware_delete(body):
+    row = firmware(body.get('FirmwareInfoID'))
+    if row is None:
+        return reply(False, 'No firmware %s' % body.get('FirmwareInfoID'))
+    DATA['firmware_info'].remove(row)
+    DATA['firmware_paths'] = [p for p in DATA['firmware_paths'] if p['FirmwareInfoID'] != row['FirmwareInfoID']]
+    save()
+    return reply(True, 'Firmware information deleted')
+
+
+@route('POST', r'/partner/api/GetFirmwareInfo')
+def firmware_list(body):
+    return reply(True, 'Success', [f for f in DATA['firmware_info'] if f['SubscriberProductID'] == body.get('SubscriberProductID')])
+
+
+@route('POST', r'/partner/api/AddUpdateFirmwarePath')
+def firmware_save_path(body):
+    row = firmware(body.get('FirmwareInfoID'))
+    if row is None or not body.get('FirmwarePath'):
+        return reply(False, 'A path needs an existing firmware and the path')
+    path = next((p for p in DATA['firmware_paths'] if p['FirmwareInfoID'] == row['FirmwareInfoID']), None)
+    if path is None:
+        path = {'FirmwarePathID': next_id(DATA['firmware_paths'], 'FirmwarePathID'), 'FirmwareInfoID': row['FirmwareInfoID']}
+        DATA['firmware_paths'].append(path)
+    path.update(SubscriberProductID=row['SubscriberProductID'], FirmwarePath=body['FirmwarePath'])
+    save()
+    return reply(True, 'Firmware path saved', path)
+
+
+# the device app gets the path of the product's latest firmware that has one; the dashboard lists every release
+@route('GET', r'/partner/api/GetFirmWareDownloadPath/(-?\d+)')
+def firmware_download_path(body, product):
+    rows = [dict(f, FirmwarePath=firmware_path(f['FirmwareInfoID'])) for f in DATA['firmware_info'] if f['SubscriberProductID'] == int(product)]
+    rows = [f for f in rows if f['FirmwarePath']]
+    return reply(True, 'Success', rows[-1]) if rows else reply(False, 'No firmware download path for product %s' % product)
+
+
+@route('GET', r'/partner/api/WarehouseGetFirmWareDownloadPathDashboard/(-?\d+)')
+def firmware_dashboard_paths(body, product):
+    return reply(True, 'Success', [dict(f, FirmwarePath=firmware_path(f['FirmwareInfoID']))
+                                   for f in DATA['firmware_info'] if f['SubscriberProductID'] == int(product)])
+
+
 class Handler(BaseHTTPRequestHandler):
     def answer(self, method):
         length = int(self.headers.get('Content-Length') or 0)

@@ -6,5 +6,6 @@ namespace SelsaNor_ModelLayer
         public bool IsSuccess { get; set; }
         public string Message { get; set; }
         public dynamic Data { get; set; }
+        public string Error { get; set; }
     }
 }
