@@ -52,6 +52,21 @@ def mcollect_device_info(body):
     return DATA['mcollect_devices'][-1]
 
 
+# SelsaNor transaction service: keeps the leads of devices a partner cannot trade; one IMEI is kept once
+@route('POST', r'/transaction/api/InsertNonTradeAbleLeadDevice')
+def insert_non_tradeable_lead(body):
+    lead = body if isinstance(body, dict) else {}
+    if not lead.get('IMEI') or not lead.get('EmailAddress'):
+        return {'IsSuccess': False, 'Message': 'IMEI and EmailAddress are required', 'Data': None, 'Error': 'Invalid lead'}
+    leads = DATA.setdefault('nontradeable_leads', [])
+    if any(l['IMEI'] == lead['IMEI'] for l in leads):
+        return {'IsSuccess': False, 'Message': 'A lead for the IMEI is kept already', 'Data': None, 'Error': 'Duplicate lead'}
+    lead = dict(lead, LeadID=len(leads) + 1)
+    leads.append(lead)
+    save()
+    return {'IsSuccess': True, 'Message': 'Lead saved', 'Data': lead, 'Error': None}
+
+
 class Handler(BaseHTTPRequestHandler):
     def answer(self, method):
         length = int(self.headers.get('Content-Length') or 0)

@@ -199,3 +199,59 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+
+-- Retail stores: store trade-ins and their back of house (boxes, lost devices, asset tags, notifications), rejected temporary retail orders (issue 17)
+CREATE TABLE IF NOT EXISTS RetailBox (
+    BoxID INTEGER PRIMARY KEY AUTOINCREMENT,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    BoxName TEXT,
+    ClosedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailOrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    TransactionId TEXT NOT NULL UNIQUE,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    IDnumber TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    PlaceNumber TEXT,
+    City TEXT,
+    StateCode TEXT,
+    PostCode TEXT,
+    DeviceID INTEGER NOT NULL DEFAULT 0,
+    DeviceFUllName TEXT,
+    SerialNumber TEXT NOT NULL,
+    TAC TEXT,
+    CurrencySymbol TEXT,
+    QuotedPrice NUMERIC NOT NULL DEFAULT 0,
+    OrderStatus TEXT NOT NULL DEFAULT 'In store',
+    BoxID INTEGER REFERENCES RetailBox(BoxID),
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailLostDevice (
+    LostDeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL UNIQUE REFERENCES RetailOrderDetail(OrderDetailID),
+    Reason TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailAssetsDetail (
+    AssetsID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL UNIQUE REFERENCES RetailOrderDetail(OrderDetailID),
+    Asset TEXT NOT NULL,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailBohNotification (
+    BohNotificationID INTEGER PRIMARY KEY AUTOINCREMENT,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    OrderDetailID INTEGER,
+    Notification TEXT NOT NULL,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailTempOrderRejected (
+    TempOrderID INTEGER PRIMARY KEY,
+    Reason TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

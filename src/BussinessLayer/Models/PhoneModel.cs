@@ -1,4 +1,6 @@
 using System;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 
 namespace SelsaNor_ModelLayer
 {
@@ -13,7 +15,9 @@ namespace SelsaNor_ModelLayer
         public string DeviceModel { get; set; }
         public string DeviceModelFullName { get; set; }
         public string StandardisedFullName { get; set; }
-        public string StorageCapacity { get; set; }
+        /// <summary>The capacity in MeasurementUnitType units; read from the catalogue's text ("64GB") by its leading number.</summary>
+        [JsonConverter(typeof(LeadingNumberConverter))]
+        public int StorageCapacity { get; set; }
         public int SKUID { get; set; }
         public string MeasurementUnitType { get; set; }
         public bool IsMcheckDeviceAvailable { get; set; }
@@ -21,6 +25,20 @@ namespace SelsaNor_ModelLayer
         public string ErrorMessage { get; set; }
         public DateTime? StartDate { get; set; }
         public DateTime? EndDate { get; set; }
+    }
+
+    /// <summary>Reads a number, or the leading number of a text such as "64GB" (0 when there is none); writes the number.</summary>
+    public class LeadingNumberConverter : JsonConverter<int>
+    {
+        public override int ReadJson(JsonReader reader, Type objectType, int existingValue, bool hasExistingValue, JsonSerializer serializer)
+        {
+            return reader.Value == null ? 0 : int.TryParse(Regex.Match(Convert.ToString(reader.Value, System.Globalization.CultureInfo.InvariantCulture), @"^\s*\d+").Value, out int n) ? n : 0;
+        }
+
+        public override void WriteJson(JsonWriter writer, int value, JsonSerializer serializer)
+        {
+            writer.WriteValue(value);
+        }
     }
 }
 
