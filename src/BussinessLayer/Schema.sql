@@ -290,3 +290,58 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, D
     (9031, 903, '353288110000031', 'SN9031', 1, 340, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:00:00'),
     (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
     (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
+-- Retail stores: store trade-ins and their back of house (boxes, lost devices, asset tags, notifications), rejected temporary retail orders (issue 17)
+CREATE TABLE IF NOT EXISTS RetailBox (
+    BoxID INTEGER PRIMARY KEY AUTOINCREMENT,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    BoxName TEXT,
+    ClosedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailOrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    TransactionId TEXT NOT NULL UNIQUE,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    IDnumber TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    PlaceNumber TEXT,
+    City TEXT,
+    StateCode TEXT,
+    PostCode TEXT,
+    DeviceID INTEGER NOT NULL DEFAULT 0,
+    DeviceFUllName TEXT,
+    SerialNumber TEXT NOT NULL,
+    TAC TEXT,
+    CurrencySymbol TEXT,
+    QuotedPrice NUMERIC NOT NULL DEFAULT 0,
+    OrderStatus TEXT NOT NULL DEFAULT 'In store',
+    BoxID INTEGER REFERENCES RetailBox(BoxID),
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailLostDevice (
+    LostDeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL UNIQUE REFERENCES RetailOrderDetail(OrderDetailID),
+    Reason TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailAssetsDetail (
+    AssetsID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL UNIQUE REFERENCES RetailOrderDetail(OrderDetailID),
+    Asset TEXT NOT NULL,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailBohNotification (
+    BohNotificationID INTEGER PRIMARY KEY AUTOINCREMENT,
+    StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
+    OrderDetailID INTEGER,
+    Notification TEXT NOT NULL,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS RetailTempOrderRejected (
+    TempOrderID INTEGER PRIMARY KEY,
+    Reason TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
