@@ -199,3 +199,100 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+
+-- Corporate trade-in (issue 16): customers, supervisors and their customers, partners' mail settings, baskets of quoted devices, orders, carrier shipments and tracking events; countries and currencies
+CREATE TABLE IF NOT EXISTS CorporateCustomer (
+    CorporateCustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    Password TEXT,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS CorporateSupervisor (
+    CorporateSupervisorID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    IsAllSellerAllow BIT NOT NULL DEFAULT 0,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS CorporateSupervisorCustomer (
+    CorporateSupervisorID INTEGER NOT NULL REFERENCES CorporateSupervisor(CorporateSupervisorID),
+    CorporateCustomerID INTEGER NOT NULL REFERENCES CorporateCustomer(CorporateCustomerID),
+    PRIMARY KEY (CorporateSupervisorID, CorporateCustomerID)
+);
+CREATE TABLE IF NOT EXISTS CorporateMailSetting (
+    EnterprisePartnerID INTEGER PRIMARY KEY REFERENCES EnterprisePartner(EnterprisePartnerID),
+    SmtpHost TEXT NOT NULL,
+    SmtpPort INTEGER NOT NULL,
+    EnableSsl BIT NOT NULL DEFAULT 0,
+    UserName TEXT,
+    Password TEXT,
+    FromAddress TEXT NOT NULL,
+    FromName TEXT,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS CorporateBasket (
+    CorporateBasketID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    CorporateCustomerID INTEGER NOT NULL REFERENCES CorporateCustomer(CorporateCustomerID),
+    QuoteValue NUMERIC NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS CorporateQuote (
+    CorporateQuoteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CorporateBasketID INTEGER NOT NULL REFERENCES CorporateBasket(CorporateBasketID),
+    DeviceModelID INTEGER NOT NULL REFERENCES PhoneModel(DeviceModelID),
+    Grade TEXT NOT NULL,
+    UDI TEXT,
+    IMEI TEXT,
+    ListPrice NUMERIC NOT NULL,
+    PercentageDeduction NUMERIC NOT NULL,
+    QuotedPrice NUMERIC NOT NULL
+);
+CREATE TABLE IF NOT EXISTS CorporateOrder (
+    CorporateOrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CorporateBasketID INTEGER NOT NULL UNIQUE REFERENCES CorporateBasket(CorporateBasketID),
+    OrderNo TEXT NOT NULL UNIQUE,
+    Status TEXT NOT NULL,
+    OrderValue NUMERIC NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    CompletedDateUTC DATETIME,
+    ConfirmedDateUTC DATETIME
+);
+CREATE TABLE IF NOT EXISTS CorporateShipment (
+    CorporateShipmentID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CorporateOrderID INTEGER NOT NULL REFERENCES CorporateOrder(CorporateOrderID),
+    ShipmentID TEXT NOT NULL,
+    TrackingNumber TEXT NOT NULL UNIQUE,
+    PickupID TEXT,
+    PickupDate TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS CorporateTrackingEvent (
+    CorporateShipmentID INTEGER NOT NULL REFERENCES CorporateShipment(CorporateShipmentID),
+    EventDate TEXT NOT NULL,
+    Location TEXT,
+    Description TEXT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS Currency (
+    CurrencyID INTEGER PRIMARY KEY,
+    Currency TEXT NOT NULL,
+    CurrencyCode TEXT NOT NULL UNIQUE,
+    CurrencySymbol TEXT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS Country (
+    CountryID INTEGER PRIMARY KEY,
+    Country TEXT NOT NULL,
+    CountryCode TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    CurrencyID INTEGER NOT NULL REFERENCES Currency(CurrencyID)
+);
+INSERT OR IGNORE INTO Currency (CurrencyID, Currency, CurrencyCode, CurrencySymbol) VALUES
+    (1, 'Australian dollar', 'AUD', '$'), (2, 'Euro', 'EUR', '€'), (3, 'Pound sterling', 'GBP', '£'), (4, 'US dollar', 'USD', '$'), (5, 'New Zealand dollar', 'NZD', '$');
+INSERT OR IGNORE INTO Country (CountryID, Country, CountryCode, CurrencyID) VALUES
+    (1, 'Australia', 'AU', 1), (2, 'Germany', 'DE', 2), (3, 'Ireland', 'IE', 2), (4, 'United Kingdom', 'GB', 3), (5, 'United States', 'US', 4), (6, 'New Zealand', 'NZ', 5);
