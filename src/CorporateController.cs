@@ -117,19 +117,19 @@ namespace ValviZa.Controllers
         {
             try
             {
-                logger.LogMessage("Start Controller:CorporateController, Method : GetCustomerDetails", MessageType.Start);
+                logger.LogMessage("Start Controller:CorporateController, Method : GetPartnerDashboardData", MessageType.Start);
                 var instance = new blCellDe_Corporate();
                 var result = instance.GetPartnerDashboardData(obj);
                 // Parsing without a target type yields a JToken tree, which Web API writes back as
                 // real JSON instead of a string. A null result makes DeserializeObject throw,
                 // giving a 500. Malformed text fails the same way.
                 var resData = JsonConvert.DeserializeObject(result);
-                logger.LogMessage("End Controller:CorporateController, Method : GetCustomerDetails", MessageType.End);
+                logger.LogMessage("End Controller:CorporateController, Method : GetPartnerDashboardData", MessageType.End);
                 return resData;
             }
             catch (Exception ex)
             {
-                logger.LogMessage("Controller:CorporateController, Method : GetCustomerDetails,Exception : " + ex.Message, MessageType.Exception);
+                logger.LogMessage("Controller:CorporateController, Method : GetPartnerDashboardData,Exception : " + ex.Message, MessageType.Exception);
                 return Request.CreateResponse(HttpStatusCode.InternalServerError);
             }
 
