@@ -24,16 +24,17 @@ namespace BussinessLayer.Channels
         public string AddCustomer(OnlineCustomerRequestModal obj)
         {
             var answer = new ResponseModel { Message = "EmailAddress is required" };
-            if (!string.IsNullOrWhiteSpace(obj?.EmailAddress))
+            var args = new { obj.EnterprisePartnerID, obj.FirstName, obj.LastName, obj.EmailAddress, obj.Password };
+            if (!string.IsNullOrWhiteSpace(args.EmailAddress))
             {
-                if (Db.QueryArray("SELECT 1 FROM EnterprisePartner WHERE EnterprisePartnerID = @EnterprisePartnerID", obj).Count == 0)
+                if (Db.QueryArray("SELECT 1 FROM EnterprisePartner WHERE EnterprisePartnerID = @EnterprisePartnerID", args).Count == 0)
                     answer.Message = "Enterprise partner not found";
-                else if (Db.QueryArray("SELECT 1 FROM CorporateCustomer WHERE EnterprisePartnerID = @EnterprisePartnerID AND EmailAddress = @EmailAddress AND IsActive = 1", obj).Count > 0)
+                else if (Db.QueryArray("SELECT 1 FROM CorporateCustomer WHERE EnterprisePartnerID = @EnterprisePartnerID AND EmailAddress = @EmailAddress AND IsActive = 1", args).Count > 0)
                     answer.Message = "EmailAddress already registered";
                 else
                 {
                     answer.CorporateCustomerID = Db.Insert(@"INSERT INTO CorporateCustomer (EnterprisePartnerID, FirstName, LastName, EmailAddress, Password)
-                        VALUES (@EnterprisePartnerID, @FirstName, @LastName, @EmailAddress, @Password)", obj);
+                        VALUES (@EnterprisePartnerID, @FirstName, @LastName, @EmailAddress, @Password)", args);
                     answer.Success = true;
                     answer.Message = "Added";
                 }
