@@ -10,12 +10,9 @@ using System.Web;
 using System.Web.Http;
 using SelsaNor_ModelLayer;
 using System.Linq;
-using ValviZa.customcontroller;
 using System.Data;
 using Newtonsoft.Json;
-using BussinessLayer.Cache;
 using CryptoLib;
-using ValviZa.MongoLogger;
 using FileLogger;
 using ValviZa.Utility;
 
@@ -29,7 +26,7 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="objModel">objModel</param> 
         /// <returns></returns>
-        public async Task<object> PhoneModelListByMake(PhoneModel objModel)
+        public async Task<object> PhoneModelStorageListByModel(PhoneModel objModel)
         {
             logger.LogMessage("Start Controller:CommonController, Method : PhoneModelListByMake", MessageType.ControllerIN);
             try

@@ -16,9 +16,8 @@ using ValviZa.Utility;
 namespace ValviZa.Controllers
 {
     [CompressFilter]
-    public class CommonController : ApiController
+    public partial class CommonController : ApiController
     {
-        private FileLogger.FileLogger logger = FileLogger.FileLogger.SingleInstance;
 
         [HttpPost]
         [Route("gateway/UserLoginCheck")]

@@ -199,3 +199,77 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+-- Customers, due diligence, newsletter, warehouse inspection results, test tooltips, location notifications (issue 7)
+CREATE TABLE IF NOT EXISTS Customer (
+    CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    Password TEXT,
+    MobileNumber TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    Address3 TEXT,
+    City TEXT,
+    PostCode TEXT,
+    State TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME
+);
+CREATE TABLE IF NOT EXISTS DuediligenceQuestion (
+    DuediligenceQuestionID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    Question TEXT NOT NULL,
+    IsMandatory BIT NOT NULL DEFAULT 1,
+    SequenceID INTEGER
+);
+CREATE TABLE IF NOT EXISTS DuediligenceAnswer (
+    ApplicationID TEXT NOT NULL,
+    DuediligenceQuestionID INTEGER NOT NULL REFERENCES DuediligenceQuestion(DuediligenceQuestionID),
+    Answer TEXT NOT NULL,
+    AnsweredDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (ApplicationID, DuediligenceQuestionID)
+);
+CREATE TABLE IF NOT EXISTS NewsletterSubscriber (
+    NewsletterSubscriberID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (EnterprisePartnerID, EmailAddress)
+);
+CREATE TABLE IF NOT EXISTS InspectionResult (
+    InspectionResultID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID TEXT NOT NULL,
+    EnterprisePartnerID INTEGER NOT NULL,
+    Grade TEXT,
+    Comments TEXT,
+    InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS InspectionFailedTest (
+    InspectionResultID INTEGER NOT NULL REFERENCES InspectionResult(InspectionResultID),
+    TestID INTEGER NOT NULL,
+    PRIMARY KEY (InspectionResultID, TestID)
+);
+CREATE TABLE IF NOT EXISTS TestToolTip (
+    EnterprisePartnerID INTEGER NOT NULL,
+    TestID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL,
+    TestToolTipDetail TEXT NOT NULL,
+    PRIMARY KEY (EnterprisePartnerID, TestID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS PartnerSupportEmail (
+    EnterprisePartnerID INTEGER PRIMARY KEY,
+    SupportEmail TEXT NOT NULL
+);
+INSERT OR IGNORE INTO TestToolTip (EnterprisePartnerID, TestID, LanguageID, TestToolTipDetail) VALUES
+    (1, 1, 1, 'Check that the whole display lights up and responds to touch'), (1, 2, 1, 'Take a photo with the front and the rear camera'),
+    (1, 3, 1, 'The battery should hold at least 80 % of its capacity'), (1, 4, 1, 'Look for cracks, dents and deep scratches'),
+    (1, 1, 2, 'Prüfen Sie, ob das ganze Display leuchtet und auf Berührung reagiert'), (1, 2, 2, 'Machen Sie ein Foto mit der Front- und der Rückkamera');
+INSERT OR IGNORE INTO DuediligenceQuestion (DuediligenceQuestionID, EnterprisePartnerID, Question, IsMandatory, SequenceID) VALUES
+    (1, 1, 'Is the device your own property?', 1, 1), (2, 1, 'Has the device been reported lost or stolen?', 1, 2),
+    (3, 1, 'Where did you buy the device?', 0, 3);
+INSERT OR IGNORE INTO InspectionResult (InspectionResultID, OrderDetailID, EnterprisePartnerID, Grade, Comments) VALUES
+    (1, 'OD-1001', 1, 'B', 'Rear camera blurred'), (2, 'OD-1002', 1, 'A', 'No faults found');
+INSERT OR IGNORE INTO InspectionFailedTest (InspectionResultID, TestID) VALUES (1, 2);
+INSERT OR IGNORE INTO PartnerSupportEmail (EnterprisePartnerID, SupportEmail) VALUES (1, 'support@demo-partner.example');
