@@ -22,13 +22,13 @@ namespace ValviZa.Controllers
     {
         #region Improve Phone Model MatchingDetail
         /// <summary>
-        /// This API used to PhoneModelListByMake 
+        /// This API used to PhoneModelStorageListByModel 
         /// </summary>
         /// <param name="objModel">objModel</param> 
         /// <returns></returns>
         public async Task<object> PhoneModelStorageListByModel(PhoneModel objModel)
         {
-            logger.LogMessage("Start Controller:CommonController, Method : PhoneModelListByMake", MessageType.ControllerIN);
+            logger.LogMessage("Start Controller:CommonController, Method : PhoneModelStorageListByModel", MessageType.ControllerIN);
             try
             {
 
@@ -44,7 +44,7 @@ namespace ValviZa.Controllers
                 List<PhoneModel> objlistPhoneModel = objblSelsaNor_Common.GetAllPhoneModelList(strAddress);
                 var listPhoneModel1 = objlistPhoneModel.Where(x => x.DeviceModelID == objModel.DeviceModelID).Select(s => new { StorageCapacity = s.StorageCapacity }).Distinct().ToList();
 
-                logger.LogMessage("End Controller:CommonController, Method : PhoneModelListByMake", MessageType.ControllerOut);
+                logger.LogMessage("End Controller:CommonController, Method : PhoneModelStorageListByModel", MessageType.ControllerOut);
                 return listPhoneModel1;
                 
 
@@ -53,7 +53,7 @@ namespace ValviZa.Controllers
             }
             catch (Exception ex)
             {
-                logger.LogMessage("Controller:CommonController, Method : PhoneModelListByMake,Exception : " + ex.Message, MessageType.Error);
+                logger.LogMessage("Controller:CommonController, Method : PhoneModelStorageListByModel,Exception : " + ex.Message, MessageType.Error);
                 return Request.CreateResponse(HttpStatusCode.InternalServerError);
 
             }
