@@ -137,7 +137,7 @@ namespace ValviZa.Tests
         {
             Assert.Equal(new[] { 4 }, Post("gateway/PhoneModelListByMake", new { DeviceVendorID = 2 }).Select(m => (int)m["DeviceModelID"]).Where(id => id <= 5));
             Assert.Equal(new[] { 1, 2, 3 }, Post("gateway/PhoneModelListByMake", new { DeviceVendorID = 1 }).Select(m => (int)m["DeviceModelID"]).Where(id => id <= 5));
-            Assert.Equal(new[] { "64GB", "128GB" }, Post("gateway/PhoneModelStorageListByModel", new { DeviceModelID = 1 }).Where(m => (int)m["DeviceModelID"] <= 5).Select(m => (string)m["StorageCapacity"]));
+            Assert.Equal(new[] { "64", "128" }, Post("gateway/PhoneModelStorageListByModel", new { DeviceModelID = 1 }).Where(m => (int)m["DeviceModelID"] <= 5).Select(m => (string)m["StorageCapacity"]));
             Assert.Empty(Post("gateway/PhoneModelStorageListByModel", new { DeviceModelID = 999999 }));
         }
 
@@ -178,7 +178,7 @@ namespace ValviZa.Tests
             Assert.Contains("Samsung", makes);
             Assert.DoesNotContain("ZeroValue", makes);
             Assert.Equal(new[] { "Galaxy S21" }, Post("api/Common/PhoneModelListByMake", new { DeviceVendorID = 2 }, client: server.Api).Where(m => (int)m["DeviceModelID"] <= 5).Select(m => (string)m["DeviceModel"]));
-            Assert.Equal("128GB", (string)Post("api/Common/PhoneModelStorageListByModel", new { DeviceModelID = 2 }, client: server.Api).Single()["StorageCapacity"]);
+            Assert.Equal("128", (string)Post("api/Common/PhoneModelStorageListByModel", new { DeviceModelID = 2 }, client: server.Api).Single()["StorageCapacity"]);
             Assert.Equal(3, Post("api/Common/GetApplicationDuediligenceConstraints", new { EnterprisePartnerID = 1 }, client: server.Api)["Questions"].Count());
             var saved = Post("api/Common/SETDuediligenceMaster", new { EnterprisePartnerID = 1, ApplicationID = "API-" + tag, Answers = new[] { new { DuediligenceQuestionID = 3, Answer = "Shop" } } }, client: server.Api);
             Assert.False((bool)saved["IsComplete"]);
