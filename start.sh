@@ -25,6 +25,7 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="CellDe_TransactionServiceUrl" value="$STUB/cellde/" />
   <add key="microServiceApiUrl" value="$STUB/vas/" />
   <add key="MCollectServiceUrl" value="$STUB/mcollect/" />
+  <add key="DiagnosticReportsFolder" value="$RUN/DiagnosticReports" />
 </appSettings>
 XML
 done

@@ -8,9 +8,7 @@ using CellDe_ModelLayer;
 using BussinessLayer.Channels;
 using FileLogger;
 using System.Threading.Tasks;
-using ValviZa.Filters;
 using System.Web.Http;
-using CellDeSecurity.Utility;
 using Newtonsoft.Json;
 
 
@@ -27,6 +25,7 @@ namespace ValviZa.Controllers
 
         [HmacAuthentication]
         [HttpPost]
+        [Route("api/getOrderDetailFromIMEI")]
         public async Task<object> getOrderDetailFromIMEI(dynamic obj)
         {
             try
@@ -89,195 +88,6 @@ namespace ValviZa.Controllers
                     OrderDetailData.Message2 = "OrderDetailID Not Available";
                 }
                 return OrderDetailData;
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("gateway/Warehouse_xValidateBatchID")]
-        public async Task<HttpResponseMessage> Warehouse_xValidateBatchID(Warehouse_xBatchModel obj)
-        {
-            try
-            {
-                logger.LogMessage("*********** Start ******** : Gateway : Warehouse_xController , Method : getOrderDetailFromIMEI", MessageType.Information);
-
-                HttpRequestHeaders headers = this.Request.Headers;
-                int CurrentEnterpriseID = 0;
-                if (headers.Contains("EnterpriseID"))
-                {
-                    CurrentEnterpriseID = Convert.ToInt32(headers.GetValues("EnterpriseID").FirstOrDefault());
-                }
-
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                logger.LogMessage("Gateway : Warehouse_xController , Method : getOrderDetailFromIMEI , Call To getOrderDetailFromIMEI", MessageType.Information);
-                object OrderDetailObject = objWarehouse_x.getOrderDetailFromIMEI(obj);
-                OrderDetailModel OrderDetailData = JsonConvert.DeserializeObject<OrderDetailModel>(JsonConvert.SerializeObject(OrderDetailObject));
-
-                if (OrderDetailData != null && OrderDetailData.CreatedBy != 0 && OrderDetailData.OrderDetailID != 0)
-                {
-                    logger.LogMessage("Gateway : Warehouse_xController , Method : getOrderDetailFromIMEI , Success From getOrderDetailFromIMEI", MessageType.Success);
-
-                    CheckUserIDModel objCheckUserIDModel = new CheckUserIDModel()
-                    {
-                        UserID = OrderDetailData.CreatedBy,
-                        EnterpriseID = CurrentEnterpriseID
-                    };
-
-                    object CheckUseridObject = objWarehouse_x.CheckUserFromWhichEnterprise(objCheckUserIDModel);
-                    WarehouseStatusModel1 WarehouseStatusModel = JsonConvert.DeserializeObject<WarehouseStatusModel1>(JsonConvert.SerializeObject(CheckUseridObject));
-
-                    if (WarehouseStatusModel != null)
-                    {
-                        if (WarehouseStatusModel.IsSuccess && WarehouseStatusModel.Valid != 0)
-                        {
-                            OrderDetailData.IsValidUser = true;
-                            OrderDetailData.Message2 = "Valid User";
-                        }
-                        else
-                        {
-                            OrderDetailData.IsValidUser = false;
-                            OrderDetailData.Message2 = "Invalid User";
-                        }
-                    }
-                    else
-                    {
-                        OrderDetailData.IsValidUser = false;
-                        OrderDetailData.Message2 = "Not Getting Response From Check Userid API";
-                    }
-                }
-                else if (OrderDetailData != null && OrderDetailData.CreatedBy == 0)
-                {
-                    OrderDetailData.IsValidUser = false;
-                    OrderDetailData.Message2 = "CreatedBy is Not Available";
-                }
-
-                else if (OrderDetailData != null && OrderDetailData.OrderDetailID == 0)
-                {
-                    OrderDetailData.IsValidUser = false;
-                    OrderDetailData.Message2 = "OrderDetailID Not Available";
-                }
-                return this.Request.CreateResponse(HttpStatusCode.OK, OrderDetailData);
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-        }
-
-    }
-
-        [HmacAuthentication]
-        [HttpGet]
-        [Route("api/GetRoles")]
-        public async Task<object> GetRoles()
-        {
-            try
-            {
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                return objWarehouse_x.GetRoles(headers);
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        public async Task<object> getOrderDetailsFromIMEIOrOrderDetailID(CommonBulkOrderDetailModel obj)
-        {
-            try
-            {
-                logger.LogMessage("******* Start ******** , Gateway : Warehouse_xController , Method : getOrderDetailsFromIMEIOrOrderDetailID ", MessageType.Information);
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                List<OrderDetailModel> objOrderDetailModel = objWarehouse_x.getOrderDetailsFromIMEIOrOrderDetailID(obj, headers);
-                logger.LogMessage("******* End ******** , Gateway : Warehouse_xController , Method : getOrderDetailsFromIMEIOrOrderDetailID ", MessageType.Information);
-                return objOrderDetailModel;
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/UpdateLostStolenStatus")]
-        public async Task<object> UpdateLostStolenStatus(CommonBulkOrderDetailModel obj)
-        {
-            try
-            {
-                logger.LogMessage("******* Start ******** , Gateway : Warehouse_xController , Method : getOrderDetailsFromIMEIOrOrderDetailID ", MessageType.Information);
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                List<OrderDetailModel> objOrderDetailModel = objWarehouse_x.getOrderDetailsFromIMEIOrOrderDetailID(obj, headers);
-                logger.LogMessage("******* End ******** , Gateway : Warehouse_xController , Method : getOrderDetailsFromIMEIOrOrderDetailID ", MessageType.Information);
-                return objOrderDetailModel;
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/InsertFaultyImages")]
-        public async Task<HttpResponseMessage> InsertFaultyImages(DeviceFaultImages[] obj)
-        {
-            try
-            {
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                objWarehouse_x.InsertFaultyImages(obj, headers);
-                return this.Request.CreateResponse(HttpStatusCode.OK, "Success");
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpGet]
-        [Route("api/GetFaultyImages/{id}")]
-        public async Task<HttpResponseMessage> GetFaultyImages(int id)
-        {
-            try
-            {
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                return this.Request.CreateResponse(HttpStatusCode.OK, objWarehouse_x.GetFaultyImages(id, headers));
-            }
-
-            catch (Exception ex)
-            {
-                return this.Request.CreateResponse(HttpStatusCode.InternalServerError);
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/Warehouse_xResetFailTestImage")]
-        public async Task<HttpResponseMessage> Warehouse_xResetFailTestImage(WarehouseFaultyImagesResetModel obj)
-        {
-            try
-            {
-                HttpRequestHeaders headers = this.Request.Headers;
-                blCellDe_Warehouse_x objWarehouse_x = new blCellDe_Warehouse_x();
-                objWarehouse_x.Warehouse_xResetFailTestImage(obj);
-                return this.Request.CreateResponse(HttpStatusCode.OK, "Success");
             }
 
             catch (Exception ex)

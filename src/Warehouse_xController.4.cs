@@ -190,7 +190,7 @@ namespace ValviZa.Controllers
             try
             {
 
-                string wharehouseFolderPath = @"\\" + System.Environment.MachineName + @"\cdn\JalriRa\DiagnosticReports";
+                string wharehouseFolderPath = System.Configuration.ConfigurationManager.AppSettings["DiagnosticReportsFolder"];
 
 
                 if (!Directory.Exists(wharehouseFolderPath))

@@ -1,4 +1,5 @@
 using BussinessLayer;
+using Channels = BussinessLayer.Channels;
 using SelsaNor_ModelLayer;
 using Newtonsoft.Json;
 using System;

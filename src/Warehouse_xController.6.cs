@@ -21,7 +21,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateErasedStartDate")]
         public async Task<HttpResponseMessage> UpdateEraserStartDate(EraseInspectModel obj)
         {
             Warehouse_xResponseMessage Warehouse_xResponse = new Warehouse_xResponseMessage();
@@ -74,7 +76,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateInspectStartDate")]
         public async Task<HttpResponseMessage> UpdateInspectStartDate(EraseInspectModel obj)
         {
             Warehouse_xResponseMessage Warehouse_xResponse = new Warehouse_xResponseMessage();
@@ -159,7 +163,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateInspectSingleStartDate")]
         public async Task<HttpResponseMessage> UpdateInspectSingleStartDate(EraseInspectStatusModel obj)
         {
             Warehouse_xResponseMessage Warehouse_xResponse = new Warehouse_xResponseMessage();
@@ -213,7 +219,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateErrorStatus")]
         public async Task<HttpResponseMessage> UpdateErrorStatus(ErrorSatusModel obj)
         {
             SelsaNor_ModelLayer.Warehouse_xResponseMessage Warehouse_xResponsex = new SelsaNor_ModelLayer.Warehouse_xResponseMessage();
@@ -244,7 +252,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateErasedStatus")]
         public async Task<HttpResponseMessage> UpdateErasedStatus(EraseInspectStatusModel obj)
         {
             Warehouse_xResponseMessage Warehouse_xResponsex = new Warehouse_xResponseMessage();
@@ -275,7 +285,9 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateContentAfterErase")]
         public async Task<HttpResponseMessage> UpdateContentAfterErase(Warehouse_xDeviceModel obj)
         {
             Warehouse_xResponseMessage Warehouse_xResponsex = new Warehouse_xResponseMessage();

@@ -17,72 +17,11 @@ namespace ValviZa.Controllers
     public partial class Warehouse_xController : ApiController
     {
         /// <summary>
-        /// Returns the user manual as the business layer's JSON, reshaped into the uniform response
-        /// message.
-        /// </summary>
-        [HttpGet]
-        public async Task<HttpResponseMessage> GetUserManual()
-        {
-            Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();
-            try
-            {
-                logger.LogMessage("Gateway : Warehouse_xController , Method : GetUserManual", MessageType.DataTrace);
-                blSelsaNor_Warehouse bl = new blSelsaNor_Warehouse();
-                string jsondata = bl.GetUserManual();
-                // If the business layer returns null, the deserialiser yields null and the client
-                // receives a null body with HTTP 200.
-                response = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(jsondata);
-               
-                logger.LogMessage("Gateway : Warehouse_xController ,Method : GetUserManual,", MessageType.FlowTrace);
-                logger.LogMessage("**  End ** , Gateway : Warehouse_xController , Method : GetUserManual", MessageType.DataTrace);
-                return Request.CreateResponse(HttpStatusCode.OK, response);
-            }
-            catch (Exception ex)
-            {
-                logger.LogMessage("Gateway : Warehouse_xController , Method : GetUserManual , Exception : " + ex.Message.ToString(), MessageType.DataLogging);
-                // Every failure is still sent with HTTP 200; callers must check IsSuccess, while
-                // Message and Error carry the exception text and stack trace.
-                response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
-                response.Data = null;
-                response.Error = ex.StackTrace.ToString();
-                return Request.CreateResponse(HttpStatusCode.OK, response);
-            }
-        }
-
-        /// <summary>
-        /// Same flow as GetUserManual, for the user guide.
-        /// </summary>
-        [HttpGet]
-        public async Task<HttpResponseMessage> GetUserGuide()
-        {
-            Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();
-            try
-            {
-                logger.LogMessage("**  Start ** , Gateway : Warehouse_xController , Method : GetUserGuide", MessageType.DataTrace);
-                blSelsaNor_Warehouse bl = new blSelsaNor_Warehouse();
-                string jsondata = bl.GetUserGuide();
-                response = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(jsondata);
-
-                logger.LogMessage("Gateway : Warehouse_xController ,Method : GetUserGuide ", MessageType.FlowTrace);
-                logger.LogMessage("**  End ** , Gateway : Warehouse_xController , Method : GetUserGuide", MessageType.DataTrace);
-                return Request.CreateResponse(HttpStatusCode.OK, response);
-            }
-            catch (Exception ex)
-            {
-                logger.LogMessage("Gateway : Warehouse_xController , Method : GetUserGuide , Exception : " + ex.Message.ToString(), MessageType.DataLogging);
-                response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
-                response.Data = null;
-                response.Error = ex.StackTrace.ToString();
-                return Request.CreateResponse(HttpStatusCode.OK, response);
-            }
-        }
-
-        /// <summary>
         /// Passes the colour update to the business layer and relays its JSON reply unchanged.
         /// </summary>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateDevicesColor")]
         public async Task<HttpResponseMessage> UpdateDevicesColor(DeviceColorModel obj)
         {
             Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();
@@ -114,7 +53,9 @@ namespace ValviZa.Controllers
         /// Validates a batch ID against the users of the warehouse given in the request: the users
         /// are looked up first, then their IDs are attached to the batch request.
         /// </summary>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("gateway/Warehouse_xValidateBatchID")]
         public async Task<HttpResponseMessage> Warehouse_xValidateBatchID(Warehouse_xBatchModel obj)
         {
             Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();
@@ -199,7 +140,9 @@ namespace ValviZa.Controllers
         /// Unlike the other endpoints, this returns the parsed role model directly rather than a
         /// response message, and a failure becomes an empty HTTP 500.
         /// </summary>
+        [HmacAuthentication]
         [HttpGet]
+        [Route("api/GetRoles")]
         public async Task<object> GetRoles()
         {
             try
@@ -227,7 +170,9 @@ namespace ValviZa.Controllers
         /// Uses blSelsaNor_Warehouse_x rather than blSelsaNor_Warehouse and passes the request
         /// headers through, returning whatever object that call yields.
         /// </summary>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/UpdateLostStolenStatus")]
         public async Task<object> UpdateLostStolenStatus(CommonBulkOrderDetailModel obj)
         {
             try
@@ -254,7 +199,9 @@ namespace ValviZa.Controllers
         /// Accepts an array of fault images in one call; the whole array goes to the business layer
         /// in one piece.
         /// </summary>
+        [HmacAuthentication]
         [HttpPost]
+        [Route("api/InsertFaultyImages")]
         public async Task<HttpResponseMessage> InsertFaultyImages(DeviceFaultImages[] obj)
         {
             Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();
@@ -283,7 +230,9 @@ namespace ValviZa.Controllers
         /// Fetches the fault images for the given id; a missing or non-numeric id fails model
         /// binding before this method runs.
         /// </summary>
+        [HmacAuthentication]
         [HttpGet]
+        [Route("api/GetFaultyImages/{id}")]
         public async Task<HttpResponseMessage> GetFaultyImages(int id)
         {
             Warehouse_xResponseMessage response = new Warehouse_xResponseMessage();

@@ -16,6 +16,9 @@ namespace ValviZa.Controllers
         /// Always answers HTTP 200, even on failure; callers must read IsSuccess in the body rather
         /// than the status code to tell success from failure.
         /// </summary>
+        [HmacAuthentication]
+        [HttpPost]
+        [Route("api/Warehouse_xResetFailTestImage")]
         public async System.Threading.Tasks.Task<HttpResponseMessage> Warehouse_xResetFailTestImage(WarehouseFaultyImagesResetModel obj)
         {
             Warehouse_xResponseMessage record = new Warehouse_xResponseMessage();

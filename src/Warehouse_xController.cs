@@ -21,37 +21,6 @@ namespace ValviZa.Controllers
     {
         [HmacAuthentication]
         [HttpPost]
-        [Route("api/getOrderDetailFromIMEI")]
-        /****************** Method used by warehouse to check order details from IMEI ******************/
-        public async Task<object> getOrderDetailFromIMEI(object obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : getOrderDetailFromIMEI", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            try
-            {
-                blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-                string response = p.getOrderDetailFromIMEI(reqJson);
-                logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : getOrderDetailFromIMEI, Response:" + response, MessageType.Information);
-                Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-                return result;
-
-
-            }
-            catch (Exception ex)
-            {
-                Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
-                logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : getOrderDetailFromIMEI , Exception : " + ex.Message.ToString(), MessageType.Error);
-                msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
-                msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
-                return msg;
-
-            }
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
         [Route("api/getOrderDetailsFromIMEIOrOrderDetailID")]
         /****************** Method used by warehouse to check order details from IMEI or order detail ID ******************/
         public async Task<object> getOrderDetailsFromIMEIOrOrderDetailID(CommonBulkOrderDetailModel obj)
@@ -757,36 +726,6 @@ namespace ValviZa.Controllers
         }
 
 
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/UpdateErasedStartDate")]
-        /****************** Method  used to update erase start time from warehouse_x app ******************/
-        public async Task<HttpResponseMessage> UpdateEraserStartDate(EraseInspectModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateEraserStartDate", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateEraserStartDate(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateEraserStartDate, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
-
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/UpdateInspectStartDate")]
-        /****************** Method  used to update Inspect start time from warehouse_x app ******************/
-        public async Task<HttpResponseMessage> UpdateInspectStartDate(EraseInspectModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateInspectStartDate", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateInspectStartDate(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateInspectStartDate, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
-
 
         [HttpPost]
         [Route("api/UpdateInspectStartDate_X_lite")]
@@ -803,63 +742,6 @@ namespace ValviZa.Controllers
         }
 
 
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/UpdateInspectSingleStartDate")]
-        /****************** Method  used to update single inspect start time from warehouse_x  app ******************/
-        public async Task<HttpResponseMessage> UpdateInspectSingleStartDate(EraseInspectStatusModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateInspectSingleStartDate", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateInspectSingleStartDate(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateInspectSingleStartDate, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
-
-        [HmacAuthentication]
-        [Route("api/UpdateErrorStatus")]
-        /****************** Method  used to update erase status from warehouse from erase page on warehouse_x  app ******************/
-        public async Task<HttpResponseMessage> UpdateErrorStatus(ErrorSatusModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateErrorStatus", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateErrorStatus(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateErrorStatus, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
-
-        [HmacAuthentication]
-        [Route("api/UpdateErasedStatus")]
-        /****************** Method  used to update erase status from warehouse_x app ******************/
-        public async Task<HttpResponseMessage> UpdateErasedStatus(EraseInspectStatusModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateErasedStatus", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateErasedStatus(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateErasedStatus, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
-
-
-        [HmacAuthentication]
-        [Route("api/UpdateContentAfterErase")]
-        /****************** Method used to erase data from warehouse_x app ******************/
-        public async Task<HttpResponseMessage> UpdateContentAfterErase(Warehouse_xDeviceModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateContentAfterErase", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateContentAfterErase(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateContentAfterErase, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
 
 
         [HmacAuthentication]
@@ -956,20 +838,6 @@ namespace ValviZa.Controllers
         }
 
 
-        [HmacAuthentication]
-        [HttpPost]
-        [Route("api/UpdateDevicesColor")]
-        /****************** Method to send color of device on warehouse_x app ******************/
-        public async Task<HttpResponseMessage> UpdateDevicesColor(DeviceColorModel obj)
-        {
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateDevicesColor", MessageType.Information);
-            string reqJson = JsonConvert.SerializeObject(obj);
-            blSelsaNor_Warehouse p = new blSelsaNor_Warehouse();
-            string response = p.UpdateDevicesColor(obj);
-            logger.LogMessage("mCheck-Gateway : Warehouse_xController ,Method : UpdateDevicesColor, Response:" + response, MessageType.Information);
-            Warehouse_xResponseMessage result = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(response);
-            return Request.CreateResponse(HttpStatusCode.OK, result);
-        }
 
 
 

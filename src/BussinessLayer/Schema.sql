@@ -199,3 +199,118 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+
+-- Warehouse_x (issue 12): warehouses and their users and roles, orders and order details, the devices the Warehouse_x app
+-- registers, their diagnostic test results, warehouse process logs and uploaded reports
+CREATE TABLE IF NOT EXISTS Warehouse (
+    WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterpriseID INTEGER NOT NULL REFERENCES Enterprise(EnterpriseID),
+    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
+    Warehouse TEXT NOT NULL,
+    Address TEXT,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS Roles (
+    RoleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Role TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUser (
+    UserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
+    UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Password TEXT NOT NULL,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetailStatus (
+    OrderDetailStatusID INTEGER PRIMARY KEY,
+    OrderDetailStatus TEXT NOT NULL
+);
+INSERT OR IGNORE INTO OrderDetailStatus (OrderDetailStatusID, OrderDetailStatus) VALUES
+    (1, 'Created'), (2, 'Received'), (3, 'Inspected'), (4, 'Completed'), (5, 'Returned');
+CREATE TABLE IF NOT EXISTS Orders (
+    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    CreatedBy INTEGER REFERENCES Users(UserID),
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetails (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
+    IMEI TEXT NOT NULL,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    OrderDetailStatusID INTEGER NOT NULL DEFAULT 1 REFERENCES OrderDetailStatus(OrderDetailStatusID),
+    Price NUMERIC,
+    IsLostStolen BIT NOT NULL DEFAULT 0,
+    CreatedBy INTEGER REFERENCES Users(UserID),
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
+    DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UDI TEXT NOT NULL,
+    SubscriberProductID INTEGER NOT NULL DEFAULT 0,
+    IMEI TEXT,
+    CustomIMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Make TEXT,
+    Model TEXT,
+    StorageCapacity TEXT,
+    Color TEXT,
+    OSVersion TEXT,
+    WarehouseID INTEGER,
+    UserID INTEGER,
+    IsLite BIT NOT NULL DEFAULT 0,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (UDI, SubscriberProductID)
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDiagnosticResult (
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    TestResult BIT NOT NULL,
+    UserID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (DeviceID, DiagnosticTestID)
+);
+CREATE TABLE IF NOT EXISTS WarehouseProcessLog (
+    WarehouseProcessLogID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UserID INTEGER,
+    WarehouseID INTEGER,
+    UDI TEXT NOT NULL,
+    Process TEXT NOT NULL,
+    Details TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xReport (
+    Warehouse_xReportID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UDI TEXT,
+    WarehouseID INTEGER,
+    UserID INTEGER,
+    SubscriberProductID INTEGER,
+    FileName TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+-- Demo rows no route of these jobs creates: a second enterprise, a store and store user of each enterprise who created
+-- the demo orders, a warehouse of each, roles, and warehouse users (passwords encrypted with the shipped CryptoKey:
+-- wx.admin / wx-admin-1, wx.inspector / wx-inspector-1, wx.other / wx-other-1)
+INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (2, 'Other Enterprise');
+INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (2, 2, 'Other Partner');
+INSERT OR IGNORE INTO Store (StoreID, EnterprisePartnerID, Store) VALUES (1, 1, 'Demo Store'), (2, 2, 'Other Store');
+INSERT OR IGNORE INTO Users (UserID, StoreID, UserName) VALUES (1, 1, 'demo.store'), (2, 2, 'other.store');
+INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterpriseID, EnterprisePartnerID, Warehouse, Address) VALUES
+    (1, 1, 1, 'Demo Warehouse', '1 Dock Road'), (2, 2, 2, 'Other Warehouse', '2 Quay Street');
+INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
+INSERT OR IGNORE INTO WarehouseUser (UserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
+    (1, 1, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
+    (2, 1, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
+    (3, 2, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');
+INSERT OR IGNORE INTO Orders (OrderID, EnterprisePartnerID, CreatedBy) VALUES (1, 1, 1), (2, 2, 2);
+INSERT OR IGNORE INTO OrderDetails (OrderDetailID, OrderID, IMEI, DeviceModelID, OrderDetailStatusID, Price, CreatedBy) VALUES
+    (1, 1, '353288110000011', 1, 1, 400, 1), (2, 1, '354071150000012', 3, 2, 550, 1), (3, 2, '358538110000013', 4, 1, 300, 2);

@@ -10,6 +10,7 @@ namespace ValviZa.Api
             GlobalConfiguration.Configure(config =>
             {
                 config.MapHttpAttributeRoutes();
+                config.Formatters.Add(new MultipartFormFormatter());
                 config.Services.Replace(typeof(System.Web.Http.Controllers.IHttpActionSelector), new PostActionSelector());
                 config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
             });
