@@ -9,7 +9,7 @@ STUB_PORT=${STUB_PORT:-8090}
 RUN=${VALVIZA_RUN:-$ROOT/run}
 export VALVIZA_DB=${VALVIZA_DB:-$ROOT/data/valviza.db}
 export MONO_IOMAP=all
-mkdir -p "$RUN/tmp" "$RUN/logs" "$(dirname "$VALVIZA_DB")"
+mkdir -p "$RUN/tmp" "$RUN/logs" "$RUN/downloads" "$(dirname "$VALVIZA_DB")"
 [ -n "${SKIP_BUILD:-}" ] || dotnet build "$ROOT/ValviZa.slnx" -nologo -v q
 
 STUB="http://127.0.0.1:$STUB_PORT"
@@ -26,6 +26,8 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="microServiceApiUrl" value="$STUB/vas/" />
   <add key="MCollectServiceUrl" value="$STUB/mcollect/" />
   <add key="DiagnosticReportsFolder" value="$RUN/DiagnosticReports" />
+  <add key="PdfPath" value="$RUN/downloads/" />
+  <add key="Warehouse_XGuide" value="$RUN/downloads/" />
 </appSettings>
 XML
 done

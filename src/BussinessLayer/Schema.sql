@@ -200,14 +200,55 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
 
--- Warehouse_x (issue 12): warehouses and their users and roles, orders and order details, the devices the Warehouse_x app
--- registers, their diagnostic test results, warehouse process logs and uploaded reports
+-- Warehouse_x (issue 12): warehouses and their users with their roles, the orders and order details looked up, the
+-- devices the Warehouse_x app registers, their diagnostic test results, warehouse process logs and uploaded reports.
+-- Customer, Orders and OrderDetail are issue 19's; Warehouse and DeviceLockStatus as issue 10 has them, WarehouseUser
+-- issue 10's with the role, subscriber product and names of a Warehouse_x user.
+CREATE TABLE IF NOT EXISTS Customer (
+    CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    Password TEXT,
+    MobileNumber TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    Address3 TEXT,
+    City TEXT,
+    StateCode TEXT,
+    PostCode TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME
+);
+CREATE TABLE IF NOT EXISTS Orders (
+    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER REFERENCES Customer(CustomerID),
+    EnterprisePartnerID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
+    IMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Price NUMERIC,
+    Status TEXT,
+    QuotedDate DATETIME,
+    InspectedDate DATETIME
+);
+CREATE TABLE IF NOT EXISTS DeviceLockStatus (
+    IMEI TEXT PRIMARY KEY,
+    IsFMIPLocked BIT NOT NULL DEFAULT 0,
+    IsLostStolen BIT NOT NULL DEFAULT 0,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
 CREATE TABLE IF NOT EXISTS Warehouse (
     WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
-    EnterpriseID INTEGER NOT NULL REFERENCES Enterprise(EnterpriseID),
-    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
-    Warehouse TEXT NOT NULL,
+    Warehouse TEXT NOT NULL UNIQUE COLLATE NOCASE,
     Address TEXT,
+    EnterpriseID INTEGER REFERENCES Enterprise(EnterpriseID),
     IsActive BIT NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS Roles (
@@ -216,40 +257,16 @@ CREATE TABLE IF NOT EXISTS Roles (
     IsActive BIT NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS WarehouseUser (
-    UserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseUserID INTEGER PRIMARY KEY AUTOINCREMENT,
     WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
-    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
-    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
     UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
-    Password TEXT NOT NULL,
-    FirstName TEXT,
-    LastName TEXT,
+    Password TEXT,
     EmailAddress TEXT,
     IsActive BIT NOT NULL DEFAULT 1,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-CREATE TABLE IF NOT EXISTS OrderDetailStatus (
-    OrderDetailStatusID INTEGER PRIMARY KEY,
-    OrderDetailStatus TEXT NOT NULL
-);
-INSERT OR IGNORE INTO OrderDetailStatus (OrderDetailStatusID, OrderDetailStatus) VALUES
-    (1, 'Created'), (2, 'Received'), (3, 'Inspected'), (4, 'Completed'), (5, 'Returned');
-CREATE TABLE IF NOT EXISTS Orders (
-    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
-    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
-    CreatedBy INTEGER REFERENCES Users(UserID),
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-CREATE TABLE IF NOT EXISTS OrderDetails (
-    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
-    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
-    IMEI TEXT NOT NULL,
-    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
-    OrderDetailStatusID INTEGER NOT NULL DEFAULT 1 REFERENCES OrderDetailStatus(OrderDetailStatusID),
-    Price NUMERIC,
-    IsLostStolen BIT NOT NULL DEFAULT 0,
-    CreatedBy INTEGER REFERENCES Users(UserID),
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    UserRoleID INTEGER REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
+    FirstName TEXT,
+    LastName TEXT
 );
 CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
     DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -267,6 +284,12 @@ CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
     WarehouseID INTEGER,
     UserID INTEGER,
     IsLite BIT NOT NULL DEFAULT 0,
+    EraseStartDate DATETIME,
+    EraseEndDate DATETIME,
+    EraseStatus TEXT,
+    ErrorMessage TEXT,
+    InspectStartDate DATETIME,
+    InspectEndDate DATETIME,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UNIQUE (UDI, SubscriberProductID)
@@ -297,20 +320,42 @@ CREATE TABLE IF NOT EXISTS Warehouse_xReport (
     FileName TEXT NOT NULL,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
--- Demo rows no route of these jobs creates: a second enterprise, a store and store user of each enterprise who created
--- the demo orders, a warehouse of each, roles, and warehouse users (passwords encrypted with the shipped CryptoKey:
--- wx.admin / wx-admin-1, wx.inspector / wx-inspector-1, wx.other / wx-other-1)
-INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (2, 'Other Enterprise');
-INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (2, 2, 'Other Partner');
-INSERT OR IGNORE INTO Store (StoreID, EnterprisePartnerID, Store) VALUES (1, 1, 'Demo Store'), (2, 2, 'Other Store');
-INSERT OR IGNORE INTO Users (UserID, StoreID, UserName) VALUES (1, 1, 'demo.store'), (2, 2, 'other.store');
-INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterpriseID, EnterprisePartnerID, Warehouse, Address) VALUES
-    (1, 1, 1, 'Demo Warehouse', '1 Dock Road'), (2, 2, 2, 'Other Warehouse', '2 Quay Street');
+-- Warehouse_x, part 2 (issue 13): the permissions of each role, the faulty images of a device's failed tests, batches of devices
+CREATE TABLE IF NOT EXISTS RolePermission (
+    RoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    Permission TEXT NOT NULL COLLATE NOCASE,
+    PRIMARY KEY (RoleID, Permission)
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xFaultyImage (
+    FaultyImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    Image TEXT NOT NULL,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xBatch (
+    BatchID TEXT NOT NULL,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    UserID INTEGER,
+    WarehouseID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BatchID, DeviceID)
+);
+-- Demo rows no route of these jobs creates (ids 121 and up): a second enterprise and partner; a customer of each partner
+-- with an order (the customer is the order detail's CreatedBy); a warehouse of each enterprise; roles; warehouse users with
+-- passwords encrypted with the shipped CryptoKey: wx.admin / wx-admin-1, wx.inspector / wx-inspector-1, wx.other / wx-other-1
+INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (121, 'Warehouse_x Other Enterprise');
+INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (121, 121, 'Warehouse_x Other Partner');
+INSERT OR IGNORE INTO Customer (CustomerID, EnterprisePartnerID, FirstName, LastName, EmailAddress) VALUES
+    (121, 1, 'Wendy', 'Demo', 'wendy@example.com'), (122, 121, 'Otto', 'Other', 'otto@example.com');
+INSERT OR IGNORE INTO Orders (OrderID, CustomerID, EnterprisePartnerID) VALUES (121, 121, 1), (122, 122, 121);
+INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, DeviceModelID, Price, Status) VALUES
+    (1211, 121, '353288110001211', 1, 400, 'Accepted'), (1212, 121, '354071150001212', 3, 550, 'Received'), (1221, 122, '358538110001221', 4, 300, 'Accepted');
+INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES
+    (121, 'Warehouse_x Demo', '1 Dock Road', 1), (122, 'Warehouse_x Other', '2 Quay Street', 121);
 INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
-INSERT OR IGNORE INTO WarehouseUser (UserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
-    (1, 1, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
-    (2, 1, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
-    (3, 2, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');
-INSERT OR IGNORE INTO Orders (OrderID, EnterprisePartnerID, CreatedBy) VALUES (1, 1, 1), (2, 2, 2);
-INSERT OR IGNORE INTO OrderDetails (OrderDetailID, OrderID, IMEI, DeviceModelID, OrderDetailStatusID, Price, CreatedBy) VALUES
-    (1, 1, '353288110000011', 1, 1, 400, 1), (2, 1, '354071150000012', 3, 2, 550, 1), (3, 2, '358538110000013', 4, 1, 300, 2);
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
+    (121, 121, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
+    (122, 121, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
+    (123, 122, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');

@@ -29,9 +29,10 @@ namespace BussinessLayer.Channels
             return new Warehouse_xResponseMessage { IsSuccess = IsSuccess, Message = Message, Data = Data };
         }
 
+        /// <summary>Order details with their order's partner and customer (who created it) and the IMEI's lost/stolen state.</summary>
         private const string OrderDetailQuery = @"SELECT d.OrderDetailID, d.OrderID, d.IMEI, d.DeviceModelID, m.DeviceModelFullName AS DeviceModel,
-            o.EnterprisePartnerID, d.OrderDetailStatusID, s.OrderDetailStatus, d.Price, d.IsLostStolen, d.CreatedBy, d.CreatedDateUTC
-            FROM OrderDetails d JOIN Orders o ON o.OrderID = d.OrderID JOIN OrderDetailStatus s ON s.OrderDetailStatusID = d.OrderDetailStatusID
+            o.EnterprisePartnerID, d.Status AS OrderDetailStatus, d.Price, COALESCE(l.IsLostStolen, 0) AS IsLostStolen, o.CustomerID AS CreatedBy, o.CreatedDateUTC
+            FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID LEFT JOIN DeviceLockStatus l ON l.IMEI = d.IMEI
             LEFT JOIN PhoneModel m ON m.DeviceModelID = d.DeviceModelID ";
 
         /// <summary>The latest order detail of the IMEI, or of the OrderDetailID when the item is that number; null when none.</summary>
@@ -59,38 +60,37 @@ namespace BussinessLayer.Channels
             return JsonConvert.SerializeObject(new WarehouseSatussReponseModel
             {
                 IsSuccess = true, Message = detail.OrderDetailStatus, OrderDetailID = detail.OrderDetailID, IMEI = detail.IMEI,
-                OrderDetailStatusID = detail.OrderDetailStatusID, OrderDetailStatus = detail.OrderDetailStatus, IsLostStolen = detail.IsLostStolen
+                OrderDetailStatus = detail.OrderDetailStatus, IsLostStolen = detail.IsLostStolen
             });
         }
 
-        /// <summary>Whether the (store) user {UserID} belongs to the enterprise {EnterpriseID}: Valid 1 when so.</summary>
+        /// <summary>Whether the user {UserID} who created an order (its customer) belongs to the enterprise {EnterpriseID}: Valid 1 when so.</summary>
         public string CheckUserFromWhichEnterprise(object obj)
         {
             var body = Body(obj);
-            var user = Db.QueryArray(@"SELECT p.EnterpriseID FROM Users u JOIN Store s ON s.StoreID = u.StoreID
-                JOIN EnterprisePartner p ON p.EnterprisePartnerID = s.EnterprisePartnerID WHERE u.UserID = @UserID", new { UserID = (int?)body["UserID"] }).FirstOrDefault();
+            var user = Db.QueryArray(@"SELECT p.EnterpriseID FROM Customer c JOIN EnterprisePartner p ON p.EnterprisePartnerID = c.EnterprisePartnerID
+                WHERE c.CustomerID = @UserID", new { UserID = (int?)body["UserID"] }).FirstOrDefault();
             if (user == null) return JsonConvert.SerializeObject(new WarehouseStatusModel1 { Message = "User not found" });
             bool same = (int)user["EnterpriseID"] == ((int?)body["EnterpriseID"] ?? 0);
             return JsonConvert.SerializeObject(new WarehouseStatusModel1 { IsSuccess = true, Valid = same ? 1 : 0, Message = same ? "User of the enterprise" : "User of another enterprise" });
         }
 
-        private const string UserQuery = @"SELECT u.UserID, u.UserName, u.FirstName, u.LastName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
+        private const string UserQuery = @"SELECT u.WarehouseUserID AS UserID, u.UserName, u.FirstName, u.LastName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
             u.UserRoleID, r.Role AS UserRole, u.SubscriberProductID, u.IsActive FROM WarehouseUser u JOIN Warehouse w ON w.WarehouseID = u.WarehouseID
-            JOIN Roles r ON r.RoleID = u.UserRoleID ";
+            LEFT JOIN Roles r ON r.RoleID = u.UserRoleID ";
 
         /// <summary>The active admin of the warehouse {WarehouseID} (null when it has none).</summary>
         public string getWarehouseAdminID(object obj)
         {
-            return JsonConvert.SerializeObject(Db.Query<WarehouseUserModel>(UserQuery + "WHERE u.WarehouseID = @WarehouseID AND r.Role = 'Admin' AND u.IsActive = 1 ORDER BY u.UserID LIMIT 1",
+            return JsonConvert.SerializeObject(Db.Query<WarehouseUserModel>(UserQuery + "WHERE u.WarehouseID = @WarehouseID AND r.Role = 'Admin' AND u.IsActive = 1 ORDER BY u.WarehouseUserID LIMIT 1",
                 new { WarehouseID = (int?)Body(obj)["WarehouseID"] }).FirstOrDefault());
         }
 
-        /// <summary>The warehouse {WarehouseID} with its enterprise and partner (null when unknown).</summary>
+        /// <summary>The warehouse {WarehouseID} with its enterprise (null when unknown).</summary>
         public string getWarehouseDetail(object obj)
         {
-            return JsonConvert.SerializeObject(Db.Query<Warehouse_xUsersModel>(@"SELECT w.WarehouseID, w.Warehouse, w.Address, e.EnterpriseID, e.Enterprise,
-                p.EnterprisePartnerID, p.EnterprisePartner FROM Warehouse w JOIN Enterprise e ON e.EnterpriseID = w.EnterpriseID
-                LEFT JOIN EnterprisePartner p ON p.EnterprisePartnerID = w.EnterprisePartnerID WHERE w.WarehouseID = @WarehouseID",
+            return JsonConvert.SerializeObject(Db.Query<Warehouse_xUsersModel>(@"SELECT w.WarehouseID, w.Warehouse, w.Address, e.EnterpriseID, e.Enterprise
+                FROM Warehouse w LEFT JOIN Enterprise e ON e.EnterpriseID = w.EnterpriseID WHERE w.WarehouseID = @WarehouseID",
                 new { WarehouseID = (int?)Body(obj)["WarehouseID"] }).FirstOrDefault());
         }
 
@@ -110,10 +110,10 @@ namespace BussinessLayer.Channels
         public static List<WarehouseUserModel> UsersOf(Warehouse_UserModel obj)
         {
             return Db.Query<WarehouseUserModel>(UserQuery + @"WHERE u.WarehouseID = @WarehouseID AND u.IsActive = 1
-                AND (u.UserID = @UserID OR EXISTS (SELECT 1 FROM WarehouseUser a JOIN Roles ar ON ar.RoleID = a.UserRoleID
-                    WHERE a.UserID = @UserID AND a.WarehouseID = @WarehouseID AND ar.Role = 'Admin'))
+                AND (u.WarehouseUserID = @UserID OR EXISTS (SELECT 1 FROM WarehouseUser a JOIN Roles ar ON ar.RoleID = a.UserRoleID
+                    WHERE a.WarehouseUserID = @UserID AND a.WarehouseID = @WarehouseID AND ar.Role = 'Admin'))
                 AND (@UserRoleID = 0 OR u.UserRoleID = @UserRoleID) AND (@SubscriberProductID = 0 OR u.SubscriberProductID = @SubscriberProductID)
-                ORDER BY u.UserID", obj);
+                ORDER BY u.WarehouseUserID", obj);
         }
 
         /// <summary>Keeps one step {UserID, WarehouseID, UDI, Process, Details} of a device's warehouse process; answers the device's log so far.</summary>
@@ -135,10 +135,10 @@ namespace BussinessLayer.Channels
         public string Warehouse_xLogin(object obj)
         {
             var body = Body(obj);
-            var row = Db.QueryArray("SELECT UserID, Password FROM WarehouseUser WHERE UserName = @UserName AND IsActive = 1", new { UserName = (string)body["UserName"] }).FirstOrDefault();
+            var row = Db.QueryArray("SELECT WarehouseUserID AS UserID, Password FROM WarehouseUser WHERE UserName = @UserName AND IsActive = 1", new { UserName = (string)body["UserName"] }).FirstOrDefault();
             if (row == null || Crypto.DecryptString((string)row["Password"]) != (string)body["Password"])
                 return JsonConvert.SerializeObject(new Warehouse_xLoginResponseModel { Message = "Invalid user name or password" });
-            var user = Db.Query<WarehouseUserModel>(UserQuery + "WHERE u.UserID = @UserID", new { UserID = (long)row["UserID"] }).First();
+            var user = Db.Query<WarehouseUserModel>(UserQuery + "WHERE u.WarehouseUserID = @UserID", new { UserID = (long)row["UserID"] }).First();
             return JsonConvert.SerializeObject(new Warehouse_xLoginResponseModel { IsSuccess = true, Message = "Login successful", user = user });
         }
 

@@ -66,7 +66,6 @@ namespace SelsaNor_ModelLayer
         public string Message { get; set; }
         public int OrderDetailID { get; set; }
         public string IMEI { get; set; }
-        public int OrderDetailStatusID { get; set; }
         public string OrderDetailStatus { get; set; }
         public bool IsLostStolen { get; set; }
     }
@@ -189,54 +188,158 @@ namespace SelsaNor_ModelLayer
         public int SubscriberProductID { get; set; }
     }
 
-    public class ReportCommonModelWarehouse { }
+    /// <summary>A registered device with its erase and inspection times (seconds from start to end) and, for one device, its test results.</summary>
+    public class Warehouse_xDeviceReportModel : Warehouse_xDeviceModel
+    {
+        public string CustomIMEI { get; set; }
+        public bool IsLite { get; set; }
+        public DateTime? EraseStartDate { get; set; }
+        public DateTime? EraseEndDate { get; set; }
+        public string EraseStatus { get; set; }
+        public string ErrorMessage { get; set; }
+        public DateTime? InspectStartDate { get; set; }
+        public DateTime? InspectEndDate { get; set; }
+        public double? EraseSeconds { get; set; }
+        public double? InspectSeconds { get; set; }
+        public List<InspectionTestResult> Tests { get; set; }
+    }
 
-    public class CommonAverageInspectorModel { }
+    /// <summary>The devices of a report with their counts: erased, erase failed, inspected and still in progress.</summary>
+    public class ReportCommonModelWarehouse
+    {
+        public int TotalDevices { get; set; }
+        public int Erased { get; set; }
+        public int EraseFailed { get; set; }
+        public int Inspected { get; set; }
+        public int InProgress { get; set; }
+        public List<Warehouse_xDeviceReportModel> Devices { get; set; }
+    }
 
-    public class CommonHourInspectorModel { }
+    public class AverageInspectorModel
+    {
+        public int UserID { get; set; }
+        public string UserName { get; set; }
+        public int Devices { get; set; }
+        public double? AverageEraseSeconds { get; set; }
+        public double? AverageInspectSeconds { get; set; }
+    }
 
-    public class AddUpdateRolePermissionModel { }
+    public class CommonAverageInspectorModel
+    {
+        public List<AverageInspectorModel> Inspectors { get; set; }
+    }
 
-    public class RolesModel { }
+    public class HourInspectorModel
+    {
+        public int Hour { get; set; }
+        public int Devices { get; set; }
+        public double? AverageInspectSeconds { get; set; }
+    }
 
-    public class CommonRolePermissionModel { }
+    public class CommonHourInspectorModel
+    {
+        public List<HourInspectorModel> Hours { get; set; }
+    }
 
+    /// <summary>A role to add (RoleID 0) or change, with its permissions.</summary>
+    public class AddUpdateRolePermissionModel
+    {
+        public int RoleID { get; set; }
+        public string Role { get; set; }
+        public List<string> Permissions { get; set; }
+    }
+
+    /// <summary>A role with its permissions; to DeleteResetRoles, the role and whether it is active (false deletes, true restores).</summary>
+    public class RolesModel
+    {
+        public int RoleID { get; set; }
+        public string Role { get; set; }
+        public bool IsActive { get; set; }
+        public List<string> Permissions { get; set; }
+    }
+
+    public class CommonRolePermissionModel
+    {
+        public List<RolesModel> Roles { get; set; }
+    }
+
+    /// <summary>The devices {UDIs} whose erase or inspection starts, done by the user, limited to the Users ("1,2,...") that user sees.</summary>
     public class EraseInspectModel
     {
         public int UserID { get; set; }
         public int WarehouseID { get; set; }
         public int SubscriberProductID { get; set; }
         public string Users { get; set; }
+        public List<string> UDIs { get; set; }
     }
 
+    /// <summary>One device {UDI} whose inspection starts, or whose erase ended with Status (Erased, Failed).</summary>
     public class EraseInspectStatusModel
     {
         public int UserID { get; set; }
         public int WarehouseID { get; set; }
         public int SubscriberProductID { get; set; }
         public string Users { get; set; }
+        public string UDI { get; set; }
+        public string Status { get; set; }
     }
 
-    public class ErrorSatusModel { }
+    public class ErrorSatusModel
+    {
+        public string UDI { get; set; }
+        public int SubscriberProductID { get; set; }
+        public string ErrorMessage { get; set; }
+    }
 
-    public class ForceSyncInspectionDataRequest { }
+    /// <summary>The erase and inspection times of a device as the app kept them, to overwrite the stored ones.</summary>
+    public class ForceSyncInspectionDataRequest
+    {
+        public string UDI { get; set; }
+        public int SubscriberProductID { get; set; }
+        public DateTime? EraseStartDate { get; set; }
+        public DateTime? EraseEndDate { get; set; }
+        public string EraseStatus { get; set; }
+        public DateTime? InspectStartDate { get; set; }
+        public DateTime? InspectEndDate { get; set; }
+    }
 
+    /// <summary>A batch {BatchID, UDIs} to validate against the users the user sees; the answer says IsValid and which devices were refused.</summary>
     public class Warehouse_xBatchModel
     {
         public int UserID { get; set; }
         public int WarehouseID { get; set; }
         public int SubscriberProductID { get; set; }
         public string users { get; set; }
+        public string BatchID { get; set; }
+        public List<string> UDIs { get; set; }
+        public bool IsValid { get; set; }
+        public string Message { get; set; }
+        public List<string> RefusedUDIs { get; set; }
     }
 
-    public class DeviceFaultImages { }
+    /// <summary>An image of a failed diagnostic test of a device (by DeviceID, or UDI and subscriber product).</summary>
+    public class DeviceFaultImages
+    {
+        public int DeviceID { get; set; }
+        public string UDI { get; set; }
+        public int SubscriberProductID { get; set; }
+        public int DiagnosticTestID { get; set; }
+        public string Image { get; set; }
+    }
 
-    public class WarehouseFaultyImagesResetModel { }
+    /// <summary>The images of one failed test of a device to reset, or one image (FaultyImageID) to replace.</summary>
+    public class WarehouseFaultyImagesResetModel
+    {
+        public int DeviceID { get; set; }
+        public int DiagnosticTestID { get; set; }
+        public int FaultyImageID { get; set; }
+        public string Image { get; set; }
+    }
 }
 
 namespace CellDe_ModelLayer
 {
-    /// <summary>An order detail (table OrderDetails) with its order, model and status; IsValidUser and Message2 tell whether its creator is of the caller's enterprise.</summary>
+    /// <summary>An order detail (table OrderDetail) with its order, model and status; CreatedBy is the order's customer; IsValidUser and Message2 tell whether that one is of the caller's enterprise.</summary>
     public class OrderDetailModel
     {
         public int OrderDetailID { get; set; }
@@ -245,7 +348,6 @@ namespace CellDe_ModelLayer
         public int DeviceModelID { get; set; }
         public string DeviceModel { get; set; }
         public int EnterprisePartnerID { get; set; }
-        public int OrderDetailStatusID { get; set; }
         public string OrderDetailStatus { get; set; }
         public decimal Price { get; set; }
         public bool IsLostStolen { get; set; }
