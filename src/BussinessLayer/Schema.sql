@@ -202,8 +202,8 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
 
 -- Warehouse_x (issue 12): warehouses and their users with their roles, the orders and order details looked up, the
 -- devices the Warehouse_x app registers, their diagnostic test results, warehouse process logs and uploaded reports.
--- Customer, Orders and OrderDetail are issue 19's; Warehouse and DeviceLockStatus as issue 10 has them, WarehouseUser
--- issue 10's with the role, subscriber product and names of a Warehouse_x user.
+-- Customer, Orders and OrderDetail are issue 19's; Warehouse, WarehouseUser and DeviceLockStatus as issue 10 has them;
+-- WarehouseUserRole gives a warehouse user the role and subscriber product of the Warehouse_x app.
 CREATE TABLE IF NOT EXISTS Customer (
     CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
     EnterprisePartnerID INTEGER NOT NULL,
@@ -262,11 +262,12 @@ CREATE TABLE IF NOT EXISTS WarehouseUser (
     UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
     Password TEXT,
     EmailAddress TEXT,
-    IsActive BIT NOT NULL DEFAULT 1,
-    UserRoleID INTEGER REFERENCES Roles(RoleID),
-    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
-    FirstName TEXT,
-    LastName TEXT
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUserRole (
+    WarehouseUserID INTEGER PRIMARY KEY REFERENCES WarehouseUser(WarehouseUserID),
+    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
     DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -355,7 +356,8 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, DeviceModelID, 
 INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES
     (121, 'Warehouse_x Demo', '1 Dock Road', 1), (122, 'Warehouse_x Other', '2 Quay Street', 121);
 INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
-INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
-    (121, 121, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
-    (122, 121, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
-    (123, 122, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Password) VALUES
+    (121, 121, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y='),
+    (122, 121, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ='),
+    (123, 122, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=');
+INSERT OR IGNORE INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (121, 1, 1), (122, 2, 1), (123, 1, 1);

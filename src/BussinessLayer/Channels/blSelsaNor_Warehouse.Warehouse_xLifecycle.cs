@@ -44,7 +44,8 @@ namespace BussinessLayer.Channels
         /// <summary>Deletes (IsActive false) or restores (true) the role {RoleID}; a role that active users hold is not deleted.</summary>
         public string DeleteResetRoles(RolesModel obj)
         {
-            if (!obj.IsActive && Db.QueryArray("SELECT 1 FROM WarehouseUser WHERE UserRoleID = @RoleID AND IsActive = 1", new { obj.RoleID }).Count > 0)
+            if (!obj.IsActive && Db.QueryArray(@"SELECT 1 FROM WarehouseUserRole ur JOIN WarehouseUser u ON u.WarehouseUserID = ur.WarehouseUserID
+                WHERE ur.UserRoleID = @RoleID AND u.IsActive = 1", new { obj.RoleID }).Count > 0)
                 return Warehouse_xAnswer(false, "The role has active users");
             return Db.Execute("UPDATE Roles SET IsActive = @IsActive WHERE RoleID = @RoleID", new { obj.IsActive, obj.RoleID }) > 0
                 ? Warehouse_xAnswer(true, obj.IsActive ? "Role restored" : "Role deleted") : Warehouse_xAnswer(false, "Role not found");

@@ -75,9 +75,11 @@ namespace BussinessLayer.Channels
             return JsonConvert.SerializeObject(new WarehouseStatusModel1 { IsSuccess = true, Valid = same ? 1 : 0, Message = same ? "User of the enterprise" : "User of another enterprise" });
         }
 
-        private const string UserQuery = @"SELECT u.WarehouseUserID AS UserID, u.UserName, u.FirstName, u.LastName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
-            u.UserRoleID, r.Role AS UserRole, u.SubscriberProductID, u.IsActive FROM WarehouseUser u JOIN Warehouse w ON w.WarehouseID = u.WarehouseID
-            LEFT JOIN Roles r ON r.RoleID = u.UserRoleID ";
+        /// <summary>Warehouse users with their warehouse and, for the Warehouse_x app, their role and subscriber product.</summary>
+        private const string UserQuery = @"SELECT u.WarehouseUserID AS UserID, u.UserName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
+            COALESCE(ur.UserRoleID, 0) AS UserRoleID, r.Role AS UserRole, COALESCE(ur.SubscriberProductID, 0) AS SubscriberProductID, u.IsActive
+            FROM WarehouseUser u JOIN Warehouse w ON w.WarehouseID = u.WarehouseID LEFT JOIN WarehouseUserRole ur ON ur.WarehouseUserID = u.WarehouseUserID
+            LEFT JOIN Roles r ON r.RoleID = ur.UserRoleID ";
 
         /// <summary>The active admin of the warehouse {WarehouseID} (null when it has none).</summary>
         public string getWarehouseAdminID(object obj)
@@ -110,9 +112,9 @@ namespace BussinessLayer.Channels
         public static List<WarehouseUserModel> UsersOf(Warehouse_UserModel obj)
         {
             return Db.Query<WarehouseUserModel>(UserQuery + @"WHERE u.WarehouseID = @WarehouseID AND u.IsActive = 1
-                AND (u.WarehouseUserID = @UserID OR EXISTS (SELECT 1 FROM WarehouseUser a JOIN Roles ar ON ar.RoleID = a.UserRoleID
-                    WHERE a.WarehouseUserID = @UserID AND a.WarehouseID = @WarehouseID AND ar.Role = 'Admin'))
-                AND (@UserRoleID = 0 OR u.UserRoleID = @UserRoleID) AND (@SubscriberProductID = 0 OR u.SubscriberProductID = @SubscriberProductID)
+                AND (u.WarehouseUserID = @UserID OR EXISTS (SELECT 1 FROM WarehouseUser a JOIN WarehouseUserRole ar ON ar.WarehouseUserID = a.WarehouseUserID
+                    JOIN Roles rr ON rr.RoleID = ar.UserRoleID WHERE a.WarehouseUserID = @UserID AND a.WarehouseID = @WarehouseID AND rr.Role = 'Admin'))
+                AND (@UserRoleID = 0 OR ur.UserRoleID = @UserRoleID) AND (@SubscriberProductID = 0 OR ur.SubscriberProductID = @SubscriberProductID)
                 ORDER BY u.WarehouseUserID", obj);
         }
 

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 
 namespace SelsaNor_ModelLayer
 {
-    /// <summary>A user of a warehouse (table WarehouseUser), without the password.</summary>
+    /// <summary>A user of a warehouse (table WarehouseUser) with the role and subscriber product of WarehouseUserRole, without the password.</summary>
     public class WarehouseUserModel
     {
         public int UserID { get; set; }
         public string UserName { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
         public string EmailAddress { get; set; }
         public int WarehouseID { get; set; }
         public string Warehouse { get; set; }
