@@ -500,3 +500,131 @@ INSERT OR IGNORE INTO InspectionResult (InspectionResultID, OrderDetailID, Enter
     (1, 'OD-1001', 1, 'B', 'Rear camera blurred'), (2, 'OD-1002', 1, 'A', 'No faults found');
 INSERT OR IGNORE INTO InspectionFailedTest (InspectionResultID, TestID) VALUES (1, 2);
 INSERT OR IGNORE INTO PartnerSupportEmail (EnterprisePartnerID, SupportEmail) VALUES (1, 'support@demo-partner.example');
+
+-- Warehouse_x (issue 12): warehouses and their users with their roles, the orders and order details looked up, the
+-- devices the Warehouse_x app registers, their diagnostic test results, warehouse process logs and uploaded reports.
+-- Customer, Orders and OrderDetail are issue 19's; Warehouse, WarehouseUser and DeviceLockStatus as issue 10 has them;
+-- WarehouseUserRole gives a warehouse user the role and subscriber product of the Warehouse_x app.
+CREATE TABLE IF NOT EXISTS DeviceLockStatus (
+    IMEI TEXT PRIMARY KEY,
+    IsFMIPLocked BIT NOT NULL DEFAULT 0,
+    IsLostStolen BIT NOT NULL DEFAULT 0,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse (
+    WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Warehouse TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Address TEXT,
+    EnterpriseID INTEGER REFERENCES Enterprise(EnterpriseID),
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS Roles (
+    RoleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Role TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUser (
+    WarehouseUserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Password TEXT,
+    EmailAddress TEXT,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUserRole (
+    WarehouseUserID INTEGER PRIMARY KEY REFERENCES WarehouseUser(WarehouseUserID),
+    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
+    DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UDI TEXT NOT NULL,
+    SubscriberProductID INTEGER NOT NULL DEFAULT 0,
+    IMEI TEXT,
+    CustomIMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Make TEXT,
+    Model TEXT,
+    StorageCapacity TEXT,
+    Color TEXT,
+    OSVersion TEXT,
+    WarehouseID INTEGER,
+    UserID INTEGER,
+    IsLite BIT NOT NULL DEFAULT 0,
+    EraseStartDate DATETIME,
+    EraseEndDate DATETIME,
+    EraseStatus TEXT,
+    ErrorMessage TEXT,
+    InspectStartDate DATETIME,
+    InspectEndDate DATETIME,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (UDI, SubscriberProductID)
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDiagnosticResult (
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    TestResult BIT NOT NULL,
+    UserID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (DeviceID, DiagnosticTestID)
+);
+CREATE TABLE IF NOT EXISTS WarehouseProcessLog (
+    WarehouseProcessLogID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UserID INTEGER,
+    WarehouseID INTEGER,
+    UDI TEXT NOT NULL,
+    Process TEXT NOT NULL,
+    Details TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xReport (
+    Warehouse_xReportID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UDI TEXT,
+    WarehouseID INTEGER,
+    UserID INTEGER,
+    SubscriberProductID INTEGER,
+    FileName TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+-- Warehouse_x, part 2 (issue 13): the permissions of each role, the faulty images of a device's failed tests, batches of devices
+CREATE TABLE IF NOT EXISTS RolePermission (
+    RoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    Permission TEXT NOT NULL COLLATE NOCASE,
+    PRIMARY KEY (RoleID, Permission)
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xFaultyImage (
+    FaultyImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    Image TEXT NOT NULL,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xBatch (
+    BatchID TEXT NOT NULL,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    UserID INTEGER,
+    WarehouseID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BatchID, DeviceID)
+);
+-- Demo rows no route of these jobs creates (ids 121 and up): a second enterprise and partner; a customer of each partner
+-- with an order (the customer is the order detail's CreatedBy); a warehouse of each enterprise; roles; warehouse users with
+-- passwords encrypted with the shipped CryptoKey: wx.admin / wx-admin-1, wx.inspector / wx-inspector-1, wx.other / wx-other-1
+INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (121, 'Warehouse_x Other Enterprise');
+INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (121, 121, 'Warehouse_x Other Partner');
+INSERT OR IGNORE INTO Customer (CustomerID, EnterprisePartnerID, FirstName, LastName, EmailAddress) VALUES
+    (121, 1, 'Wendy', 'Demo', 'wendy@example.com'), (122, 121, 'Otto', 'Other', 'otto@example.com');
+INSERT OR IGNORE INTO Orders (OrderID, CustomerID, EnterprisePartnerID) VALUES (121, 121, 1), (122, 122, 121);
+INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, DeviceModelID, Price, Status) VALUES
+    (1211, 121, '353288110001211', 1, 400, 'Accepted'), (1212, 121, '354071150001212', 3, 550, 'Received'), (1221, 122, '358538110001221', 4, 300, 'Accepted');
+INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES
+    (121, 'Warehouse_x Demo', '1 Dock Road', 1), (122, 'Warehouse_x Other', '2 Quay Street', 121);
+INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Password) VALUES
+    (121, 121, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y='),
+    (122, 121, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ='),
+    (123, 122, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=');
+INSERT OR IGNORE INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (121, 1, 1), (122, 2, 1), (123, 1, 1);
