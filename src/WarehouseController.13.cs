@@ -1,6 +1,4 @@
 using BussinessLayer.Channels;
-using ValviZa.Libraries.Utilities;
-using JalriRa_ModelLayer;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

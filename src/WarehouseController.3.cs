@@ -82,7 +82,7 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <param name="obj">Enterprise partner code as SalesOrderNumber, IMEI</param>
         /// <returns>List of order details</returns>
-        public async Task<object> SearchOrderDetails(dynamic obj)
+        public async Task<object> SearchOrderDetails_Frank(dynamic obj)
         {
             try
             {

@@ -8,7 +8,7 @@ using static SelsaNor_ModelLayer.CommonModel;
 
 namespace ValviZa.Controllers
 {
-    public class WarehouseController : ApiController
+    public partial class WarehouseController : ApiController
     {
         public async static Task<object> getWarehouseSKUList()
         {

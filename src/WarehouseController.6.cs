@@ -12,17 +12,13 @@ using ValviZa.Models;
 
 using BussinessLayer;
 using BussinessLayer.Channels;
-using BussinessLayer.Interface;
 
 using CryptoLib;
 using SelsaNor_ModelLayer;
 
 using FileLogger;
 using Newtonsoft.Json;
-using ValviZa.Filters;
-using BussinessLayer.Repository;
 
-using static BussinessLayer.Channels.blSelsaNor_Order;
 using System.Data.SqlClient;
 
 namespace ValviZa.Controllers

@@ -5,10 +5,8 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
-using ValviZa.Common;
 using FileLogger;
 using BussinessLayer.Channels;
-using BussinessLayer.Infrastructure;
 using CelleDe_ModelLayer;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
@@ -104,7 +102,7 @@ namespace ValviZa.Controllers
 
         #region digital health check save DLL
         [System.Web.Http.HttpPost]
-        [ActionName("SaveInspectionTortevio")]
+        [ActionName("SaveInspection_Tortevio")]
         public async Task<Object> SaveInspectionTortevio(OrderDetails obj)
         {
             try

@@ -1,8 +1,5 @@
-using SelsaNor_BusinessLayer;
-using JalriRa_ServiceLayer;
 using ValviZa.Model;
 using ValviZa.Service;
-using JalriRa_ModelLayer;
 using FileLogger;
 using ModelsLayer;
 using System;
@@ -13,7 +10,7 @@ using System.Web.UI.WebControls;
 
 namespace ValviZa.Controllers
 {
-    public class WarehouseController : ApiController
+    public partial class WarehouseController : ApiController
     {
         FileLogger.FileLogger logger = FileLogger.FileLogger.SingleInstance;
         [HmacAuthentication]
@@ -191,7 +188,7 @@ namespace ValviZa.Controllers
             try
             {
                 mBaseURL = WebHelper.APIURI;
-                return await NetworkProcessor.Post($"api/Warehouse/SearchOrderDetails_Tortevio", obj, true, mBaseURL);
+                return await NetworkProcessor.Post($"api/Warehouse/SearchOrderDetails", obj, true, mBaseURL);
 
             }
             catch (Exception ex)
@@ -596,7 +593,7 @@ namespace ValviZa.Controllers
             try
             {
                 mBaseURL = WebHelper.APIURI;
-                string url = $"api/Warehouse/CheckLostIMEI/?IMEI=" + IMEI + "";
+                string url = $"api/Warehouse/CheckFMIPDetails/?IMEI=" + IMEI + "";
                 return await NetworkProcessor.Get(url, null, true, mBaseURL);
             }
             catch (Exception ex)

@@ -52,6 +52,13 @@ def mcollect_device_info(body):
     return DATA['mcollect_devices'][-1]
 
 
+# VAS API: the SKUs of the warehouse it holds
+@route('GET', r'/vas/api/getWarehouseSKUList')
+def vas_warehouse_skus(body):
+    skus = DATA['warehouse_skus']
+    return {'IsSuccess': True, 'Code': '200', 'Message': '%d SKUs' % len(skus), 'Data': skus}
+
+
 class Handler(BaseHTTPRequestHandler):
     def answer(self, method):
         length = int(self.headers.get('Content-Length') or 0)

@@ -199,3 +199,92 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+-- Warehouse (issue 10): warehouses and their users (passwords encrypted with CryptoLib; the seeded user's is "warehouse-demo" under the shipped
+-- CryptoKey), the Grading tests a device category gets, orders and their devices (Orders/OrderDetail, shared with the Online jobs),
+-- FMIP and lost/stolen state per IMEI, inspections, boxes, pictures of failed tests and the latest label of each device
+CREATE TABLE IF NOT EXISTS Warehouse (
+    WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Warehouse TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Address TEXT,
+    EnterpriseID INTEGER REFERENCES Enterprise(EnterpriseID),
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUser (
+    WarehouseUserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Password TEXT,
+    EmailAddress TEXT,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseGrading (
+    GradingID INTEGER NOT NULL REFERENCES Grading(GradingID),
+    DeviceCategoryID INTEGER NOT NULL,
+    DeviceCategoryType INTEGER NOT NULL,
+    PRIMARY KEY (GradingID, DeviceCategoryID, DeviceCategoryType)
+);
+CREATE TABLE IF NOT EXISTS Orders (
+    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
+    CustomerID INTEGER,
+    OrderStatus TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
+    IMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Price NUMERIC,
+    Status TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS DeviceLockStatus (
+    IMEI TEXT PRIMARY KEY,
+    IsFMIPLocked BIT NOT NULL DEFAULT 0,
+    IsLostStolen BIT NOT NULL DEFAULT 0,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Inspection (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    UserName TEXT,
+    McheckInformationID INTEGER REFERENCES McheckInformation(McheckInformationID),
+    Grade TEXT NOT NULL,
+    Comments TEXT,
+    FailedTestIDs TEXT NOT NULL DEFAULT '[]',
+    InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Box (
+    BoxID INTEGER PRIMARY KEY AUTOINCREMENT,
+    BoxName TEXT UNIQUE,
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    Grade TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS BoxDevice (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    BoxID INTEGER NOT NULL REFERENCES Box(BoxID),
+    AddedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS TestFailedImage (
+    TestFailedImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    TestID INTEGER NOT NULL,
+    ImageName TEXT,
+    ImageURL TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS WarehouseLabel (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    FMIPMessage TEXT,
+    Label BLOB NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES (1, 'Sydney warehouse', '1 Dock Road, Sydney', 1), (2, 'Melbourne warehouse', '2 Quay Street, Melbourne', 1);
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Password, EmailAddress) VALUES
+    (1, 1, 'warehouse', 'vyEmWkM83i1z08e6/8UH5iLA9dh6F+zK2BEkCi4TwIk=', 'warehouse@valviza.example');
+-- Device category 1 (phones: type 1 smartphones, type 2 tablets) gets every demo test, category 2 (watches) the battery and body tests
+INSERT OR IGNORE INTO WarehouseGrading (GradingID, DeviceCategoryID, DeviceCategoryType) VALUES
+    (1, 1, 1), (2, 1, 1), (3, 1, 1), (4, 1, 1), (5, 1, 1), (6, 1, 1), (1, 1, 2), (2, 1, 2), (5, 1, 2), (6, 1, 2), (5, 2, 1), (6, 2, 1);

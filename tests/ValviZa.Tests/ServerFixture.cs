@@ -19,6 +19,7 @@ namespace ValviZa.Tests
         private readonly Process process;
         private readonly string runFolder;
         public readonly HttpClient Gateway, Api;
+        public string DataFile => Path.Combine(runFolder, "valviza.db");
 
         public ServerFixture()
         {

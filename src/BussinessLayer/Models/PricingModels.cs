@@ -39,6 +39,9 @@ namespace SelsaNor_ModelLayer
     public class WebsiteCommon
     {
         public string TradebleSubject { get; set; }
+        public string FMIPLockedRemovedSubject { get; set; }
+        public string WebsiteURL { get; set; }
+        public string ContactEmail { get; set; }
     }
 
     /// <summary>The values of the device-tradeable mail template.</summary>
@@ -63,6 +66,7 @@ namespace SelsaNor_ModelLayer
         public string EmailBodyContent { get; set; }
         public int SubscriberId { get; set; }
         public int EventId { get; set; }
+        public int OrderDetailID { get; set; }
     }
 
     /// <summary>The events a queued mail is sent for.</summary>

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Net.Http.Headers;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using CelleDe_ModelLayer;
+
+namespace BussinessLayer.Channels
+{
+    /// <summary>The warehouse's inspections: saving a device's grade and failed tests into the box of its grade, re-inspection, device status.</summary>
+    public partial class blCellDe_Warehouse
+    {
+        /// <summary>
+        /// Saves the inspection of a device {OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs} and puts it in
+        /// the warehouse's box of its grade (made when there is none); a device already boxed needs a re-inspection first.
+        /// </summary>
+        public string SaveInspection(SelsaNor_ModelLayer.OrderDetails obj, HttpRequestHeaders headers)
+        {
+            var status = Db.QueryArray(@"SELECT d.OrderDetailID, bd.BoxID FROM OrderDetail d LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID
+                WHERE d.OrderDetailID = @OrderDetailID", new { obj.OrderDetailID });
+            if (status.Count == 0) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50001, "Unknown order detail");
+            if (string.IsNullOrWhiteSpace(obj.Grade)) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50003, "Grade is required");
+            if (status[0]["BoxID"].Type != JTokenType.Null) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50004, "The device is already inspected and boxed; ask for a re-inspection first");
+            var args = new
+            {
+                obj.OrderDetailID, obj.WarehouseID, obj.UserName, McheckInformationID = obj.McheckInformationID == 0 ? (int?)null : obj.McheckInformationID,
+                Grade = obj.Grade.Trim().ToUpperInvariant(), obj.Comments, FailedTestIDs = JsonConvert.SerializeObject(obj.FailedTestIDs ?? new List<int>())
+            };
+            Db.Execute(@"INSERT OR REPLACE INTO Inspection (OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs)
+                VALUES (@OrderDetailID, @WarehouseID, @UserName, @McheckInformationID, @Grade, @Comments, @FailedTestIDs);
+                INSERT INTO Box (WarehouseID, Grade) SELECT @WarehouseID, @Grade WHERE NOT EXISTS (SELECT 1 FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade);
+                UPDATE Box SET BoxName = 'W' || WarehouseID || '-' || Grade || '-' || BoxID WHERE BoxName IS NULL;
+                INSERT INTO BoxDevice (OrderDetailID, BoxID) SELECT @OrderDetailID, BoxID FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade;
+                UPDATE OrderDetail SET Status = 'Inspected' WHERE OrderDetailID = @OrderDetailID", args);
+            return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 0, "Inspection saved");
+        }
+
+        /// <summary>The Tortevio front end saves the same inspection.</summary>
+        public string SaveInspection_Tortevio(SelsaNor_ModelLayer.OrderDetails obj, HttpRequestHeaders headers)
+        {
+            return SaveInspection(obj, headers);
+        }
+
+        /// <summary>Sends an inspected device {OrderDetailID} back to inspection: takes it out of its box; its last inspection stays until the next is saved.</summary>
+        public string WarehouseDeviceReInspection(object obj, HttpRequestHeaders headers)
+        {
+            int id = JObject.FromObject(obj).Value<int?>("OrderDetailID") ?? 0;
+            var box = Db.QueryArray(@"SELECT b.BoxName FROM Inspection i LEFT JOIN BoxDevice bd ON bd.OrderDetailID = i.OrderDetailID LEFT JOIN Box b ON b.BoxID = bd.BoxID
+                WHERE i.OrderDetailID = @id", new { id });
+            if (box.Count == 0) return blSelsaNor_Warehouse.BoxResult(id, 50005, "The device has not been inspected");
+            Db.Execute("DELETE FROM BoxDevice WHERE OrderDetailID = @id; UPDATE OrderDetail SET Status = 'Awaiting re-inspection' WHERE OrderDetailID = @id", new { id });
+            return blSelsaNor_Warehouse.BoxResult(id, 0, "Taken out of box " + box[0]["BoxName"] + " for re-inspection");
+        }
+
+        /// <summary>The devices of the business partner bp_id (an EnterprisePartnerID) with their status, grade and box.</summary>
+        public IEnumerable<DeviceStatusResponse> GetDevicesStatusList(object bp_id, string token)
+        {
+            return Db.Query<DeviceStatusResponse>(@"SELECT d.OrderID, d.OrderDetailID, o.EnterprisePartnerID, d.IMEI, d.SerialNumber, IFNULL(m.SKUID, 0) AS SKUID,
+                v.DeviceVendor, m.DeviceModelFullName AS DeviceModel, i.Grade AS PhoneGrade, b.BoxID, b.BoxName, o.OrderStatus, d.Status AS OrderDetailStatus, d.CreatedDateUTC AS Date
+                FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID LEFT JOIN PhoneModel m ON m.DeviceModelID = d.DeviceModelID LEFT JOIN DeviceVendor v ON v.DeviceVendorID = m.DeviceVendorID
+                LEFT JOIN Inspection i ON i.OrderDetailID = d.OrderDetailID LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID LEFT JOIN Box b ON b.BoxID = bd.BoxID
+                WHERE o.EnterprisePartnerID = @bp_id ORDER BY d.OrderDetailID", new { bp_id = bp_id?.ToString() });
+        }
+    }
+}
