@@ -241,4 +241,15 @@ namespace BussinessLayer.Channels
             return tests;
         }
     }
+
+    /// <summary>Holds the request types of the warehouse's GET calls.</summary>
+    public class blMicrotrack
+    {
+        /// <summary>The partner ids of a GET request, for the business classes' constructors.</summary>
+        public class GetCall
+        {
+            public int EnterprisePartnerID { get; set; }
+            public int CacheManagerID { get; set; }
+        }
+    }
 }

@@ -69,15 +69,4 @@ namespace BussinessLayer.Channels
             return label == null ? null : (string)label["Label"];
         }
     }
-
-    /// <summary>Holds the request of the partner-cached calls.</summary>
-    public class blMicrotrack
-    {
-        /// <summary>The partner ids of a GET request, for the business classes' constructors.</summary>
-        public class GetCall
-        {
-            public int EnterprisePartnerID { get; set; }
-            public int CacheManagerID { get; set; }
-        }
-    }
 }
