@@ -23,7 +23,7 @@ namespace ValviZa.Controllers
         /// </summary>
         /// <returns>The list of Variance Report Details response.</returns>
         [HttpPost]
-        public async Task<object> GetQuotedHistoryReport(dynamic obj)
+        public async Task<object> GetVarianceReport(dynamic obj)
         {
             // A single catch covers every step below, so a bad search text (such as non-numeric
             // text for an order filter) or a null field reaches this block and the caller gets a

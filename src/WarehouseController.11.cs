@@ -23,7 +23,7 @@ namespace ValviZa.Controllers
         /// Builds the quoted-versus-inspected report: raw rows, plus model and channel names, then
         /// one optional search filter and an optional device-status filter.
         /// </summary>
-        public async Task<object> GetQuotedHistoryReport(dynamic obj)
+        public async Task<object> GetImageCapturedReport(dynamic obj)
         {
             try
             {
@@ -148,9 +148,8 @@ namespace ValviZa.Controllers
                     // Case-insensitive exact match on the payment type.
                     response = response.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
                 }
-                // Only an empty string skips this filter. A null DeviceStatus still filters,
-                // keeping only rows whose status is null.
-                if(flter.DeviceStatus!="")
+                // An empty or missing DeviceStatus skips this filter.
+                if(!string.IsNullOrEmpty(flter.DeviceStatus))
                 {
                     response = response.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
                 }

@@ -68,10 +68,10 @@ namespace ValviZa.Controllers
         }
 
         [HttpGet]
-        [ActionName("getQuotedHistoryReport")]
+        [ActionName("GetReInspectionReport")]
         [OverrideAuthorization]
         [OverrideAuthentication]
-        public async Task<object> GetQuotedHistoryReport(dynamic obj)
+        public async Task<object> GetReInspectionReport(dynamic obj)
         {
             try
             {
@@ -88,6 +88,7 @@ namespace ValviZa.Controllers
                 {
                     EnterprisePartnerID = a.f.EnterprisePartnerID,
                     Channel = t.EnterprisePartner,
+                    OrderID = a.f.OrderID,
                     OrderDetailID = a.f.OrderDetailID,
                     QuotedDate = a.f.QuotedDate,
                     RecievedDate = a.f.RecievedDate,
@@ -111,7 +112,9 @@ namespace ValviZa.Controllers
                 }).ToList<VarianceReportResponse>();
                 varianceReportResponse1 = varianceReportResponse1.Join(channels, f => f.EnterprisePartnerID, t => t.EnterprisePartnerID, (f, t) => new VarianceReportResponse
                 {
+                    EnterprisePartnerID = f.EnterprisePartnerID,
                     Channel = t.EnterprisePartner,
+                    OrderID = f.OrderID,
                     OrderDetailID = f.OrderDetailID,
                     QuotedDate = f.QuotedDate,
                     RecievedDate = f.RecievedDate,
@@ -128,7 +131,8 @@ namespace ValviZa.Controllers
                     WarehouseINSPECTIONRESULT = objcomm.GetTestList(f.WarehouseINSPECTIONRESULT, null),
                     InspectionComments = f.InspectionComments,
                     PaymentType = f.PaymentType,
-                    OrderDetailStatus = f.OrderDetailStatus
+                    OrderDetailStatus = f.OrderDetailStatus,
+                    FailedTest = f.FailedTest
                 }).ToList<VarianceReportResponse>();
                 varianceReportResponses.AddRange(varianceReportResponse1);
                 return varianceReportResponses;

@@ -89,7 +89,7 @@ namespace ValviZa.Controllers
         }
 
         [HttpPost]
-        public async Task<object> AddUnexpectedDevice_Jalrira(ModelsLayer.UnexpectedDeviceModel obj)
+        public async Task<object> AddUnexpectedDevice_Selsanor(ModelsLayer.UnexpectedDeviceModel obj)
         {
             try
             {
@@ -147,6 +147,7 @@ namespace ValviZa.Controllers
                     foreach (var item in objFinalResult)
                     {
                         item.SellerFName = CryptoLib.Crypto.DecryptString(item.SellerFName) + " " + CryptoLib.Crypto.DecryptString(item.SellerLName);
+                        item.SellerLName = CryptoLib.Crypto.DecryptString(item.SellerLName);
                         item.IdentityType = item.IdentityType;
                         item.EmailId = CryptoLib.Crypto.DecryptString(item.EmailId);
                         item.Address1 = CryptoLib.Crypto.DecryptString(item.Address1);

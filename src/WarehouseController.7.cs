@@ -146,7 +146,7 @@ namespace ValviZa.Controllers
 
                 if (objcall.MethodName == "DevicesStatus")
                 {
-                    FilterData flter = obj.Filter;
+                    FilterData flter = obj.Filter?.ToObject<FilterData>();
                     if (flter != null)
                     {
                         if (flter.SearchType == "OrderNumber")

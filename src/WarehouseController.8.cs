@@ -75,9 +75,8 @@ namespace ValviZa.Controllers
                     receivedMatcherList = receivedMatcherList.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
                 }
 
-                // An empty status skips this step, but a null status still filters and keeps only
-                // records whose status is null.
-                if (flter.DeviceStatus != "")
+                // An empty or missing status skips this step.
+                if (!string.IsNullOrEmpty(flter.DeviceStatus))
                 {
                     receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
                 }

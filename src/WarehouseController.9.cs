@@ -17,7 +17,7 @@ namespace ValviZa.Controllers
         /// Returns the filtered list on success, or an HTTP 500 response object on any failure;
         /// callers get different shapes.
         /// </summary>
-        public async System.Threading.Tasks.Task<object> postGetQuotedHistoryReport([FromBody] dynamic obj)
+        public async System.Threading.Tasks.Task<object> GetQuotedHistoryReport([FromBody] dynamic obj)
         {
             try
             {

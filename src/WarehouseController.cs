@@ -670,7 +670,7 @@ namespace ValviZa.Controllers
             try
             {
                 mBaseURL = WebHelper.APIURI;
-                return await NetworkProcessor.Post($"api/Warehouse/GetChannelType", obj, true, mBaseURL);
+                return await NetworkProcessor.Post($"api/Warehouse/GetChannelTypeDetails", obj, true, mBaseURL);
             }
             catch (Exception ex)
             {

@@ -228,6 +228,7 @@ CREATE TABLE IF NOT EXISTS Orders (
     EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
     CustomerID INTEGER,
     OrderStatus TEXT,
+    PaymentType TEXT,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS OrderDetail (
@@ -251,9 +252,14 @@ CREATE TABLE IF NOT EXISTS Inspection (
     WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
     UserName TEXT,
     McheckInformationID INTEGER REFERENCES McheckInformation(McheckInformationID),
+    InspectedIMEI TEXT,
+    InspectedSerialNumber TEXT,
+    InspectedDeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    InspectedValue NUMERIC,
     Grade TEXT NOT NULL,
     Comments TEXT,
     FailedTestIDs TEXT NOT NULL DEFAULT '[]',
+    ReInspectedCount INTEGER NOT NULL DEFAULT 0,
     InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS Box (
@@ -288,3 +294,52 @@ INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Pas
 -- Device category 1 (phones: type 1 smartphones, type 2 tablets) gets every demo test, category 2 (watches) the battery and body tests
 INSERT OR IGNORE INTO WarehouseGrading (GradingID, DeviceCategoryID, DeviceCategoryType) VALUES
     (1, 1, 1), (2, 1, 1), (3, 1, 1), (4, 1, 1), (5, 1, 1), (6, 1, 1), (1, 1, 2), (2, 1, 2), (5, 1, 2), (6, 1, 2), (5, 2, 1), (6, 2, 1);
+-- Warehouse reports (issue 11): customers of the orders (their details encrypted with CryptoLib, shared with the Online jobs),
+-- unexpected devices, the partners' channel types, notes on transactions and the sales of devices
+CREATE TABLE IF NOT EXISTS Customer (
+    CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    Address1 TEXT,
+    Address2 TEXT,
+    Address3 TEXT,
+    City TEXT,
+    PostCode TEXT,
+    StateCode TEXT,
+    Country TEXT,
+    ContactNumber TEXT,
+    IdentityType TEXT,
+    IDNumber TEXT,
+    PlaceNumber TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS UnexpectedDevice (
+    UnexpectedDeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    UserName TEXT,
+    Comments TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS PartnerChannelType (
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    ChannelTypeID INTEGER NOT NULL,
+    ChannelType TEXT NOT NULL,
+    PRIMARY KEY (EnterprisePartnerID, ChannelTypeID)
+);
+INSERT OR IGNORE INTO PartnerChannelType (EnterprisePartnerID, ChannelTypeID, ChannelType) VALUES (1, 1, 'Online'), (1, 2, 'Store');
+CREATE TABLE IF NOT EXISTS TransactionReportNotes (
+    TransactionReportNoteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    UserName TEXT,
+    Notes TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS DeviceSale (
+    DeviceSaleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    BuyerEmail TEXT,
+    SalePrice NUMERIC,
+    SoldDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

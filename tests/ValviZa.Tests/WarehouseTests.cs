@@ -12,7 +12,7 @@ namespace ValviZa.Tests
 {
     /// <summary>The Warehouse jobs of the gateway, forwarded to the back-end Warehouse service. Orders are put in the data file as the Online jobs leave them.</summary>
     [Collection("server")]
-    public class WarehouseTests
+    public partial class WarehouseTests
     {
         private static readonly Random random = new Random();
         private readonly ServerFixture server;
@@ -56,11 +56,13 @@ namespace ValviZa.Tests
             lock (random) return "35" + string.Concat(Enumerable.Range(0, 13).Select(i => random.Next(10)));
         }
 
-        /// <summary>An order of partner 1 with a device of each model given; answers the order detail ids and IMEIs.</summary>
-        private (int[] ids, string[] imeis) NewOrder(params int[] models)
+        /// <summary>An order (of partner 1 unless given, of customer 0) with a device of each model given; answers the order detail ids and IMEIs.</summary>
+        private (int[] ids, string[] imeis) NewOrder(params int[] models) => OrderOf(1, 0, models);
+
+        private (int[] ids, string[] imeis) OrderOf(int partner, long customer, params int[] models)
         {
             Post("gateway/GetWarehouseData"); // the back end makes the tables on its first data access
-            long order = (long)Sql("INSERT INTO Orders (EnterprisePartnerID, OrderStatus) VALUES (1, 'Shipped'); SELECT last_insert_rowid();");
+            long order = (long)Sql($"INSERT INTO Orders (EnterprisePartnerID, CustomerID, OrderStatus, PaymentType) VALUES ({partner}, {customer}, 'Shipped', 'Voucher'); SELECT last_insert_rowid();");
             string[] imeis = models.Select(m => NewIMEI()).ToArray();
             int[] ids = models.Select((m, i) => (int)(long)Sql($"INSERT INTO OrderDetail (OrderID, IMEI, DeviceModelID, Price, Status) VALUES ({order}, '{imeis[i]}', {m}, 100, 'Received'); SELECT last_insert_rowid();")).ToArray();
             return (ids, imeis);

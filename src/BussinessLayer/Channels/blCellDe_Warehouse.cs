@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -10,23 +12,33 @@ namespace BussinessLayer.Channels
     public partial class blCellDe_Warehouse
     {
         /// <summary>
-        /// Saves the inspection of a device {OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs} and puts it in
-        /// the warehouse's box of its grade (made when there is none); a device already boxed needs a re-inspection first.
+        /// Saves the inspection of a device {OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs; IMEI, SerialNumber,
+        /// DeviceModelID when they differ from the quote}, valued at the partner's price of the grade less the failed tests, and puts it in the
+        /// warehouse's box of its grade (made when there is none); a device already boxed needs a re-inspection first.
         /// </summary>
         public string SaveInspection(SelsaNor_ModelLayer.OrderDetails obj, HttpRequestHeaders headers)
         {
-            var status = Db.QueryArray(@"SELECT d.OrderDetailID, bd.BoxID FROM OrderDetail d LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID
-                WHERE d.OrderDetailID = @OrderDetailID", new { obj.OrderDetailID });
+            var status = Db.QueryArray(@"SELECT d.OrderDetailID, d.IMEI, d.SerialNumber, d.DeviceModelID, o.EnterprisePartnerID, bd.BoxID FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID
+                LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID WHERE d.OrderDetailID = @OrderDetailID", new { obj.OrderDetailID });
             if (status.Count == 0) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50001, "Unknown order detail");
             if (string.IsNullOrWhiteSpace(obj.Grade)) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50003, "Grade is required");
             if (status[0]["BoxID"].Type != JTokenType.Null) return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 50004, "The device is already inspected and boxed; ask for a re-inspection first");
+            JToken quoted = status[0];
+            int model = obj.DeviceModelID != 0 ? obj.DeviceModelID : (int?)quoted["DeviceModelID"] ?? 0;
+            string grade = obj.Grade.Trim().ToUpperInvariant();
+            int cache = headers != null && headers.Contains("CacheManagerID") ? Convert.ToInt32(headers.GetValues("CacheManagerID").First()) : 0;
+            var value = new blSelsaNor_Common((int?)quoted["EnterprisePartnerID"] ?? 0, cache).Quote(model, grade, obj.FailedTestIDs);
             var args = new
             {
                 obj.OrderDetailID, obj.WarehouseID, obj.UserName, McheckInformationID = obj.McheckInformationID == 0 ? (int?)null : obj.McheckInformationID,
-                Grade = obj.Grade.Trim().ToUpperInvariant(), obj.Comments, FailedTestIDs = JsonConvert.SerializeObject(obj.FailedTestIDs ?? new List<int>())
+                InspectedIMEI = obj.IMEI ?? (string)quoted["IMEI"], InspectedSerialNumber = obj.SerialNumber ?? (string)quoted["SerialNumber"], InspectedDeviceModelID = model,
+                InspectedValue = value.IsSuccess ? value.Price : (decimal?)null, Grade = grade, obj.Comments, FailedTestIDs = JsonConvert.SerializeObject(obj.FailedTestIDs ?? new List<int>())
             };
-            Db.Execute(@"INSERT OR REPLACE INTO Inspection (OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs)
-                VALUES (@OrderDetailID, @WarehouseID, @UserName, @McheckInformationID, @Grade, @Comments, @FailedTestIDs);
+            Db.Execute(@"INSERT INTO Inspection (OrderDetailID, WarehouseID, UserName, McheckInformationID, InspectedIMEI, InspectedSerialNumber, InspectedDeviceModelID, InspectedValue, Grade, Comments, FailedTestIDs)
+                VALUES (@OrderDetailID, @WarehouseID, @UserName, @McheckInformationID, @InspectedIMEI, @InspectedSerialNumber, @InspectedDeviceModelID, @InspectedValue, @Grade, @Comments, @FailedTestIDs)
+                ON CONFLICT (OrderDetailID) DO UPDATE SET WarehouseID = @WarehouseID, UserName = @UserName, McheckInformationID = @McheckInformationID, InspectedIMEI = @InspectedIMEI,
+                InspectedSerialNumber = @InspectedSerialNumber, InspectedDeviceModelID = @InspectedDeviceModelID, InspectedValue = @InspectedValue, Grade = @Grade, Comments = @Comments,
+                FailedTestIDs = @FailedTestIDs, InspectedDateUTC = CURRENT_TIMESTAMP;
                 INSERT INTO Box (WarehouseID, Grade) SELECT @WarehouseID, @Grade WHERE NOT EXISTS (SELECT 1 FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade);
                 UPDATE Box SET BoxName = 'W' || WarehouseID || '-' || Grade || '-' || BoxID WHERE BoxName IS NULL;
                 INSERT INTO BoxDevice (OrderDetailID, BoxID) SELECT @OrderDetailID, BoxID FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade;
@@ -40,14 +52,15 @@ namespace BussinessLayer.Channels
             return SaveInspection(obj, headers);
         }
 
-        /// <summary>Sends an inspected device {OrderDetailID} back to inspection: takes it out of its box; its last inspection stays until the next is saved.</summary>
+        /// <summary>Sends an inspected device {OrderDetailID} back to inspection: takes it out of its box and counts the re-inspection; its last inspection stays until the next is saved.</summary>
         public string WarehouseDeviceReInspection(object obj, HttpRequestHeaders headers)
         {
             int id = JObject.FromObject(obj).Value<int?>("OrderDetailID") ?? 0;
             var box = Db.QueryArray(@"SELECT b.BoxName FROM Inspection i LEFT JOIN BoxDevice bd ON bd.OrderDetailID = i.OrderDetailID LEFT JOIN Box b ON b.BoxID = bd.BoxID
                 WHERE i.OrderDetailID = @id", new { id });
             if (box.Count == 0) return blSelsaNor_Warehouse.BoxResult(id, 50005, "The device has not been inspected");
-            Db.Execute("DELETE FROM BoxDevice WHERE OrderDetailID = @id; UPDATE OrderDetail SET Status = 'Awaiting re-inspection' WHERE OrderDetailID = @id", new { id });
+            Db.Execute(@"DELETE FROM BoxDevice WHERE OrderDetailID = @id; UPDATE OrderDetail SET Status = 'Awaiting re-inspection' WHERE OrderDetailID = @id;
+                UPDATE Inspection SET ReInspectedCount = ReInspectedCount + 1 WHERE OrderDetailID = @id", new { id });
             return blSelsaNor_Warehouse.BoxResult(id, 0, "Taken out of box " + box[0]["BoxName"] + " for re-inspection");
         }
 

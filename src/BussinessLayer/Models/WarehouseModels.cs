@@ -107,17 +107,8 @@ namespace SelsaNor_ModelLayer
         public string OrderDetailStatus { get; set; }
         public string DeviceStatus { get; set; }
         public DateTime? Date { get; set; }
-    }
-
-    public class PartnerChannelInfo
-    {
-        public int EnterprisePartnerID { get; set; }
-    }
-
-    public class TransactionReportNotes
-    {
-        public int OrderDetailID { get; set; }
-        public string Notes { get; set; }
+        public double? Latitude { get; set; }
+        public double? Longitude { get; set; }
     }
 
     /// <summary>Holds the calls to the VAS API.</summary>
@@ -195,13 +186,5 @@ namespace CelleDe_ModelLayer
         public string FMIPMessage { get; set; }
         public DateTime? CreatedDateUTC { get; set; }
         public string PDFImage { get; set; }
-    }
-}
-
-namespace ModelsLayer
-{
-    public class UnexpectedDeviceModel
-    {
-        public int CacheManagerID { get; set; }
     }
 }
