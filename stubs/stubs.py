@@ -381,6 +381,12 @@ def auspost_track(body, ids):
         results.append({'tracking_id': tid, 'status': events[-1]['description'], 'events': events})
     return {'tracking_results': results}
 
+# VAS API: the SKUs of the warehouse it holds
+@route('GET', r'/vas/api/getWarehouseSKUList')
+def vas_warehouse_skus(body):
+    skus = DATA['warehouse_skus']
+    return {'IsSuccess': True, 'Code': '200', 'Message': '%d SKUs' % len(skus), 'Data': skus}
+
 
 class Handler(BaseHTTPRequestHandler):
     def answer(self, method):

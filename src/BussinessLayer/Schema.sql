@@ -203,10 +203,10 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
 -- Payment file generation (issue 19): customers, orders and their payment information (shared with the Online issues), payment types, payment files and their rows
 CREATE TABLE IF NOT EXISTS Customer (
     CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
-    EnterprisePartnerID INTEGER NOT NULL,
+    EnterprisePartnerID INTEGER,
     FirstName TEXT,
     LastName TEXT,
-    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    EmailAddress TEXT COLLATE NOCASE,
     Password TEXT,
     MobileNumber TEXT,
     Address1 TEXT,
@@ -215,6 +215,11 @@ CREATE TABLE IF NOT EXISTS Customer (
     City TEXT,
     StateCode TEXT,
     PostCode TEXT,
+    Country TEXT,
+    ContactNumber TEXT,
+    IdentityType TEXT,
+    IDNumber TEXT,
+    PlaceNumber TEXT,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedDateUTC DATETIME
 );
@@ -222,6 +227,8 @@ CREATE TABLE IF NOT EXISTS Orders (
     OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
     CustomerID INTEGER REFERENCES Customer(CustomerID),
     EnterprisePartnerID INTEGER,
+    OrderStatus TEXT,
+    PaymentType TEXT,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS OrderDetail (
@@ -233,7 +240,8 @@ CREATE TABLE IF NOT EXISTS OrderDetail (
     Price NUMERIC,
     Status TEXT,
     QuotedDate DATETIME,
-    InspectedDate DATETIME
+    InspectedDate DATETIME,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS PaymentType (
     PaymentTypeID INTEGER PRIMARY KEY,
@@ -628,3 +636,90 @@ INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Pas
     (122, 121, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ='),
     (123, 122, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=');
 INSERT OR IGNORE INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (121, 1, 1), (122, 2, 1), (123, 1, 1);
+-- Warehouse (issue 10): warehouses and their users (passwords encrypted with CryptoLib; the seeded user's is "warehouse-demo" under the shipped
+-- CryptoKey), the Grading tests a device category gets, orders and their devices (Orders/OrderDetail, shared with the Online jobs),
+-- FMIP and lost/stolen state per IMEI, inspections, boxes, pictures of failed tests and the latest label of each device
+CREATE TABLE IF NOT EXISTS WarehouseGrading (
+    GradingID INTEGER NOT NULL REFERENCES Grading(GradingID),
+    DeviceCategoryID INTEGER NOT NULL,
+    DeviceCategoryType INTEGER NOT NULL,
+    PRIMARY KEY (GradingID, DeviceCategoryID, DeviceCategoryType)
+);
+CREATE TABLE IF NOT EXISTS Inspection (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    UserName TEXT,
+    McheckInformationID INTEGER REFERENCES McheckInformation(McheckInformationID),
+    InspectedIMEI TEXT,
+    InspectedSerialNumber TEXT,
+    InspectedDeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    InspectedValue NUMERIC,
+    Grade TEXT NOT NULL,
+    Comments TEXT,
+    FailedTestIDs TEXT NOT NULL DEFAULT '[]',
+    ReInspectedCount INTEGER NOT NULL DEFAULT 0,
+    InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Box (
+    BoxID INTEGER PRIMARY KEY AUTOINCREMENT,
+    BoxName TEXT UNIQUE,
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    Grade TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS BoxDevice (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    BoxID INTEGER NOT NULL REFERENCES Box(BoxID),
+    AddedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS TestFailedImage (
+    TestFailedImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    TestID INTEGER NOT NULL,
+    ImageName TEXT,
+    ImageURL TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS WarehouseLabel (
+    OrderDetailID INTEGER PRIMARY KEY REFERENCES OrderDetail(OrderDetailID),
+    FMIPMessage TEXT,
+    Label BLOB NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES (1, 'Sydney warehouse', '1 Dock Road, Sydney', 1), (2, 'Melbourne warehouse', '2 Quay Street, Melbourne', 1);
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Password, EmailAddress) VALUES
+    (1, 1, 'warehouse', 'vyEmWkM83i1z08e6/8UH5iLA9dh6F+zK2BEkCi4TwIk=', 'warehouse@valviza.example');
+-- Device category 1 (phones: type 1 smartphones, type 2 tablets) gets every demo test, category 2 (watches) the battery and body tests
+INSERT OR IGNORE INTO WarehouseGrading (GradingID, DeviceCategoryID, DeviceCategoryType) VALUES
+    (1, 1, 1), (2, 1, 1), (3, 1, 1), (4, 1, 1), (5, 1, 1), (6, 1, 1), (1, 1, 2), (2, 1, 2), (5, 1, 2), (6, 1, 2), (5, 2, 1), (6, 2, 1);
+-- Warehouse reports (issue 11): customers of the orders (their details encrypted with CryptoLib, shared with the Online jobs),
+-- unexpected devices, the partners' channel types, notes on transactions and the sales of devices
+CREATE TABLE IF NOT EXISTS UnexpectedDevice (
+    UnexpectedDeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    WarehouseID INTEGER REFERENCES Warehouse(WarehouseID),
+    UserName TEXT,
+    Comments TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS PartnerChannelType (
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    ChannelTypeID INTEGER NOT NULL,
+    ChannelType TEXT NOT NULL,
+    PRIMARY KEY (EnterprisePartnerID, ChannelTypeID)
+);
+INSERT OR IGNORE INTO PartnerChannelType (EnterprisePartnerID, ChannelTypeID, ChannelType) VALUES (1, 1, 'Online'), (1, 2, 'Store');
+CREATE TABLE IF NOT EXISTS TransactionReportNotes (
+    TransactionReportNoteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    UserName TEXT,
+    Notes TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS DeviceSale (
+    DeviceSaleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    BuyerEmail TEXT,
+    SalePrice NUMERIC,
+    SoldDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

@@ -17,14 +17,6 @@ namespace SelsaNor_ModelLayer
         public string StateCode { get; set; }
     }
 
-    /// <summary>Names the customer of an order: by CustomerID, or by EmailAddress within the partner.</summary>
-    public class OrderDetails
-    {
-        public int CustomerID { get; set; }
-        public int EnterprisePartnerID { get; set; }
-        public string EmailAddress { get; set; }
-    }
-
     /// <summary>The answer of a business method: whether it worked, what happened, and the id of the row it concerns.</summary>
     public class SuccessStatus
     {
