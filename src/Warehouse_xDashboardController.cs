@@ -98,7 +98,7 @@ namespace ValviZa.Controllers
                 dynamic response = Warehouse.GetAllUsersByUserID(User);
                 string strResponse = response;
                 Warehouse_xResponseMessage userInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(strResponse);
-                if (strResponse != null)
+                if (userInfo != null && userInfo.Data != null)
                 {
                     Warehouse_xGetUserResponseModel response1 = Newtonsoft.Json.JsonConvert.DeserializeObject<Warehouse_xGetUserResponseModel>(userInfo.Data.ToString());
                     if (response1 != null)

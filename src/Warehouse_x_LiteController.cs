@@ -47,8 +47,8 @@ namespace ValviZa.Controllers
                         {
                             data = JsonConvert.DeserializeObject<SelsaNor_ModelLayer.Warehouse_xResponseMessage>(DiagnosticTestCheck);
                             // Data holds the test list as a nested JSON value; it is turned back
-                            // into text and parsed again, and a null Data throws into the catch.
-                            data2 = JsonConvert.DeserializeObject<SelsaNor_ModelLayer.Warehouse_x_Lite_DiagnosticTestsResponseModel>(data.Data.ToString());
+                            // into text and parsed again; a null Data (no tests) leaves no list.
+                            data2 = data.Data == null ? null : JsonConvert.DeserializeObject<SelsaNor_ModelLayer.Warehouse_x_Lite_DiagnosticTestsResponseModel>(data.Data.ToString());
                             if (data2 != null)
                             {
                                 // A test list that parses to null leaves diagnosticTests unset

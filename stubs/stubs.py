@@ -1,11 +1,11 @@
 #!/usr/bin/env python3
 """Stand-in for the servers the programs call and that are not part of them: the SelsaNor master, partner
-and transaction services, the CellDe transaction service, the VAS API and MCollect. It answers only the paths the code
+and transaction services, the CellDe transaction service (Warehouse_x dashboard figures), the VAS API and MCollect. It answers only the paths the code
 calls, computes each answer from what it holds, and keeps its data in a JSON file (seeded from data.json).
 
 Usage: stubs.py PORT DATAFILE
 """
-import json, os, re, shutil, sys, threading
+import datetime, json, os, re, shutil, sys, threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 HERE = os.path.dirname(os.path.abspath(__file__))
@@ -301,6 +301,68 @@ def firmware_download_path(body, product):
 def firmware_dashboard_paths(body, product):
     return reply(True, 'Success', [dict(f, FirmwarePath=firmware_path(f['FirmwareInfoID']))
                                    for f in DATA['firmware_info'] if f['SubscriberProductID'] == int(product)])
+
+
+# Warehouse_x devices the apps disconnected from (SelsaNor transaction service keeps them); the CellDe transaction
+# service's dashboard figures are computed from the same list: a warehouse's and subscriber product's devices, of the
+# user VendorId alone unless RoleID is 1 (admin)
+def wx_day(t):
+    return datetime.date.fromisoformat(t['DisconnectDate'][:10])
+
+
+def wx_devices(body):
+    return [t for t in DATA['wx_transactions'] if t['WarehouseID'] == body.get('WarehouseID')
+            and body.get('SubscriberProductID') in (0, None, t['SubscriberProductID'])
+            and (body.get('RoleID') == 1 or t['UserID'] == body.get('VendorId'))]
+
+
+def wx_counts(rows):
+    today = datetime.datetime.utcnow().date()
+    return {'Today': sum(1 for t in rows if wx_day(t) == today),
+            'Week': sum(1 for t in rows if today - datetime.timedelta(days=today.weekday()) <= wx_day(t) <= today),
+            'Month': sum(1 for t in rows if wx_day(t).replace(day=1) == today.replace(day=1))}
+
+
+@route('POST', r'/cellde/api/dashboard')
+def wx_dashboard(body):
+    rows = wx_devices(body or {})
+    return reply(True, 'Success', dict(wx_counts(rows), TotalDevices=len(rows), Users=len({t['UserID'] for t in rows})))
+
+
+@route('POST', r'/cellde/api/dashboard-linechart')
+def wx_dashboard_linechart(body):
+    rows, today = wx_devices(body or {}), datetime.datetime.utcnow().date()
+    days = [today - datetime.timedelta(days=n) for n in range(6, -1, -1)]
+    return reply(True, 'Success', [{'Date': d.isoformat(), 'Devices': sum(1 for t in rows if wx_day(t) == d)} for d in days])
+
+
+# the latest ten devices of the users the gateway sends in info
+@route('POST', r'/cellde/api/dashboard-recentActivity')
+def wx_dashboard_recent(body):
+    body = body or {}
+    ids = {u.get('UserID') for u in body.get('info') or []}
+    rows = [t for t in DATA['wx_transactions'] if t['UserID'] in ids and t['WarehouseID'] == body.get('WarehouseID')
+            and body.get('SubscriberProductID') in (0, None, t['SubscriberProductID'])]
+    rows = sorted(rows, key=lambda t: (t['DisconnectDate'], t['TransactionID']), reverse=True)[:10]
+    return reply(True, '%d recent devices' % len(rows), rows)
+
+
+@route('POST', r'/transaction/api/warehouseGetTodayWeekMonthData/')
+def wx_today_week_month(body):
+    body = body or {}
+    return reply(True, 'Success', wx_counts(wx_devices(dict(body, VendorId=body.get('UserID'), RoleID=0))))
+
+
+@route('POST', r'/transaction/api/InsertLastDisconnectDevice')
+def wx_last_disconnect(body):
+    body = body or {}
+    if not body.get('UserID') or not body.get('UDI'):
+        return reply(False, 'UserID and UDI are required')
+    row = {k: body.get(k) for k in ('UserID', 'WarehouseID', 'SubscriberProductID', 'UDI', 'IMEI')}
+    row.update(TransactionID=next_id(DATA['wx_transactions'], 'TransactionID'), DisconnectDate=datetime.datetime.utcnow().isoformat(timespec='seconds'))
+    DATA['wx_transactions'].append(row)
+    save()
+    return reply(True, 'Last disconnected device saved', row)
 
 
 class Handler(BaseHTTPRequestHandler):

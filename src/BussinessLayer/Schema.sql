@@ -290,3 +290,98 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, D
     (9031, 903, '353288110000031', 'SN9031', 1, 340, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:00:00'),
     (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
     (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
+
+-- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15); Warehouse, Roles, WarehouseUser,
+-- Warehouse_xDevice and Warehouse_xDiagnosticResult and their seeds are issue 12's, in its words (keep one copy on merge)
+CREATE TABLE IF NOT EXISTS Warehouse (
+    WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterpriseID INTEGER NOT NULL REFERENCES Enterprise(EnterpriseID),
+    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
+    Warehouse TEXT NOT NULL,
+    Address TEXT,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS Roles (
+    RoleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Role TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUser (
+    UserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
+    UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
+    Password TEXT NOT NULL,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
+    DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
+    UDI TEXT NOT NULL,
+    SubscriberProductID INTEGER NOT NULL DEFAULT 0,
+    IMEI TEXT,
+    CustomIMEI TEXT,
+    SerialNumber TEXT,
+    DeviceModelID INTEGER REFERENCES PhoneModel(DeviceModelID),
+    Make TEXT,
+    Model TEXT,
+    StorageCapacity TEXT,
+    Color TEXT,
+    OSVersion TEXT,
+    WarehouseID INTEGER,
+    UserID INTEGER,
+    IsLite BIT NOT NULL DEFAULT 0,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (UDI, SubscriberProductID)
+);
+CREATE TABLE IF NOT EXISTS Warehouse_xDiagnosticResult (
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    TestResult BIT NOT NULL,
+    UserID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (DeviceID, DiagnosticTestID)
+);
+INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (2, 'Other Enterprise');
+INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (2, 2, 'Other Partner');
+INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterpriseID, EnterprisePartnerID, Warehouse, Address) VALUES
+    (1, 1, 1, 'Demo Warehouse', '1 Dock Road'), (2, 2, 2, 'Other Warehouse', '2 Quay Street');
+INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
+INSERT OR IGNORE INTO WarehouseUser (UserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
+    (1, 1, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
+    (2, 1, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
+    (3, 2, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');
+CREATE TABLE IF NOT EXISTS WarehouseX_Team (
+    TeamID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    TeamName TEXT NOT NULL COLLATE NOCASE,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (WarehouseID, TeamName)
+);
+CREATE TABLE IF NOT EXISTS WarehouseX_TeamMember (
+    TeamID INTEGER NOT NULL REFERENCES WarehouseX_Team(TeamID),
+    UserID INTEGER NOT NULL UNIQUE REFERENCES WarehouseUser(UserID),
+    PRIMARY KEY (TeamID, UserID)
+);
+CREATE TABLE IF NOT EXISTS WarehouseX_FaultyImage (
+    FaultyImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    ImageURL TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+-- Two inspected demo devices (no route on this branch registers devices, saves their results or their faulty images):
+-- WX-DEMO-0001 failed Display and Front camera, with images of both; WX-DEMO-0002 passed its tests
+INSERT OR IGNORE INTO Warehouse_xDevice (DeviceID, UDI, SubscriberProductID, IMEI, SerialNumber, DeviceModelID, Make, Model, StorageCapacity, Color, OSVersion, WarehouseID, UserID) VALUES
+    (1, 'WX-DEMO-0001', 1, '353288110000011', 'SNWX0001', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 1, 2),
+    (2, 'WX-DEMO-0002', 1, '358538110000012', 'SNWX0002', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 1, 2);
+INSERT OR IGNORE INTO Warehouse_xDiagnosticResult (DeviceID, DiagnosticTestID, TestResult, UserID) VALUES
+    (1, 1, 1, 2), (1, 2, 0, 2), (1, 3, 1, 2), (1, 4, 0, 2), (1, 5, 1, 2), (1, 6, 1, 2), (2, 1, 1, 2), (2, 2, 1, 2), (2, 3, 1, 2);
+INSERT OR IGNORE INTO WarehouseX_FaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, ImageURL) VALUES
+    (1, 1, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (2, 1, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
+    (3, 1, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');
