@@ -378,8 +378,8 @@ CREATE TABLE IF NOT EXISTS WarehouseX_FaultyImage (
 -- Two inspected demo devices (no route on this branch registers devices, saves their results or their faulty images):
 -- WX-DEMO-0001 failed Display and Front camera, with images of both; WX-DEMO-0002 passed its tests
 INSERT OR IGNORE INTO Warehouse_xDevice (DeviceID, UDI, SubscriberProductID, IMEI, SerialNumber, DeviceModelID, Make, Model, StorageCapacity, Color, OSVersion, WarehouseID, UserID) VALUES
-    (1, 'WX-DEMO-0001', 1, '353288110000011', 'SNWX0001', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 1, 2),
-    (2, 'WX-DEMO-0002', 1, '358538110000012', 'SNWX0002', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 1, 2);
+    (1, 'WX-DEMO-0001', 1, '358538110000011', 'SNWX0001', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 1, 2),
+    (2, 'WX-DEMO-0002', 1, '353288110000012', 'SNWX0002', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 1, 2);
 INSERT OR IGNORE INTO Warehouse_xDiagnosticResult (DeviceID, DiagnosticTestID, TestResult, UserID) VALUES
     (1, 1, 1, 2), (1, 2, 0, 2), (1, 3, 1, 2), (1, 4, 0, 2), (1, 5, 1, 2), (1, 6, 1, 2), (2, 1, 1, 2), (2, 2, 1, 2), (2, 3, 1, 2);
 INSERT OR IGNORE INTO WarehouseX_FaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, ImageURL) VALUES

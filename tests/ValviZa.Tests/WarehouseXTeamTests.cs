@@ -141,10 +141,10 @@ namespace ValviZa.Tests
         [Fact]
         public void DiagnosticsComeWithThePriceLessTheFailedTestsDeductionsAndTheFaultyImages()
         {
-            // a grade and cache of this test alone; WX-DEMO-0001 (model 1) failed Display (Screen, 30 %) and Front camera (Camera, 15 %)
+            // a grade and cache of this test alone; WX-DEMO-0001 (model 4) failed Display (Screen, 30 %) and Front camera (Camera, 15 %)
             string grade = "G" + tag;
             int cache = new Random().Next(1000, 1000000);
-            Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 1, Grade = grade, Price = 400 } } }, cache);
+            Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 4, Grade = grade, Price = 400 } } }, cache);
             var diagnostic = Diagnostic("WX-DEMO-0001")["Data"];
             Assert.Equal(new[] { "Display", "Front camera" }, diagnostic["Tests"].Where(t => !(bool)t["TestResult"]).Select(t => (string)t["TestName"]));
             Assert.Equal("Device not registered", (string)Diagnostic("NO-" + tag)["Message"]);
