@@ -291,14 +291,13 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, D
     (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
     (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
 
--- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15); Warehouse, Roles, WarehouseUser,
--- Warehouse_xDevice and Warehouse_xDiagnosticResult and their seeds are issue 12's, in its words (keep one copy on merge)
+-- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15). The tables down to the seeded
+-- WarehouseUserRole rows are issue 12's as main holds them, word for word: drop this copy on merge.
 CREATE TABLE IF NOT EXISTS Warehouse (
     WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
-    EnterpriseID INTEGER NOT NULL REFERENCES Enterprise(EnterpriseID),
-    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
-    Warehouse TEXT NOT NULL,
+    Warehouse TEXT NOT NULL UNIQUE COLLATE NOCASE,
     Address TEXT,
+    EnterpriseID INTEGER REFERENCES Enterprise(EnterpriseID),
     IsActive BIT NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS Roles (
@@ -307,17 +306,17 @@ CREATE TABLE IF NOT EXISTS Roles (
     IsActive BIT NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS WarehouseUser (
-    UserID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseUserID INTEGER PRIMARY KEY AUTOINCREMENT,
     WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
-    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
-    SubscriberProductID INTEGER NOT NULL DEFAULT 1,
     UserName TEXT NOT NULL UNIQUE COLLATE NOCASE,
-    Password TEXT NOT NULL,
-    FirstName TEXT,
-    LastName TEXT,
+    Password TEXT,
     EmailAddress TEXT,
-    IsActive BIT NOT NULL DEFAULT 1,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    IsActive BIT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS WarehouseUserRole (
+    WarehouseUserID INTEGER PRIMARY KEY REFERENCES WarehouseUser(WarehouseUserID),
+    UserRoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
+    SubscriberProductID INTEGER NOT NULL DEFAULT 1
 );
 CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
     DeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -335,6 +334,12 @@ CREATE TABLE IF NOT EXISTS Warehouse_xDevice (
     WarehouseID INTEGER,
     UserID INTEGER,
     IsLite BIT NOT NULL DEFAULT 0,
+    EraseStartDate DATETIME,
+    EraseEndDate DATETIME,
+    EraseStatus TEXT,
+    ErrorMessage TEXT,
+    InspectStartDate DATETIME,
+    InspectEndDate DATETIME,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UNIQUE (UDI, SubscriberProductID)
@@ -347,15 +352,25 @@ CREATE TABLE IF NOT EXISTS Warehouse_xDiagnosticResult (
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     PRIMARY KEY (DeviceID, DiagnosticTestID)
 );
-INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (2, 'Other Enterprise');
-INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (2, 2, 'Other Partner');
-INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterpriseID, EnterprisePartnerID, Warehouse, Address) VALUES
-    (1, 1, 1, 'Demo Warehouse', '1 Dock Road'), (2, 2, 2, 'Other Warehouse', '2 Quay Street');
+CREATE TABLE IF NOT EXISTS Warehouse_xFaultyImage (
+    FaultyImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
+    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
+    Image TEXT NOT NULL,
+    IsActive BIT NOT NULL DEFAULT 1,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (121, 'Warehouse_x Other Enterprise');
+INSERT OR IGNORE INTO EnterprisePartner (EnterprisePartnerID, EnterpriseID, EnterprisePartner) VALUES (121, 121, 'Warehouse_x Other Partner');
+INSERT OR IGNORE INTO Warehouse (WarehouseID, Warehouse, Address, EnterpriseID) VALUES
+    (121, 'Warehouse_x Demo', '1 Dock Road', 1), (122, 'Warehouse_x Other', '2 Quay Street', 121);
 INSERT OR IGNORE INTO Roles (RoleID, Role) VALUES (1, 'Admin'), (2, 'Inspector');
-INSERT OR IGNORE INTO WarehouseUser (UserID, WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName) VALUES
-    (1, 1, 1, 1, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y=', 'Ada'),
-    (2, 1, 2, 1, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ=', 'Ian'),
-    (3, 2, 1, 1, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=', 'Otto');
+INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Password) VALUES
+    (121, 121, 'wx.admin', '23m4UFOlc5c+r20CLwSRSNjFoohEuNhdW0k4SxiZo+Y='),
+    (122, 121, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ='),
+    (123, 122, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=');
+INSERT OR IGNORE INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (121, 1, 1), (122, 2, 1), (123, 1, 1);
+-- Issue 15: the teams of a warehouse and their members (a user is in one team at most)
 CREATE TABLE IF NOT EXISTS WarehouseX_Team (
     TeamID INTEGER PRIMARY KEY AUTOINCREMENT,
     WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
@@ -365,23 +380,16 @@ CREATE TABLE IF NOT EXISTS WarehouseX_Team (
 );
 CREATE TABLE IF NOT EXISTS WarehouseX_TeamMember (
     TeamID INTEGER NOT NULL REFERENCES WarehouseX_Team(TeamID),
-    UserID INTEGER NOT NULL UNIQUE REFERENCES WarehouseUser(UserID),
+    UserID INTEGER NOT NULL UNIQUE REFERENCES WarehouseUser(WarehouseUserID),
     PRIMARY KEY (TeamID, UserID)
 );
-CREATE TABLE IF NOT EXISTS WarehouseX_FaultyImage (
-    FaultyImageID INTEGER PRIMARY KEY AUTOINCREMENT,
-    DeviceID INTEGER NOT NULL REFERENCES Warehouse_xDevice(DeviceID),
-    DiagnosticTestID INTEGER NOT NULL REFERENCES DiagnosticTest(DiagnosticTestID),
-    ImageURL TEXT NOT NULL,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
--- Two inspected demo devices (no route on this branch registers devices, saves their results or their faulty images):
--- WX-DEMO-0001 failed Display and Front camera, with images of both; WX-DEMO-0002 passed its tests
+-- Two inspected demo devices of warehouse 121 (ids 151 and up): WX-DEMO-0001 failed Display and Front camera, with images of
+-- both; WX-DEMO-0002 passed its tests
 INSERT OR IGNORE INTO Warehouse_xDevice (DeviceID, UDI, SubscriberProductID, IMEI, SerialNumber, DeviceModelID, Make, Model, StorageCapacity, Color, OSVersion, WarehouseID, UserID) VALUES
-    (1, 'WX-DEMO-0001', 1, '358538110000011', 'SNWX0001', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 1, 2),
-    (2, 'WX-DEMO-0002', 1, '353288110000012', 'SNWX0002', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 1, 2);
+    (151, 'WX-DEMO-0001', 1, '358538110000151', 'SNWX0151', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 121, 122),
+    (152, 'WX-DEMO-0002', 1, '353288110000152', 'SNWX0152', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 121, 122);
 INSERT OR IGNORE INTO Warehouse_xDiagnosticResult (DeviceID, DiagnosticTestID, TestResult, UserID) VALUES
-    (1, 1, 1, 2), (1, 2, 0, 2), (1, 3, 1, 2), (1, 4, 0, 2), (1, 5, 1, 2), (1, 6, 1, 2), (2, 1, 1, 2), (2, 2, 1, 2), (2, 3, 1, 2);
-INSERT OR IGNORE INTO WarehouseX_FaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, ImageURL) VALUES
-    (1, 1, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (2, 1, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
-    (3, 1, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');
+    (151, 1, 1, 122), (151, 2, 0, 122), (151, 3, 1, 122), (151, 4, 0, 122), (151, 5, 1, 122), (151, 6, 1, 122), (152, 1, 1, 122), (152, 2, 1, 122), (152, 3, 1, 122);
+INSERT OR IGNORE INTO Warehouse_xFaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, Image) VALUES
+    (151, 151, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (152, 151, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
+    (153, 151, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');

@@ -7,32 +7,15 @@ using SelsaNor_ModelLayer;
 namespace BussinessLayer.Channels
 {
     /// <summary>
-    /// Warehouse_x teams and users: the warehouse's teams and their members, its users (passwords encrypted with CryptoLib)
-    /// and the faulty images of a device. Each method answers the JSON text of a Warehouse_xResponseMessage.
+    /// Warehouse_x teams and users: the warehouse's teams and their members, its users (passwords encrypted with CryptoLib).
+    /// Each method answers the JSON text of a Warehouse_xResponseMessage.
     /// </summary>
     public partial class blSelsaNor_Warehouse
     {
-        private static string Envelope(bool IsSuccess, string Message, object Data = null)
-        {
-            return JsonConvert.SerializeObject(new Warehouse_xResponseMessage { IsSuccess = IsSuccess, Message = Message, Data = Data });
-        }
-
-        private const string WarehouseUserQuery = @"SELECT u.UserID, u.UserName, u.FirstName, u.LastName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
-            u.UserRoleID, r.Role AS UserRole, u.SubscriberProductID, u.IsActive FROM WarehouseUser u JOIN Warehouse w ON w.WarehouseID = u.WarehouseID
-            JOIN Roles r ON r.RoleID = u.UserRoleID ";
-
-        /// <summary>
-        /// The active users whom the user {UserID, WarehouseID} sees: all the warehouse's users for its admin, else the user alone;
-        /// only those of the role UserRoleID and of the subscriber product when they are not 0.
-        /// </summary>
-        internal static List<WarehouseUserModel> UsersSeenBy(Warehouse_UserModel obj)
-        {
-            return Db.Query<WarehouseUserModel>(WarehouseUserQuery + @"WHERE u.WarehouseID = @WarehouseID AND u.IsActive = 1
-                AND (u.UserID = @UserID OR EXISTS (SELECT 1 FROM WarehouseUser a JOIN Roles ar ON ar.RoleID = a.UserRoleID
-                    WHERE a.UserID = @UserID AND a.WarehouseID = @WarehouseID AND a.IsActive = 1 AND ar.Role = 'Admin'))
-                AND (@UserRoleID = 0 OR u.UserRoleID = @UserRoleID) AND (@SubscriberProductID = 0 OR u.SubscriberProductID = @SubscriberProductID)
-                ORDER BY u.UserID", new { obj.UserID, obj.WarehouseID, obj.UserRoleID, obj.SubscriberProductID });
-        }
+        private const string TeamUserQuery = @"SELECT u.WarehouseUserID AS UserID, u.UserName, u.EmailAddress, u.WarehouseID, w.Warehouse, w.EnterpriseID,
+            COALESCE(ur.UserRoleID, 0) AS UserRoleID, r.Role AS UserRole, COALESCE(ur.SubscriberProductID, 0) AS SubscriberProductID, u.IsActive
+            FROM WarehouseUser u JOIN Warehouse w ON w.WarehouseID = u.WarehouseID LEFT JOIN WarehouseUserRole ur ON ur.WarehouseUserID = u.WarehouseUserID
+            LEFT JOIN Roles r ON r.RoleID = ur.UserRoleID ";
 
         /// <summary>The teams of the user's warehouse {WarehouseID}, each with its members.</summary>
         public string GetAllTeams(Warehouse_UserModel user)
@@ -40,10 +23,10 @@ namespace BussinessLayer.Channels
             var teams = Db.Query<TeamModel>("SELECT TeamID, TeamName, WarehouseID FROM WarehouseX_Team WHERE WarehouseID = @WarehouseID ORDER BY TeamID", new { user.WarehouseID });
             foreach (var team in teams)
             {
-                team.Members = Db.Query<WarehouseUserModel>(WarehouseUserQuery + "JOIN WarehouseX_TeamMember m ON m.UserID = u.UserID WHERE m.TeamID = @TeamID ORDER BY u.UserID", new { team.TeamID });
+                team.Members = Db.Query<WarehouseUserModel>(TeamUserQuery + "JOIN WarehouseX_TeamMember m ON m.UserID = u.WarehouseUserID WHERE m.TeamID = @TeamID ORDER BY u.WarehouseUserID", new { team.TeamID });
                 team.UserIDs = team.Members.Select(m => m.UserID).ToList();
             }
-            return Envelope(teams.Count > 0, teams.Count + " teams", teams);
+            return Warehouse_xAnswer(teams.Count > 0, teams.Count + " teams", teams);
         }
 
         /// <summary>
@@ -52,15 +35,15 @@ namespace BussinessLayer.Channels
         /// </summary>
         public string AddUpdateTeams(TeamModel obj)
         {
-            if (string.IsNullOrWhiteSpace(obj?.TeamName)) return Envelope(false, "TeamName is required");
+            if (string.IsNullOrWhiteSpace(obj?.TeamName)) return Warehouse_xAnswer(false, "TeamName is required");
             var team = obj.TeamID == 0 ? obj : Db.Query<TeamModel>("SELECT TeamID, TeamName, WarehouseID FROM WarehouseX_Team WHERE TeamID = @TeamID", obj).FirstOrDefault();
-            if (team == null) return Envelope(false, "No team " + obj.TeamID);
+            if (team == null) return Warehouse_xAnswer(false, "No team " + obj.TeamID);
             var ids = (obj.UserIDs ?? new List<int>()).Distinct().ToList();
-            var refused = ids.Where(id => Db.QueryArray(@"SELECT 1 FROM WarehouseUser u WHERE u.UserID = @UserID AND u.WarehouseID = @WarehouseID AND u.IsActive = 1
-                AND NOT EXISTS (SELECT 1 FROM WarehouseX_TeamMember m WHERE m.UserID = u.UserID AND m.TeamID <> @TeamID)", new { UserID = id, team.WarehouseID, obj.TeamID }).Count == 0).ToList();
-            if (refused.Count > 0) return Envelope(false, "Users not free to join the team: " + string.Join(", ", refused), refused);
+            var refused = ids.Where(id => Db.QueryArray(@"SELECT 1 FROM WarehouseUser u WHERE u.WarehouseUserID = @UserID AND u.WarehouseID = @WarehouseID AND u.IsActive = 1
+                AND NOT EXISTS (SELECT 1 FROM WarehouseX_TeamMember m WHERE m.UserID = u.WarehouseUserID AND m.TeamID <> @TeamID)", new { UserID = id, team.WarehouseID, obj.TeamID }).Count == 0).ToList();
+            if (refused.Count > 0) return Warehouse_xAnswer(false, "Users not free to join the team: " + string.Join(", ", refused), refused);
             if (Db.QueryArray("SELECT 1 FROM WarehouseX_Team WHERE WarehouseID = @WarehouseID AND TeamName = @TeamName AND TeamID <> @TeamID", new { team.WarehouseID, obj.TeamName, obj.TeamID }).Count > 0)
-                return Envelope(false, "The warehouse already has a team " + obj.TeamName);
+                return Warehouse_xAnswer(false, "The warehouse already has a team " + obj.TeamName);
             long teamID = obj.TeamID;
             if (teamID == 0)
                 teamID = Db.Insert("INSERT INTO WarehouseX_Team (WarehouseID, TeamName) VALUES (@WarehouseID, @TeamName)", new { obj.WarehouseID, obj.TeamName });
@@ -69,76 +52,64 @@ namespace BussinessLayer.Channels
             Db.Execute("DELETE FROM WarehouseX_TeamMember WHERE TeamID = @TeamID", new { TeamID = teamID });
             foreach (int id in ids)
                 Db.Execute("INSERT INTO WarehouseX_TeamMember (TeamID, UserID) VALUES (@TeamID, @UserID)", new { TeamID = teamID, UserID = id });
-            return Envelope(true, obj.TeamID == 0 ? "Team added" : "Team updated", new { TeamID = teamID, UserIDs = ids });
+            return Warehouse_xAnswer(true, obj.TeamID == 0 ? "Team added" : "Team updated", new { TeamID = teamID, UserIDs = ids });
         }
 
         /// <summary>Empties the team {TeamID}: its members are free to join another team.</summary>
         public string ResetTeam(TeamModel obj)
         {
-            if (Db.QueryArray("SELECT 1 FROM WarehouseX_Team WHERE TeamID = @TeamID", new { obj.TeamID }).Count == 0) return Envelope(false, "No team " + obj.TeamID);
+            if (Db.QueryArray("SELECT 1 FROM WarehouseX_Team WHERE TeamID = @TeamID", new { obj.TeamID }).Count == 0) return Warehouse_xAnswer(false, "No team " + obj.TeamID);
             int freed = Db.Execute("DELETE FROM WarehouseX_TeamMember WHERE TeamID = @TeamID", new { obj.TeamID });
-            return Envelope(true, "Team reset, " + freed + " members freed");
-        }
-
-        /// <summary>The users whom the user {UserID, WarehouseID, UserRoleID (all when 0), SubscriberProductID (all when 0)} sees, as {users}.</summary>
-        public string GetAllUsers(Warehouse_UserModel obj)
-        {
-            var users = UsersSeenBy(obj);
-            return Envelope(users.Count > 0, users.Count + " users", new CommonRoleEUserModel { users = users });
+            return Warehouse_xAnswer(true, "Team reset, " + freed + " members freed");
         }
 
         /// <summary>The users of the supplier's (enterprise's) warehouses {EnterpriseID}, of one warehouse when WarehouseID is not 0, deleted ones too.</summary>
         public string GetUsersBySupplier(WarehouseUserModel obj)
         {
-            var users = Db.Query<WarehouseUserModel>(WarehouseUserQuery + "WHERE w.EnterpriseID = @EnterpriseID AND (@WarehouseID = 0 OR u.WarehouseID = @WarehouseID) ORDER BY u.UserID",
+            var users = Db.Query<WarehouseUserModel>(TeamUserQuery + "WHERE w.EnterpriseID = @EnterpriseID AND (@WarehouseID = 0 OR u.WarehouseID = @WarehouseID) ORDER BY u.WarehouseUserID",
                 new { obj.EnterpriseID, obj.WarehouseID });
-            return Envelope(users.Count > 0, users.Count + " users", new CommonRoleEUserModel { users = users });
+            return Warehouse_xAnswer(users.Count > 0, users.Count + " users", new CommonRoleEUserModel { users = users });
         }
 
         /// <summary>
-        /// Adds the user {UserName, Password, WarehouseID, UserRoleID, SubscriberProductID, names, mail} (UserID 0) or updates the
+        /// Adds the user {UserName, Password, EmailAddress, WarehouseID, UserRoleID, SubscriberProductID} (UserID 0) or updates the
         /// fields given; the user name is unique and the password is stored encrypted.
         /// </summary>
         public string AddUpdateUsers(Warehouse_UserModel obj)
         {
-            if (obj.UserID != 0 && Db.QueryArray("SELECT 1 FROM WarehouseUser WHERE UserID = @UserID", new { obj.UserID }).Count == 0) return Envelope(false, "No user " + obj.UserID);
-            if (obj.UserName != null && Db.QueryArray("SELECT 1 FROM WarehouseUser WHERE UserName = @UserName AND UserID <> @UserID", new { obj.UserName, obj.UserID }).Count > 0)
-                return Envelope(false, "User name already taken");
-            if (obj.UserRoleID != 0 && Db.QueryArray("SELECT 1 FROM Roles WHERE RoleID = @UserRoleID", new { obj.UserRoleID }).Count == 0) return Envelope(false, "No role " + obj.UserRoleID);
-            if (obj.WarehouseID != 0 && Db.QueryArray("SELECT 1 FROM Warehouse WHERE WarehouseID = @WarehouseID", new { obj.WarehouseID }).Count == 0) return Envelope(false, "No warehouse " + obj.WarehouseID);
+            if (obj.UserID != 0 && Db.QueryArray("SELECT 1 FROM WarehouseUser WHERE WarehouseUserID = @UserID", new { obj.UserID }).Count == 0) return Warehouse_xAnswer(false, "No user " + obj.UserID);
+            if (obj.UserName != null && Db.QueryArray("SELECT 1 FROM WarehouseUser WHERE UserName = @UserName AND WarehouseUserID <> @UserID", new { obj.UserName, obj.UserID }).Count > 0)
+                return Warehouse_xAnswer(false, "User name already taken");
+            if (obj.UserRoleID != 0 && Db.QueryArray("SELECT 1 FROM Roles WHERE RoleID = @UserRoleID", new { obj.UserRoleID }).Count == 0) return Warehouse_xAnswer(false, "No role " + obj.UserRoleID);
+            if (obj.WarehouseID != 0 && Db.QueryArray("SELECT 1 FROM Warehouse WHERE WarehouseID = @WarehouseID", new { obj.WarehouseID }).Count == 0) return Warehouse_xAnswer(false, "No warehouse " + obj.WarehouseID);
             var args = new
             {
-                obj.UserID, obj.UserName, obj.FirstName, obj.LastName, obj.EmailAddress, Password = string.IsNullOrEmpty(obj.Password) ? null : Crypto.EncryptString(obj.Password),
+                obj.UserID, obj.UserName, obj.EmailAddress, Password = string.IsNullOrEmpty(obj.Password) ? null : Crypto.EncryptString(obj.Password),
                 WarehouseID = obj.WarehouseID == 0 ? (int?)null : obj.WarehouseID, UserRoleID = obj.UserRoleID == 0 ? (int?)null : obj.UserRoleID,
                 SubscriberProductID = obj.SubscriberProductID == 0 ? (int?)null : obj.SubscriberProductID
             };
             if (obj.UserID == 0)
             {
                 if (string.IsNullOrWhiteSpace(obj.UserName) || args.Password == null || args.WarehouseID == null || args.UserRoleID == null)
-                    return Envelope(false, "UserName, Password, WarehouseID and UserRoleID are required");
-                long id = Db.Insert(@"INSERT INTO WarehouseUser (WarehouseID, UserRoleID, SubscriberProductID, UserName, Password, FirstName, LastName, EmailAddress)
-                    VALUES (@WarehouseID, @UserRoleID, COALESCE(@SubscriberProductID, 1), @UserName, @Password, @FirstName, @LastName, @EmailAddress)", args);
-                return Envelope(true, "User added", new { UserID = id });
+                    return Warehouse_xAnswer(false, "UserName, Password, WarehouseID and UserRoleID are required");
+                long id = Db.Insert("INSERT INTO WarehouseUser (WarehouseID, UserName, Password, EmailAddress) VALUES (@WarehouseID, @UserName, @Password, @EmailAddress)", args);
+                Db.Execute("INSERT INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (@UserID, @UserRoleID, COALESCE(@SubscriberProductID, 1))",
+                    new { UserID = id, args.UserRoleID, args.SubscriberProductID });
+                return Warehouse_xAnswer(true, "User added", new { UserID = id });
             }
-            Db.Execute(@"UPDATE WarehouseUser SET UserName = COALESCE(@UserName, UserName), Password = COALESCE(@Password, Password), FirstName = COALESCE(@FirstName, FirstName),
-                LastName = COALESCE(@LastName, LastName), EmailAddress = COALESCE(@EmailAddress, EmailAddress), WarehouseID = COALESCE(@WarehouseID, WarehouseID),
-                UserRoleID = COALESCE(@UserRoleID, UserRoleID), SubscriberProductID = COALESCE(@SubscriberProductID, SubscriberProductID) WHERE UserID = @UserID", args);
-            return Envelope(true, "User updated", new { obj.UserID });
+            Db.Execute(@"UPDATE WarehouseUser SET UserName = COALESCE(@UserName, UserName), Password = COALESCE(@Password, Password), EmailAddress = COALESCE(@EmailAddress, EmailAddress),
+                WarehouseID = COALESCE(@WarehouseID, WarehouseID) WHERE WarehouseUserID = @UserID", args);
+            if (Db.Execute("UPDATE WarehouseUserRole SET UserRoleID = COALESCE(@UserRoleID, UserRoleID), SubscriberProductID = COALESCE(@SubscriberProductID, SubscriberProductID) WHERE WarehouseUserID = @UserID", args) == 0 && args.UserRoleID != null)
+                Db.Execute("INSERT INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (@UserID, @UserRoleID, COALESCE(@SubscriberProductID, 1))", args);
+            return Warehouse_xAnswer(true, "User updated", new { obj.UserID });
         }
 
         /// <summary>Deletes the user {UserID} (IsDelete: inactive, out of its team) or resets a deleted one to active.</summary>
         public string DeleteResetUsers(Warehouse_RequestModel obj)
         {
-            if (Db.Execute("UPDATE WarehouseUser SET IsActive = @IsActive WHERE UserID = @UserID", new { obj.UserID, IsActive = !obj.IsDelete }) == 0) return Envelope(false, "No user " + obj.UserID);
+            if (Db.Execute("UPDATE WarehouseUser SET IsActive = @IsActive WHERE WarehouseUserID = @UserID", new { obj.UserID, IsActive = !obj.IsDelete }) == 0) return Warehouse_xAnswer(false, "No user " + obj.UserID);
             if (obj.IsDelete) Db.Execute("DELETE FROM WarehouseX_TeamMember WHERE UserID = @UserID", new { obj.UserID });
-            return Envelope(true, obj.IsDelete ? "User deleted" : "User reset");
-        }
-
-        /// <summary>The images of the failed tests of the device {DeviceID}.</summary>
-        public string GetFaultyImages(int DeviceID)
-        {
-            var images = blSelsaNor_Warehouse_x.FaultyImages(DeviceID);
-            return Envelope(images.Count > 0, images.Count + " faulty images", images);
+            return Warehouse_xAnswer(true, obj.IsDelete ? "User deleted" : "User reset");
         }
     }
 }

@@ -25,10 +25,11 @@ namespace BussinessLayer.Channels
             return device;
         }
 
-        internal static List<FaultyImageModel> FaultyImages(int DeviceID)
+        /// <summary>The images of the device's failed tests, with the test names.</summary>
+        internal static List<FaultyImageModel> FailedTestImages(int DeviceID)
         {
-            return Db.Query<FaultyImageModel>(@"SELECT i.FaultyImageID, i.DeviceID, i.DiagnosticTestID, t.TestName, i.ImageURL FROM WarehouseX_FaultyImage i
-                JOIN DiagnosticTest t ON t.DiagnosticTestID = i.DiagnosticTestID WHERE i.DeviceID = @DeviceID ORDER BY i.FaultyImageID", new { DeviceID });
+            return Db.Query<FaultyImageModel>(@"SELECT i.FaultyImageID, i.DeviceID, i.DiagnosticTestID, t.TestName, i.Image FROM Warehouse_xFaultyImage i
+                JOIN DiagnosticTest t ON t.DiagnosticTestID = i.DiagnosticTestID WHERE i.DeviceID = @DeviceID AND i.IsActive = 1 ORDER BY i.FaultyImageID", new { DeviceID });
         }
 
         /// <summary>The device of the UDI with its diagnostic test results, in a response message.</summary>
@@ -51,7 +52,7 @@ namespace BussinessLayer.Channels
         public CommonImagePriceResponseModel GetPrice_Tests_FailedTestImagesWarehouse_x(object obj)
         {
             var quote = DeviceQuote<CommonImagePriceResponseModel>(JObject.FromObject(obj), out warehouseX_Diagnostic device);
-            quote.FailedTestImages = device == null ? new List<FaultyImageModel>() : FaultyImages(device.DeviceID);
+            quote.FailedTestImages = device == null ? new List<FaultyImageModel>() : FailedTestImages(device.DeviceID);
             return quote;
         }
 

@@ -13,10 +13,10 @@ namespace BussinessLayer.Channels
         public string Warehouse_x_Lite_Login(object obj)
         {
             var body = JObject.FromObject(obj);
-            var row = Db.QueryArray("SELECT UserID, WarehouseID, Password FROM WarehouseUser WHERE UserName = @UserName AND IsActive = 1", new { UserName = (string)body["UserName"] }).FirstOrDefault();
-            if (row == null || Crypto.DecryptString((string)row["Password"]) != (string)body["Password"])
+            var row = Db.QueryArray("SELECT WarehouseUserID AS UserID, WarehouseID, Password FROM WarehouseUser WHERE UserName = @UserName AND IsActive = 1", new { UserName = (string)body["UserName"] }).FirstOrDefault();
+            if (row == null || row["Password"].Type == JTokenType.Null || Crypto.DecryptString((string)row["Password"]) != (string)body["Password"])
                 return JsonConvert.SerializeObject(new Warehouse_x_Lite_LoginResponseModel { Message = "Invalid user name or password" });
-            var user = blSelsaNor_Warehouse.UsersSeenBy(new Warehouse_UserModel { UserID = (int)row["UserID"], WarehouseID = (int)row["WarehouseID"] }).First(u => u.UserID == (int)row["UserID"]);
+            var user = blSelsaNor_Warehouse_x.UsersOf(new Warehouse_UserModel { UserID = (int)row["UserID"], WarehouseID = (int)row["WarehouseID"] }).First(u => u.UserID == (int)row["UserID"]);
             return JsonConvert.SerializeObject(new Warehouse_x_Lite_LoginResponseModel { IsSuccess = true, Message = "Login successful", user = user });
         }
 

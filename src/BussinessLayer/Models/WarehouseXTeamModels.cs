@@ -2,27 +2,10 @@ using System.Collections.Generic;
 
 namespace SelsaNor_ModelLayer
 {
-    // The warehouse users, their diagnostic tests and the quote of an inspected device are also Warehouse_x models (issue 12):
-    // on merge keep one of each, with the members of both.
-
-    /// <summary>A user of a warehouse (table WarehouseUser), without the password.</summary>
-    public class WarehouseUserModel
-    {
-        public int UserID { get; set; }
-        public string UserName { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string EmailAddress { get; set; }
-        public int WarehouseID { get; set; }
-        public string Warehouse { get; set; }
-        public int EnterpriseID { get; set; }
-        public int UserRoleID { get; set; }
-        public string UserRole { get; set; }
-        public int SubscriberProductID { get; set; }
-        public bool IsActive { get; set; }
-    }
-
-    /// <summary>A user question (the user, role, warehouse and subscriber product) or a user to add or update.</summary>
+    /// <summary>
+    /// Whose users to list: the user, the role to list (all when 0), the warehouse and the subscriber product; or the user to add
+    /// or update. Main (issue 12) holds the first four members: on merge, add UserName, Password and EmailAddress to its class.
+    /// </summary>
     public class Warehouse_UserModel
     {
         public int UserID { get; set; }
@@ -31,23 +14,11 @@ namespace SelsaNor_ModelLayer
         public int SubscriberProductID { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
         public string EmailAddress { get; set; }
     }
 
-    public class CommonRoleEUserModel
-    {
-        public List<WarehouseUserModel> users { get; set; }
-    }
-
-    public class DiagnosticTestModel
-    {
-        public int DiagnosticTestID { get; set; }
-        public string TestName { get; set; }
-    }
-
-    /// <summary>The quote of an inspected device: its model's price at the grade less the deductions of the tests it failed.</summary>
+    /// <summary>The quote of an inspected device: its model's price at the grade less the deductions of the tests it failed (main's
+    /// CellDe_ModelLayer class of this name may derive from it).</summary>
     public class Warehouse_xPhonemodelQuotedPriceResponse : PriceResponseMessage
     {
         public string UDI { get; set; }
@@ -116,14 +87,14 @@ namespace SelsaNor_ModelLayer
         public List<DiagnosticTestResultModel> Tests { get; set; }
     }
 
-    /// <summary>An image of a failed test of a device (table WarehouseX_FaultyImage).</summary>
+    /// <summary>An image of a failed test of a device (table Warehouse_xFaultyImage).</summary>
     public class FaultyImageModel
     {
         public int FaultyImageID { get; set; }
         public int DeviceID { get; set; }
         public int DiagnosticTestID { get; set; }
         public string TestName { get; set; }
-        public string ImageURL { get; set; }
+        public string Image { get; set; }
     }
 
     public class CommonImagePriceResponseModel : Warehouse_xPhonemodelQuotedPriceResponse
