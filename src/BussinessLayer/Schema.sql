@@ -723,3 +723,28 @@ CREATE TABLE IF NOT EXISTS DeviceSale (
     SalePrice NUMERIC,
     SoldDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
+
+-- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15): the teams of a warehouse and their
+-- members (a user is in one team at most)
+CREATE TABLE IF NOT EXISTS WarehouseX_Team (
+    TeamID INTEGER PRIMARY KEY AUTOINCREMENT,
+    WarehouseID INTEGER NOT NULL REFERENCES Warehouse(WarehouseID),
+    TeamName TEXT NOT NULL COLLATE NOCASE,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (WarehouseID, TeamName)
+);
+CREATE TABLE IF NOT EXISTS WarehouseX_TeamMember (
+    TeamID INTEGER NOT NULL REFERENCES WarehouseX_Team(TeamID),
+    UserID INTEGER NOT NULL UNIQUE REFERENCES WarehouseUser(WarehouseUserID),
+    PRIMARY KEY (TeamID, UserID)
+);
+-- Two inspected demo devices of warehouse 121 (ids 151 and up): WX-DEMO-0001 failed Display and Front camera, with images of
+-- both; WX-DEMO-0002 passed its tests
+INSERT OR IGNORE INTO Warehouse_xDevice (DeviceID, UDI, SubscriberProductID, IMEI, SerialNumber, DeviceModelID, Make, Model, StorageCapacity, Color, OSVersion, WarehouseID, UserID) VALUES
+    (151, 'WX-DEMO-0001', 1, '358538110000151', 'SNWX0151', 4, 'Samsung', 'Galaxy S21', '128GB', 'Black', 'Android 14', 121, 122),
+    (152, 'WX-DEMO-0002', 1, '353288110000152', 'SNWX0152', 1, 'Apple', 'iPhone 12', '64GB', 'Blue', 'iOS 17.1', 121, 122);
+INSERT OR IGNORE INTO Warehouse_xDiagnosticResult (DeviceID, DiagnosticTestID, TestResult, UserID) VALUES
+    (151, 1, 1, 122), (151, 2, 0, 122), (151, 3, 1, 122), (151, 4, 0, 122), (151, 5, 1, 122), (151, 6, 1, 122), (152, 1, 1, 122), (152, 2, 1, 122), (152, 3, 1, 122);
+INSERT OR IGNORE INTO Warehouse_xFaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, Image) VALUES
+    (151, 151, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (152, 151, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
+    (153, 151, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');

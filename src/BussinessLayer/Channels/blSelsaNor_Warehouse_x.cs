@@ -8,6 +8,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SelsaNor_ModelLayer;
 using WarehouseStatusModel1 = SelsaNor_ModelLayer.WarehouseStatusModel1;
+using Warehouse_UserModel = SelsaNor_ModelLayer.Warehouse_UserModel;
+using Warehouse_xResponseMessage = SelsaNor_ModelLayer.Warehouse_xResponseMessage;
+using Warehouse_xPhonemodelQuotedPriceResponse = CellDe_ModelLayer.Warehouse_xPhonemodelQuotedPriceResponse;
 
 namespace BussinessLayer.Channels
 {

@@ -18,13 +18,17 @@ namespace SelsaNor_ModelLayer
         public bool IsActive { get; set; }
     }
 
-    /// <summary>Whose users to list: the user, the role to list (all when 0), the warehouse and the subscriber product.</summary>
+    /// <summary>Whose users to list: the user, the role to list (all when 0), the warehouse and the subscriber product; or the user
+    /// to add or update.</summary>
     public class Warehouse_UserModel
     {
         public int UserID { get; set; }
         public int UserRoleID { get; set; }
         public int WarehouseID { get; set; }
         public int SubscriberProductID { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string EmailAddress { get; set; }
     }
 
     public class Warehouse_xGetUserResponseModel
