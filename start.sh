@@ -6,10 +6,12 @@ ROOT=$(cd "$(dirname "$0")" && pwd)
 GATEWAY_PORT=${GATEWAY_PORT:-8080}
 API_PORT=${API_PORT:-8081}
 STUB_PORT=${STUB_PORT:-8090}
+SFTP_PORT=${SFTP_PORT:-8022}
+SMTP_PORT=${SMTP_PORT:-8025}
 RUN=${VALVIZA_RUN:-$ROOT/run}
 export VALVIZA_DB=${VALVIZA_DB:-$ROOT/data/valviza.db}
 export MONO_IOMAP=all
-mkdir -p "$RUN/tmp" "$RUN/logs" "$(dirname "$VALVIZA_DB")"
+mkdir -p "$RUN/tmp" "$RUN/logs" "$(dirname "$VALVIZA_DB")" "$RUN/mail" "$RUN/sftp" "$RUN/ssh" "$RUN/files"/{slip,slipstore,sign,signature,pdf,images}
 [ -n "${SKIP_BUILD:-}" ] || dotnet build "$ROOT/ValviZa.slnx" -nologo -v q
 
 STUB="http://127.0.0.1:$STUB_PORT"
@@ -25,7 +27,25 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="CellDe_TransactionServiceUrl" value="$STUB/cellde/" />
   <add key="microServiceApiUrl" value="$STUB/vas/" />
   <add key="MCollectServiceUrl" value="$STUB/mcollect/" />
+  <add key="EmailHost" value="127.0.0.1" />
+  <add key="EmailPort" value="$SMTP_PORT" />
+  <add key="SftpHost" value="127.0.0.1" />
+  <add key="SftpPort" value="$SFTP_PORT" />
+  <add key="SftpUser" value="$(id -un)" />
+  <add key="SftpKeyFile" value="$RUN/ssh/client_key" />
+  <add key="SftpFolder" value="$RUN/sftp" />
+  <add key="slipSignatureFilePath" value="$RUN/files/slip/" />
+  <add key="slipSignatureFilePath_Store" value="$RUN/files/slipstore/" />
+  <add key="signPath" value="$RUN/files/sign/" />
+  <add key="signaturePath" value="$RUN/files/signature/" />
+  <add key="pdfGeneration" value="$RUN/files/pdf/" />
+  <add key="ProductImagesLocation" value="$RUN/files/images/" />
 </appSettings>
+XML
+  cat > "$RUN/www/$app/mail.config" <<XML
+<smtp deliveryMethod="SpecifiedPickupDirectory" from="noreply@valviza.example">
+  <specifiedPickupDirectory pickupDirectoryLocation="$RUN/mail" />
+</smtp>
 XML
 done
 
@@ -64,11 +84,34 @@ $(server "$API_PORT" "$RUN/www/ValviZa.Api" "$RUN/api.sock")
 }
 CONF
 
+# the SFTP server (OpenSSH's sftp subsystem) on SFTP_PORT: files land under $RUN/sftp, the programs sign in with client_key
+[ -f "$RUN/ssh/host_key" ] || ssh-keygen -q -t ed25519 -N '' -f "$RUN/ssh/host_key"
+[ -f "$RUN/ssh/client_key" ] || ssh-keygen -q -t ed25519 -N '' -f "$RUN/ssh/client_key"
+cp "$RUN/ssh/client_key.pub" "$RUN/ssh/authorized_keys"
+cat > "$RUN/ssh/sshd_config" <<CONF
+ListenAddress 127.0.0.1
+Port $SFTP_PORT
+HostKey $RUN/ssh/host_key
+PidFile $RUN/ssh/sshd.pid
+AuthorizedKeysFile $RUN/ssh/authorized_keys
+AllowUsers $(id -un)
+PermitRootLogin prohibit-password
+PasswordAuthentication no
+KbdInteractiveAuthentication no
+UsePAM no
+StrictModes no
+ForceCommand internal-sftp
+Subsystem sftp internal-sftp
+CONF
+mkdir -p /run/sshd 2>/dev/null || true
+
 trap 'trap - INT TERM EXIT; kill 0 2>/dev/null' INT TERM EXIT
 rm -f "$RUN/gateway.sock" "$RUN/api.sock"
 python3 "$ROOT/stubs/stubs.py" "$STUB_PORT" "$RUN/stubs-data.json" &
+python3 "$ROOT/stubs/smtp.py" "$SMTP_PORT" "$RUN/mail" &
+/usr/sbin/sshd -D -e -f "$RUN/ssh/sshd_config" 2>"$RUN/logs/sshd.log" &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa" /socket=unix:"$RUN/gateway.sock" >"$RUN/logs/gateway.out" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa.Api" /socket=unix:"$RUN/api.sock" >"$RUN/logs/api.out" 2>&1 &
 nginx -c "$RUN/nginx.conf" -p "$RUN" -g 'daemon off;' &
-echo "gateway http://127.0.0.1:$GATEWAY_PORT/  back-end API http://127.0.0.1:$API_PORT/  stand-ins $STUB/"
+echo "gateway http://127.0.0.1:$GATEWAY_PORT/  back-end API http://127.0.0.1:$API_PORT/  stand-ins $STUB/ SFTP 127.0.0.1:$SFTP_PORT SMTP 127.0.0.1:$SMTP_PORT"
 wait

@@ -24,10 +24,10 @@ namespace ValviZa.Controllers
         public async Task<object> OrderCompleteTransaction(OnlineCustomerRequestModal obj)
         {
             loger.LogMessage("Controller : OnlineController, Method : OrderCompleteTransaction, LanguageID: " + obj.LanguageID, FileLogger.MessageType.Trace);
-            BussinessLayer.Channels.blCellDe_Common objbll = null;
+            BussinessLayer.Channels.blCellDe_Common objbll = new BussinessLayer.Channels.blCellDe_Common(obj.EnterprisePartnerID, 0);
             try
             {
-                string headersData = "";
+                string headersData = "0";
                 var request = HttpContext.Current.Request;
                 string applicationPath = request.Url.GetLeftPart(UriPartial.Authority);
                 applicationPath = applicationPath + "/";

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using ModelsLayer;
 using ValviZa.Utility;
 using BussinessLayer.Channels;
+using Channels = BussinessLayer.Channels;
 
 namespace ValviZa.Controllers
 {
@@ -70,7 +71,7 @@ namespace ValviZa.Controllers
                 UserModel objUserModel = JsonConvert.DeserializeObject<UserModel>(GetData);
                 if (objUserModel.IsValidUser)
                 {
-                    string SubscriberId = "";
+                    string SubscriberId = "0";
                     HttpRequest httpRequest = HttpContext.Current.Request;
                     string appBaseUrl = httpRequest.Url.GetLeftPart(UriPartial.Authority) + "/";
                     if (httpRequest.Headers["SubscriberProductID"] != null)
@@ -181,7 +182,7 @@ namespace ValviZa.Controllers
             }
             catch (Exception ex)
             {
-                loger.LogMessage("Controller : OnlineCOntroller, Method : WarehouseQuoteAcceptReject, Exception :  " + ex.Message.ToString(), MessageType.Error);
+                loger.LogMessage("Controller : OnlineCOntroller, Method : WarehouseUnexpectedQuoteAcceptReject, Exception :  " + ex.Message.ToString(), MessageType.Error);
                 return Request.CreateResponse(HttpStatusCode.InternalServerError);
             }
         }

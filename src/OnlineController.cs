@@ -23,7 +23,7 @@ using System.Web.Http;
 namespace ValviZa.Controllers
 {
     [CompressFilter]
-    public class OnlineController : ApiController
+    public partial class OnlineController : ApiController
     {
         FileLogger.FileLogger loger = FileLogger.FileLogger.SingleInstance;
 
@@ -179,7 +179,7 @@ namespace ValviZa.Controllers
 
                             #region AddPdfGeneration
                             GeneratePdf genrate = new GeneratePdf();
-                            string publicpath = (ConfigurationManager.AppSettings["pdfGeneration"].ToString() + "Pre_Refurbishment" + status.Message + ".pdf");
+                            string publicpath = (ConfigurationManager.AppSettings["pdfGeneration"].ToString() + "Pre_Refurbishment/" + status.Message + ".pdf");
                             genrate.GeneratePDF(org, publicpath);
 
                             #region Email To Customer
@@ -276,7 +276,7 @@ namespace ValviZa.Controllers
             status.Status = false;
             try
             {
-                loger.LogMessage("Controller : OnlineController, Method : SendSecretCode, EmailAddress : " + obj.EmailAddress, MessageType.INFO);
+                loger.LogMessage("Controller : OnlineController, Method : ManageSecretCode, EmailAddress : " + obj.EmailAddress, MessageType.INFO);
 
                 SendEmail sendEmail = new SendEmail();
 
@@ -300,7 +300,7 @@ namespace ValviZa.Controllers
                 if (status.Status && !obj.IsValidate)
                 {
                     var request = HttpContext.Current.Request;
-                    string SubscriberProductID = "";
+                    string SubscriberProductID = "0";
                     string EnterPrisePartnerID = "";
                     string secretCodeSubject = "";
                     string contactEmail = "";
@@ -374,8 +374,8 @@ namespace ValviZa.Controllers
                                 }
                                 catch (Exception e)
                                 {
+                                    loger.LogMessage("Controller : OnlineCOntroller, Method : ManageSecretCode, Exception :  " + e.Message.ToString(), MessageType.ERROR);
                                     smtp.Send(mail);
-                                    loger.LogMessage("Controller : OnlineCOntroller, Method : SendSecretCode, Exception :  " + e.Message.ToString(), MessageType.ERROR);
                                 }
                             }
                         }
@@ -410,8 +410,9 @@ namespace ValviZa.Controllers
             }
             catch (Exception ex)
             {
-                loger.LogMessage("Controller : OnlineCOntroller, Method : SendSecretCode, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
+                loger.LogMessage("Controller : OnlineCOntroller, Method : ManageSecretCode, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
                 status.Message = ex.Message.ToString();
+                status.Status = false;
             }
             return status;
         }
@@ -500,7 +501,7 @@ namespace ValviZa.Controllers
                     string imageName = "";
                     #endregion Definition
                     #region Save Customer Imeage
-                    if (obj.CustomerImage != "")
+                    if (!string.IsNullOrEmpty(obj.CustomerImage))
                     {
                         ms = new MemoryStream(Convert.FromBase64String(obj.CustomerImage));
                         returnImage = System.Drawing.Image.FromStream(ms);
@@ -654,7 +655,7 @@ namespace ValviZa.Controllers
         }
         public void SendAccountCredential(OnlineCustomerRequestModal obj)
         {
-            string subscriberProductID = "";
+            string subscriberProductID = "0";
             int enterprisePartnerID = obj.EnterprisePartnerID;
             int storeID = obj.StoreID;
             string storeType = ConfigurationManager.AppSettings["StoreType"];
@@ -760,7 +761,7 @@ namespace ValviZa.Controllers
             UpdateWarehouseQuoteResponse status = new UpdateWarehouseQuoteResponse();
             try
             {
-                loger.LogMessage("Controller : OnlineController, Method : SendSecretCode, CustomerQuoteAcceptReject : " + obj, MessageType.INFO);
+                loger.LogMessage("Controller : OnlineController, Method : WarehouseQuoteAcceptReject, CustomerQuoteAcceptReject : " + obj, MessageType.INFO);
 
                 blCellDe_Common bL = new blCellDe_Common();
                 status = bL.CustomerQuoteAcceptReject(obj);
@@ -768,7 +769,7 @@ namespace ValviZa.Controllers
             }
             catch (Exception ex)
             {
-                loger.LogMessage("Controller : OnlineCOntroller, Method : IsEmailRegistered, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
+                loger.LogMessage("Controller : OnlineCOntroller, Method : WarehouseQuoteAcceptReject, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
             }
             return status;
         }
@@ -781,14 +782,14 @@ namespace ValviZa.Controllers
             UpdateWarehouseQuoteResponse status = new UpdateWarehouseQuoteResponse();
             try
             {
-                loger.LogMessage("Controller : OnlineController, Method : SendSecretCode, CustomerQuoteAcceptReject : " + obj, MessageType.INFO);
+                loger.LogMessage("Controller : OnlineController, Method : WarehouseUnexpectedQuoteAcceptReject, CustomerQuoteAcceptReject : " + obj, MessageType.INFO);
 
                 blCellDe_Common bL = new blCellDe_Common();
                 status = bL.CustomerUnexpectedQuoteAcceptReject(obj);
             }
             catch (Exception ex)
             {
-                loger.LogMessage("Controller : OnlineCOntroller, Method : IsEmailRegistered, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
+                loger.LogMessage("Controller : OnlineCOntroller, Method : WarehouseUnexpectedQuoteAcceptReject, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
             }
             return status;
         }

@@ -199,3 +199,82 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (4, 1, 1, 'Functional', 2, 'Camera', 'Front and rear cameras work', 1, 'Standard', 2, 15, 'Checked by mCheck', 5),
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
+
+-- Online orders and customers (issue 8)
+CREATE TABLE IF NOT EXISTS Customer (
+    CustomerID INTEGER PRIMARY KEY,
+    EnterprisePartnerID INTEGER NOT NULL,
+    FirstName TEXT,
+    LastName TEXT,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    Password TEXT,
+    MobileNumber TEXT,
+    TheftCheck INTEGER NOT NULL DEFAULT 1,
+    DeviceCategoryID INTEGER,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (EnterprisePartnerID, EmailAddress)
+);
+CREATE TABLE IF NOT EXISTS SecretCode (
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    EnterprisePartnerID INTEGER NOT NULL,
+    SecretCode TEXT NOT NULL,
+    ExpiryDateUTC DATETIME NOT NULL,
+    PRIMARY KEY (EmailAddress, EnterprisePartnerID)
+);
+CREATE TABLE IF NOT EXISTS Orders (
+    OrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER NOT NULL REFERENCES Customer(CustomerID),
+    EnterprisePartnerID INTEGER NOT NULL,
+    LogisticChoiceKey TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetail (
+    OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderID INTEGER NOT NULL REFERENCES Orders(OrderID),
+    IMEI TEXT,
+    Make TEXT,
+    Model TEXT,
+    Capacity TEXT,
+    DeviceCategoryID INTEGER NOT NULL DEFAULT 1,
+    QuotedPrice NUMERIC,
+    ActualPrice NUMERIC,
+    PercentageDeduction NUMERIC,
+    CurrencyID INTEGER,
+    CurrencySymbol TEXT,
+    OrderStatus TEXT NOT NULL,
+    CustomerDocument TEXT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS WarehouseQuote (
+    WarehouseQuoteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    IsUnexpected BIT NOT NULL,
+    QuotedPrice NUMERIC,
+    CurrencySymbol TEXT,
+    IsAccepted BIT NOT NULL,
+    DecidedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (OrderDetailID, IsUnexpected)
+);
+CREATE TABLE IF NOT EXISTS EmailQueueAttachment (
+    EmailQueueID INTEGER NOT NULL REFERENCES EmailQueue(EmailQueueID),
+    OrderDetailID INTEGER,
+    FileName TEXT NOT NULL,
+    FilePath TEXT NOT NULL,
+    IsSftpLocation BIT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS EnterpriseChannelMapping (
+    EnterprisePartnerID INTEGER PRIMARY KEY REFERENCES EnterprisePartner(EnterprisePartnerID),
+    CurrencyID INTEGER NOT NULL,
+    CurrencySymbol TEXT NOT NULL,
+    WarehouseRecievedDay INTEGER,
+    ReturnKitReceiveDays INTEGER NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS Warehouse (
+    WarehouseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
+    Warehouse TEXT NOT NULL,
+    Address1 TEXT, Address2 TEXT, Address3 TEXT, City TEXT, PostCode TEXT, State TEXT
+);
+INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID, CurrencySymbol, WarehouseRecievedDay, ReturnKitReceiveDays) VALUES (1, 1, '€', 14, 7);
+INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterprisePartnerID, Warehouse, Address1, Address2, Address3, City, PostCode, State) VALUES
+    (1, 1, 'Demo Warehouse', 'Unit 4', 'Dock Road', '', 'Leeds', 'LS1 4AB', 'West Yorkshire');
