@@ -20,6 +20,9 @@ namespace ValviZa.Tests
         private readonly string runFolder;
         public readonly HttpClient Gateway, Api;
 
+        /// <summary>The run folder: data file, mail pickup folder (mail/), SFTP folder (sftp/) and the programs' files (files/).</summary>
+        public string RunFolder => runFolder;
+
         public ServerFixture()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
@@ -31,6 +34,8 @@ namespace ValviZa.Tests
             start.EnvironmentVariables["GATEWAY_PORT"] = gatewayPort.ToString();
             start.EnvironmentVariables["API_PORT"] = apiPort.ToString();
             start.EnvironmentVariables["STUB_PORT"] = stubPort.ToString();
+            start.EnvironmentVariables["SFTP_PORT"] = FreePort().ToString();
+            start.EnvironmentVariables["SMTP_PORT"] = FreePort().ToString();
             start.EnvironmentVariables["VALVIZA_RUN"] = runFolder;
             start.EnvironmentVariables["VALVIZA_DB"] = Path.Combine(runFolder, "valviza.db");
             process = Process.Start(start);
