@@ -20,9 +20,9 @@ namespace ValviZa.Controllers
             bool boolean = false;
             if (obj != null)
             {
-                FileLogger.LogData("InputServices API Request : " + Helpers.GetJsonString<OnlineCustomerRequestModal>(obj), Enums.LoggingTypeEnumcs.Request, false);
+                loger.LogMessage("InputServices API Request : " + Helpers.GetJsonString<OnlineCustomerRequestModal>(obj), FileLogger.MessageType.Request);
                 output = await new OnlineRequestBL().RequestPrepaidConsumerNumber(obj);
-                FileLogger.LogData("InputServices API Response : " + Helpers.GetJsonString<CommonOutPut>(output), Enums.LoggingTypeEnumcs.Response, false);
+                loger.LogMessage("InputServices API Response : " + Helpers.GetJsonString<CommonOutPut>(output), FileLogger.MessageType.Response);
             }
             // A null request skips the business layer and keeps the empty CommonOutPut, so it
             // returns no message and a false Status. The generic message appears only when the

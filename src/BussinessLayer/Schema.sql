@@ -278,3 +278,110 @@ CREATE TABLE IF NOT EXISTS Warehouse (
 INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID, CurrencySymbol, WarehouseRecievedDay, ReturnKitReceiveDays) VALUES (1, 1, '€', 14, 7);
 INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterprisePartnerID, Warehouse, Address1, Address2, Address3, City, PostCode, State) VALUES
     (1, 1, 'Demo Warehouse', 'Unit 4', 'Dock Road', '', 'Leeds', 'LS1 4AB', 'West Yorkshire');
+
+-- Online lookups, payment, reports, temporary orders, manual IMEI, device images and prepaid numbers (issue 9)
+CREATE TABLE IF NOT EXISTS Language (
+    LanguageID INTEGER PRIMARY KEY,
+    Language TEXT NOT NULL,
+    LanguageCode TEXT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS PartnerLanguage (
+    EnterprisePartnerID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    IsDefault BIT NOT NULL DEFAULT 0,
+    PRIMARY KEY (EnterprisePartnerID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS IdentityType (
+    IdentityTypeID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    IdentityType TEXT NOT NULL,
+    PRIMARY KEY (IdentityTypeID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS Currency (
+    CurrencyID INTEGER NOT NULL,
+    EnterprisePartnerID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    CurrencyCode TEXT NOT NULL,
+    CurrencySymbol TEXT NOT NULL,
+    Currency TEXT NOT NULL,
+    PRIMARY KEY (CurrencyID, EnterprisePartnerID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS StateCode (
+    CountryCode TEXT NOT NULL COLLATE NOCASE,
+    StateCode TEXT NOT NULL,
+    State TEXT NOT NULL,
+    PRIMARY KEY (CountryCode, StateCode)
+);
+CREATE TABLE IF NOT EXISTS PaymentType (
+    PaymentTypeID INTEGER PRIMARY KEY,
+    EnterprisePartnerID INTEGER NOT NULL,
+    CountryCode TEXT NOT NULL COLLATE NOCASE,
+    Kind TEXT NOT NULL CHECK (Kind IN ('Payment', 'Shipment')),
+    PaymentType TEXT NOT NULL,
+    PaymentCode TEXT NOT NULL,
+    IsDefault BIT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS CustomerPaymentInformation (
+    CustomerPaymentInformationID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER NOT NULL REFERENCES Customer(CustomerID),
+    PaymentTypeID INTEGER NOT NULL REFERENCES PaymentType(PaymentTypeID),
+    AccountHolderName TEXT,
+    AccountNumber TEXT,
+    BankCode TEXT,
+    IsEncrypted BIT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Report (
+    ReportID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    ReportName TEXT NOT NULL,
+    Description TEXT,
+    PRIMARY KEY (ReportID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS TempOrder (
+    TempOrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    StoreID INTEGER,
+    EmailAddress TEXT COLLATE NOCASE,
+    OrderInfo TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS ManualImei (
+    ManualImeiID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    OrderDetailID INTEGER,
+    UserID INTEGER,
+    IMEI TEXT NOT NULL,
+    Remarks TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetailImage (
+    OrderDetailImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    ImageType TEXT NOT NULL,
+    ImagePath TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS PrepaidConsumerNumber (
+    ConsumerNumber TEXT PRIMARY KEY,
+    EnterprisePartnerID INTEGER NOT NULL,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    MobileNumber TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (EnterprisePartnerID, EmailAddress)
+);
+INSERT OR IGNORE INTO Language (LanguageID, Language, LanguageCode) VALUES
+    (1, 'English', 'en'), (2, 'German', 'de'), (3, 'French', 'fr'), (4, 'Spanish', 'es'), (5, 'Italian', 'it');
+INSERT OR IGNORE INTO PartnerLanguage (EnterprisePartnerID, LanguageID, IsDefault) VALUES (1, 1, 1), (1, 2, 0);
+INSERT OR IGNORE INTO IdentityType (IdentityTypeID, LanguageID, IdentityType) VALUES
+    (1, 1, 'Drivers License'), (2, 1, 'Passport'), (3, 1, 'ID card'), (1, 2, 'Führerschein'), (2, 2, 'Reisepass'), (3, 2, 'Personalausweis');
+INSERT OR IGNORE INTO Currency (CurrencyID, EnterprisePartnerID, LanguageID, CurrencyCode, CurrencySymbol, Currency) VALUES
+    (1, 1, 1, 'EUR', '€', 'Euro'), (2, 1, 1, 'GBP', '£', 'Pound sterling'), (1, 1, 2, 'EUR', '€', 'Euro'), (2, 1, 2, 'GBP', '£', 'Britisches Pfund');
+INSERT OR IGNORE INTO StateCode (CountryCode, StateCode, State) VALUES
+    ('DE', 'BE', 'Berlin'), ('DE', 'BY', 'Bayern'), ('DE', 'HH', 'Hamburg'), ('GB', 'ENG', 'England'), ('GB', 'SCT', 'Scotland'), ('GB', 'WLS', 'Wales');
+INSERT OR IGNORE INTO PaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode, IsDefault) VALUES
+    (1, 1, 'DE', 'Payment', 'Bank transfer', 'SEPA', 1), (2, 1, 'DE', 'Payment', 'PayPal', 'PAYPAL', 0), (3, 1, 'GB', 'Payment', 'Bank transfer', 'BACS', 1),
+    (4, 1, 'DE', 'Shipment', 'Prepaid shipping label', 'PrepaidShippingLabel', 1), (5, 1, 'DE', 'Shipment', 'Return shipping kit', 'ReturnShippingKit', 0),
+    (6, 1, 'GB', 'Shipment', 'Prepaid shipping label', 'PrepaidShippingLabel', 1);
+INSERT OR IGNORE INTO Report (ReportID, LanguageID, ReportName, Description) VALUES
+    (1, 1, 'Orders', 'Orders by status'), (2, 1, 'Quotes', 'Warehouse quotes and decisions'), (1, 2, 'Bestellungen', 'Bestellungen nach Status'), (2, 2, 'Angebote', 'Angebote des Lagers und Entscheidungen');

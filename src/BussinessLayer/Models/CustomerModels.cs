@@ -12,6 +12,7 @@ namespace CellDe_ModelLayer
         public string EmailAddress { get; set; }
         public string MobileNumber { get; set; }
         public int TheftCheck { get; set; }
+        public List<CelleDe_ModelLayer.CustomerEncryptDocument> CustomerDocuments { get; set; }
     }
 
     /// <summary>A customer's request: registration, or an order of a device with its price and logistics choice.</summary>

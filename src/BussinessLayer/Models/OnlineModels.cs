@@ -17,6 +17,7 @@ namespace CellDe_ModelLayer
         public string EmailSubject { get; set; }
         public string CompleteOrderDropOffSubject { get; set; }
         public string RecycleEmailSubject { get; set; }
+        public string DelayOrderSubject { get; set; }
     }
 
     /// <summary>A queued mail about an order, with its attachments (table EmailQueueAttachment).</summary>
@@ -39,7 +40,7 @@ namespace CellDe_ModelLayer
     public enum Events
     {
         CompleteOrder = 1, PreRefurbishment_Mail, NonTheftToOnline_OrderPlaced, OnlineSecretCode_Email, NonTheft_StoreOrderCreation,
-        OnlineAccountCreation_Email, SuperVisorPasswordMail
+        OnlineAccountCreation_Email, SuperVisorPasswordMail, DelayOrder_Mail
     }
 
     /// <summary>The languages of the mail template folders, by their ids.</summary>
