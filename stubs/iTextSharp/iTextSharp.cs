@@ -77,7 +77,7 @@ namespace iTextSharp.text.pdf
 
         public void Close()
         {
-            if (FormFlattening) reader.Document.Flatten();
+            if (FormFlattening && reader.Document.Internals.Catalog.Elements.ContainsKey("/AcroForm")) reader.Document.Flatten();
             reader.Document.Save(output, true);
         }
     }
