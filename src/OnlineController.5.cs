@@ -2,6 +2,7 @@ using BussinessLayer;
 using BussinessLayer.Channels;
 using ValviZa.Utility;
 using CelleDe_ModelLayer;
+using Common = BussinessLayer.Common;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -220,6 +220,8 @@ CREATE TABLE IF NOT EXISTS Customer (
     IdentityType TEXT,
     IDNumber TEXT,
     PlaceNumber TEXT,
+    TheftCheck INTEGER NOT NULL DEFAULT 1,
+    DeviceCategoryID INTEGER,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedDateUTC DATETIME
 );
@@ -229,7 +231,9 @@ CREATE TABLE IF NOT EXISTS Orders (
     EnterprisePartnerID INTEGER,
     OrderStatus TEXT,
     PaymentType TEXT,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    LogisticChoiceKey TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS OrderDetail (
     OrderDetailID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -241,7 +245,19 @@ CREATE TABLE IF NOT EXISTS OrderDetail (
     Status TEXT,
     QuotedDate DATETIME,
     InspectedDate DATETIME,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    Make TEXT,
+    Model TEXT,
+    Capacity TEXT,
+    DeviceCategoryID INTEGER NOT NULL DEFAULT 1,
+    QuotedPrice NUMERIC,
+    ActualPrice NUMERIC,
+    PercentageDeduction NUMERIC,
+    CurrencyID INTEGER,
+    CurrencySymbol TEXT,
+    OrderStatus TEXT,
+    CustomerDocument TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS PaymentType (
     PaymentTypeID INTEGER PRIMARY KEY,
@@ -524,7 +540,9 @@ CREATE TABLE IF NOT EXISTS Warehouse (
     Warehouse TEXT NOT NULL UNIQUE COLLATE NOCASE,
     Address TEXT,
     EnterpriseID INTEGER REFERENCES Enterprise(EnterpriseID),
-    IsActive BIT NOT NULL DEFAULT 1
+    IsActive BIT NOT NULL DEFAULT 1,
+    EnterprisePartnerID INTEGER REFERENCES EnterprisePartner(EnterprisePartnerID),
+    Address1 TEXT, Address2 TEXT, Address3 TEXT, City TEXT, PostCode TEXT, State TEXT
 );
 CREATE TABLE IF NOT EXISTS Roles (
     RoleID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -748,3 +766,146 @@ INSERT OR IGNORE INTO Warehouse_xDiagnosticResult (DeviceID, DiagnosticTestID, T
 INSERT OR IGNORE INTO Warehouse_xFaultyImage (FaultyImageID, DeviceID, DiagnosticTestID, Image) VALUES
     (151, 151, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (152, 151, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
     (153, 151, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');
+
+-- Online orders and customers (issue 8)
+CREATE TABLE IF NOT EXISTS SecretCode (
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    EnterprisePartnerID INTEGER NOT NULL,
+    SecretCode TEXT NOT NULL,
+    ExpiryDateUTC DATETIME NOT NULL,
+    PRIMARY KEY (EmailAddress, EnterprisePartnerID)
+);
+CREATE TABLE IF NOT EXISTS WarehouseQuote (
+    WarehouseQuoteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    IsUnexpected BIT NOT NULL,
+    QuotedPrice NUMERIC,
+    CurrencySymbol TEXT,
+    IsAccepted BIT NOT NULL,
+    DecidedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (OrderDetailID, IsUnexpected)
+);
+CREATE TABLE IF NOT EXISTS EmailQueueAttachment (
+    EmailQueueID INTEGER NOT NULL REFERENCES EmailQueue(EmailQueueID),
+    OrderDetailID INTEGER,
+    FileName TEXT NOT NULL,
+    FilePath TEXT NOT NULL,
+    IsSftpLocation BIT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS EnterpriseChannelMapping (
+    EnterprisePartnerID INTEGER PRIMARY KEY REFERENCES EnterprisePartner(EnterprisePartnerID),
+    CurrencyID INTEGER NOT NULL,
+    CurrencySymbol TEXT NOT NULL,
+    WarehouseRecievedDay INTEGER,
+    ReturnKitReceiveDays INTEGER NOT NULL DEFAULT 0
+);
+INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID, CurrencySymbol, WarehouseRecievedDay, ReturnKitReceiveDays) VALUES (1, 1, '€', 14, 7);
+INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterprisePartnerID, Warehouse, Address1, Address2, Address3, City, PostCode, State) VALUES
+    (3, 1, 'Demo Warehouse', 'Unit 4', 'Dock Road', '', 'Leeds', 'LS1 4AB', 'West Yorkshire');
+
+-- Online lookups, payment, reports, temporary orders, manual IMEI, device images and prepaid numbers (issue 9)
+CREATE TABLE IF NOT EXISTS Language (
+    LanguageID INTEGER PRIMARY KEY,
+    Language TEXT NOT NULL,
+    LanguageCode TEXT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS PartnerLanguage (
+    EnterprisePartnerID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    IsDefault BIT NOT NULL DEFAULT 0,
+    PRIMARY KEY (EnterprisePartnerID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS IdentityType (
+    IdentityTypeID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    IdentityType TEXT NOT NULL,
+    PRIMARY KEY (IdentityTypeID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS StateCode (
+    CountryCode TEXT NOT NULL COLLATE NOCASE,
+    StateCode TEXT NOT NULL,
+    State TEXT NOT NULL,
+    PRIMARY KEY (CountryCode, StateCode)
+);
+CREATE TABLE IF NOT EXISTS CustomerPaymentInformation (
+    CustomerPaymentInformationID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CustomerID INTEGER NOT NULL REFERENCES Customer(CustomerID),
+    PaymentTypeID INTEGER NOT NULL REFERENCES PartnerPaymentType(PaymentTypeID),
+    AccountHolderName TEXT,
+    AccountNumber TEXT,
+    BankCode TEXT,
+    IsEncrypted BIT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Report (
+    ReportID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    ReportName TEXT NOT NULL,
+    Description TEXT,
+    PRIMARY KEY (ReportID, LanguageID)
+);
+CREATE TABLE IF NOT EXISTS TempOrder (
+    TempOrderID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    StoreID INTEGER,
+    EmailAddress TEXT COLLATE NOCASE,
+    OrderInfo TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS ManualImei (
+    ManualImeiID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EnterprisePartnerID INTEGER NOT NULL,
+    OrderDetailID INTEGER,
+    UserID INTEGER,
+    IMEI TEXT NOT NULL,
+    Remarks TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetailImage (
+    OrderDetailImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL REFERENCES OrderDetail(OrderDetailID),
+    ImageType TEXT NOT NULL,
+    ImagePath TEXT NOT NULL,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS PrepaidConsumerNumber (
+    ConsumerNumber TEXT PRIMARY KEY,
+    EnterprisePartnerID INTEGER NOT NULL,
+    EmailAddress TEXT NOT NULL COLLATE NOCASE,
+    MobileNumber TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UNIQUE (EnterprisePartnerID, EmailAddress)
+);
+INSERT OR IGNORE INTO Language (LanguageID, Language, LanguageCode) VALUES
+    (1, 'English', 'en'), (2, 'German', 'de'), (3, 'French', 'fr'), (4, 'Spanish', 'es'), (5, 'Italian', 'it');
+INSERT OR IGNORE INTO PartnerLanguage (EnterprisePartnerID, LanguageID, IsDefault) VALUES (1, 1, 1), (1, 2, 0);
+INSERT OR IGNORE INTO IdentityType (IdentityTypeID, LanguageID, IdentityType) VALUES
+    (1, 1, 'Drivers License'), (2, 1, 'Passport'), (3, 1, 'ID card'), (1, 2, 'Führerschein'), (2, 2, 'Reisepass'), (3, 2, 'Personalausweis');
+CREATE TABLE IF NOT EXISTS PartnerCurrency (
+    CurrencyID INTEGER NOT NULL,
+    EnterprisePartnerID INTEGER NOT NULL,
+    LanguageID INTEGER NOT NULL REFERENCES Language(LanguageID),
+    CurrencyCode TEXT NOT NULL,
+    CurrencySymbol TEXT NOT NULL,
+    Currency TEXT NOT NULL,
+    PRIMARY KEY (CurrencyID, EnterprisePartnerID, LanguageID)
+);
+INSERT OR IGNORE INTO PartnerCurrency (CurrencyID, EnterprisePartnerID, LanguageID, CurrencyCode, CurrencySymbol, Currency) VALUES
+    (1, 1, 1, 'EUR', '€', 'Euro'), (2, 1, 1, 'GBP', '£', 'Pound sterling'), (1, 1, 2, 'EUR', '€', 'Euro'), (2, 1, 2, 'GBP', '£', 'Britisches Pfund');
+INSERT OR IGNORE INTO StateCode (CountryCode, StateCode, State) VALUES
+    ('DE', 'BE', 'Berlin'), ('DE', 'BY', 'Bayern'), ('DE', 'HH', 'Hamburg'), ('GB', 'ENG', 'England'), ('GB', 'SCT', 'Scotland'), ('GB', 'WLS', 'Wales');
+CREATE TABLE IF NOT EXISTS PartnerPaymentType (
+    PaymentTypeID INTEGER PRIMARY KEY,
+    EnterprisePartnerID INTEGER NOT NULL,
+    CountryCode TEXT NOT NULL COLLATE NOCASE,
+    Kind TEXT NOT NULL CHECK (Kind IN ('Payment', 'Shipment')),
+    PaymentType TEXT NOT NULL,
+    PaymentCode TEXT NOT NULL,
+    IsDefault BIT NOT NULL DEFAULT 0
+);
+INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode, IsDefault) VALUES
+    (1, 1, 'DE', 'Payment', 'Bank transfer', 'SEPA', 1), (2, 1, 'DE', 'Payment', 'PayPal', 'PAYPAL', 0), (3, 1, 'GB', 'Payment', 'Bank transfer', 'BACS', 1),
+    (4, 1, 'DE', 'Shipment', 'Prepaid shipping label', 'PrepaidShippingLabel', 1), (5, 1, 'DE', 'Shipment', 'Return shipping kit', 'ReturnShippingKit', 0),
+    (6, 1, 'GB', 'Shipment', 'Prepaid shipping label', 'PrepaidShippingLabel', 1);
+INSERT OR IGNORE INTO Report (ReportID, LanguageID, ReportName, Description) VALUES
+    (1, 1, 'Orders', 'Orders by status'), (2, 1, 'Quotes', 'Warehouse quotes and decisions'), (1, 2, 'Bestellungen', 'Bestellungen nach Status'), (2, 2, 'Angebote', 'Angebote des Lagers und Entscheidungen');

@@ -21,6 +21,9 @@ namespace ValviZa.Tests
         public readonly HttpClient Gateway, Api;
         public string DataFile => Path.Combine(runFolder, "valviza.db");
 
+        /// <summary>The run folder: data file, mail pickup folder (mail/), SFTP folder (sftp/) and the programs' files (files/).</summary>
+        public string RunFolder => runFolder;
+
         public ServerFixture()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
@@ -32,6 +35,8 @@ namespace ValviZa.Tests
             start.EnvironmentVariables["GATEWAY_PORT"] = gatewayPort.ToString();
             start.EnvironmentVariables["API_PORT"] = apiPort.ToString();
             start.EnvironmentVariables["STUB_PORT"] = stubPort.ToString();
+            start.EnvironmentVariables["SFTP_PORT"] = FreePort().ToString();
+            start.EnvironmentVariables["SMTP_PORT"] = FreePort().ToString();
             start.EnvironmentVariables["VALVIZA_RUN"] = runFolder;
             start.EnvironmentVariables["VALVIZA_DB"] = Path.Combine(runFolder, "valviza.db");
             process = Process.Start(start);
