@@ -275,6 +275,7 @@ CREATE TABLE IF NOT EXISTS PaymentInformation (
     BankName TEXT,
     AccountType TEXT,
     IsEncrypted BIT NOT NULL DEFAULT 0,
+    PartnerPaymentTypeID INTEGER REFERENCES PartnerPaymentType(PaymentTypeID),
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS PaymentFile (
@@ -826,16 +827,6 @@ CREATE TABLE IF NOT EXISTS StateCode (
     StateCode TEXT NOT NULL,
     State TEXT NOT NULL,
     PRIMARY KEY (CountryCode, StateCode)
-);
-CREATE TABLE IF NOT EXISTS CustomerPaymentInformation (
-    CustomerPaymentInformationID INTEGER PRIMARY KEY AUTOINCREMENT,
-    CustomerID INTEGER NOT NULL REFERENCES Customer(CustomerID),
-    PaymentTypeID INTEGER NOT NULL REFERENCES PartnerPaymentType(PaymentTypeID),
-    AccountHolderName TEXT,
-    AccountNumber TEXT,
-    BankCode TEXT,
-    IsEncrypted BIT NOT NULL,
-    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 CREATE TABLE IF NOT EXISTS Report (
     ReportID INTEGER NOT NULL,

@@ -54,8 +54,8 @@ namespace ValviZa.Tests
             int customer = (int)Api("AddOnlineCustomer", new { EmailAddress = "pay-" + tag + "@example.com", EnterprisePartnerID = 1, FirstName = "Pia" })["CustomerID"];
             var account = new { CustomerID = customer, PaymentTypeID = 1, AccountHolderName = "Pia Lund", AccountNumber = "DE89370400440532013000" };
             Assert.Equal("Payment information saved", (string)server.Post("gateway/AddCustomerPaymentInformation", account)["Message"]);
-            var kept = server.Query("SELECT AccountHolderName, AccountNumber, IsEncrypted FROM CustomerPaymentInformation WHERE CustomerID = @v", customer).Single();
-            Assert.Equal("Pia Lund|DE89370400440532013000", OnlineClient.Crypt((string)kept["AccountHolderName"], false) + "|" + OnlineClient.Crypt((string)kept["AccountNumber"], false));
+            var kept = server.Query("SELECT AccountName, AccountNumber, IsEncrypted FROM PaymentInformation WHERE CustomerID = @v", customer).Single();
+            Assert.Equal("Pia Lund|DE89370400440532013000", OnlineClient.Crypt((string)kept["AccountName"], false) + "|" + OnlineClient.Crypt((string)kept["AccountNumber"], false));
             Assert.Equal("Unknown customer or payment type", (string)server.Post("gateway/AddCustomerPaymentInformation", new { CustomerID = customer, PaymentTypeID = 99 })["Message"]);
         }
 

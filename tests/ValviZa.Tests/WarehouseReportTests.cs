@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -19,18 +18,6 @@ namespace ValviZa.Tests
             int partner = (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Reports " + tag, EnterprisePartner = "Channel " + tag })["Data"]["EnterprisePartnerID"];
             Call(HttpMethod.Post, "gateway/uploadPrice", new { EnterprisePartnerID = partner, Prices = new[] { new { DeviceModelID = 1, Grade = "A", Price = 300 }, new { DeviceModelID = 1, Grade = "B", Price = 250 } } }, signed: false);
             return partner;
-        }
-
-        /// <summary>Customer details are stored as CryptoLib keeps them: AES under the SHA-256 of the shipped key, Base64 of IV and cipher text.</summary>
-        private static string Encrypted(string text)
-        {
-            using (var aes = Aes.Create())
-            using (var sha = SHA256.Create())
-            {
-                aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes("change-this-crypto-key"));
-                byte[] data = Encoding.UTF8.GetBytes(text), cipher = aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
-                return Convert.ToBase64String(aes.IV.Concat(cipher).ToArray());
-            }
         }
 
         [Fact]
@@ -84,9 +71,8 @@ namespace ValviZa.Tests
         [Fact]
         public void QuotedReportCustomerDataComesBackDecrypted()
         {
-            long customer = (long)Sql("INSERT INTO Customer (FirstName, LastName, EmailAddress, Address1, Address2, Address3, City, PostCode, StateCode, Country, ContactNumber, IdentityType, IDNumber, PlaceNumber) VALUES ('"
-                + string.Join("', '", new[] { "Ann", "Smith", "ann@example.com", "1 Main St", "", "", "Sydney", "2000", "NSW" }.Select(Encrypted)) + "', 'AU', '"
-                + Encrypted("0400000000") + "', 'Passport', '" + Encrypted("P1234567") + "', '" + Encrypted("") + "'); SELECT last_insert_rowid();");
+            long customer = (long)Sql(@"INSERT INTO Customer (FirstName, LastName, EmailAddress, Address1, City, PostCode, StateCode, Country, ContactNumber, IdentityType, IDNumber)
+                VALUES ('Ann', 'Smith', 'ann@example.com', '1 Main St', 'Sydney', '2000', 'NSW', 'AU', '0400000000', 'Passport', 'P1234567'); SELECT last_insert_rowid();");
             var order = OrderOf(1, customer, 1);
             var seller = Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = order.ids[0] });
             Assert.Equal("Ann Smith|Smith|ann@example.com|1 Main St|Sydney|AU|P1234567", string.Join("|", new[] { "SellerFName", "SellerLName", "EmailId", "Address1", "City", "Country", "IDnumber" }.Select(f => (string)seller[f])));

@@ -33,18 +33,22 @@ namespace BussinessLayer.Channels
             return new PaymentShipmentTypeModel { DealerCountryCode = obj.DealerCountryCode, EnterPrisePartnerID = obj.EnterPrisePartnerID, ShipmentTypes = PaymentTypes(obj, "Shipment") };
         }
 
-        /// <summary>Keeps the customer's payout account (holder and account encrypted when IsEncrypted); the payment types the customer holds.</summary>
+        /// <summary>
+        /// Keeps the customer's payout account in PaymentInformation, which the payment files read: holder, account and bank code (as BSB)
+        /// encrypted when IsEncrypted, under the partner's payment type and the payment type of the same name; the payment types the customer holds.
+        /// </summary>
         public List<PaymentIntegrationData> AddCustomerPaymentInformation(PaymentInformation obj)
         {
             if (Db.QueryArray(@"SELECT 1 FROM Customer c JOIN PartnerPaymentType t ON t.EnterprisePartnerID = c.EnterprisePartnerID AND t.Kind = 'Payment'
                     WHERE c.CustomerID = @CustomerID AND t.PaymentTypeID = @PaymentTypeID", new { obj.CustomerID, obj.PaymentTypeID }).Count == 0)
                 throw new ArgumentException("Unknown customer or payment type");
             Func<string, string> keep = v => obj.IsEncrypted && v != null ? Crypto.EncryptString(v) : v;
-            Db.Execute(@"INSERT INTO CustomerPaymentInformation (CustomerID, PaymentTypeID, AccountHolderName, AccountNumber, BankCode, IsEncrypted)
-                VALUES (@CustomerID, @PaymentTypeID, @AccountHolderName, @AccountNumber, @BankCode, @IsEncrypted)",
-                new { obj.CustomerID, obj.PaymentTypeID, AccountHolderName = keep(obj.AccountHolderName), AccountNumber = keep(obj.AccountNumber), obj.BankCode, obj.IsEncrypted });
-            return Db.Query<PaymentIntegrationData>(@"SELECT DISTINCT t.PaymentTypeID, t.PaymentType, t.PaymentCode, t.IsDefault FROM CustomerPaymentInformation p
-                JOIN PartnerPaymentType t ON t.PaymentTypeID = p.PaymentTypeID WHERE p.CustomerID = @CustomerID", new { obj.CustomerID });
+            Db.Execute(@"INSERT INTO PaymentInformation (CustomerID, PaymentTypeID, PartnerPaymentTypeID, AccountName, AccountNumber, BSB, IsEncrypted)
+                SELECT @CustomerID, g.PaymentTypeID, t.PaymentTypeID, @AccountHolderName, @AccountNumber, @BankCode, @IsEncrypted
+                FROM PartnerPaymentType t JOIN PaymentType g ON g.PaymentType = t.PaymentType WHERE t.PaymentTypeID = @PaymentTypeID",
+                new { obj.CustomerID, obj.PaymentTypeID, AccountHolderName = keep(obj.AccountHolderName), AccountNumber = keep(obj.AccountNumber), BankCode = keep(obj.BankCode), obj.IsEncrypted });
+            return Db.Query<PaymentIntegrationData>(@"SELECT DISTINCT t.PaymentTypeID, t.PaymentType, t.PaymentCode, t.IsDefault FROM PaymentInformation p
+                JOIN PartnerPaymentType t ON t.PaymentTypeID = p.PartnerPaymentTypeID WHERE p.CustomerID = @CustomerID", new { obj.CustomerID });
         }
 
         public List<Reports> GetReports(Reports obj)

@@ -25,11 +25,14 @@ namespace BussinessLayer.Channels
                     new { obj.EnterprisePartnerID, obj.FirstName, obj.LastName, obj.EmailAddress, obj.MobileNumber, obj.DeviceCategoryID });
             long orderId = Db.Insert("INSERT INTO Orders (CustomerID, EnterprisePartnerID, LogisticChoiceKey) VALUES (@CustomerID, @EnterprisePartnerID, @LogisticChoiceKey)",
                 new { obj.CustomerID, obj.EnterprisePartnerID, obj.LogisticChoiceKey });
+            // the warehouse and the payment files read the model (given, or found by make, model and capacity), Price, Status and QuotedDate
             long detailId = Db.Insert(@"INSERT INTO OrderDetail (OrderID, IMEI, Make, Model, Capacity, DeviceCategoryID, QuotedPrice, ActualPrice, PercentageDeduction,
-                    CurrencyID, CurrencySymbol, OrderStatus, CustomerDocument)
-                VALUES (@OrderID, @IMEI, @Make, @Model, @Capacity, @DeviceCategoryID, @QuotedPrice, @ActualPrice, @PercentageDeduction, @CurrencyID, @CurrencySymbol, 'Confirm', @CustomerDocument)",
+                    CurrencyID, CurrencySymbol, OrderStatus, CustomerDocument, DeviceModelID, Price, Status, QuotedDate)
+                VALUES (@OrderID, @IMEI, @Make, @Model, @Capacity, @DeviceCategoryID, @QuotedPrice, @ActualPrice, @PercentageDeduction, @CurrencyID, @CurrencySymbol, 'Confirm', @CustomerDocument,
+                    COALESCE(NULLIF(@DeviceModelID, 0), (SELECT m.DeviceModelID FROM PhoneModel m JOIN DeviceVendor v ON v.DeviceVendorID = m.DeviceVendorID
+                    WHERE v.DeviceVendor = @Make AND m.DeviceModel = @Model AND IFNULL(m.StorageCapacity, '') = IFNULL(@Capacity, '')), 0), @QuotedPrice, 'Confirm', CURRENT_TIMESTAMP)",
                 new { OrderID = orderId, obj.IMEI, obj.Make, obj.Model, obj.Capacity, obj.DeviceCategoryID, obj.QuotedPrice, obj.ActualPrice, obj.PercentageDeduction,
-                    obj.CurrencyID, obj.CurrencySymbol, obj.CustomerDocument });
+                    obj.CurrencyID, obj.CurrencySymbol, obj.CustomerDocument, obj.DeviceModelID });
             return Db.QueryArray(@"SELECT d.OrderDetailID, o.OrderID, o.CustomerID, d.OrderStatus, NULL AS ErrorMessage, d.CreatedDate
                 FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID WHERE d.OrderDetailID = @id", new { id = detailId });
         }
@@ -96,7 +99,10 @@ namespace BussinessLayer.Channels
             answer.OrderStatus = (unexpected ? "UnexpectedQuote" : "Quote") + (obj.IsAccepted ? "Accepted" : "Rejected");
             Db.Execute("INSERT INTO WarehouseQuote (OrderDetailID, IsUnexpected, QuotedPrice, CurrencySymbol, IsAccepted) VALUES (@OrderDetailID, @unexpected, @QuotedPrice, @CurrencySymbol, @IsAccepted)",
                 new { obj.OrderDetailID, unexpected, obj.QuotedPrice, obj.CurrencySymbol, obj.IsAccepted });
-            Db.Execute("UPDATE OrderDetail SET OrderStatus = @OrderStatus WHERE OrderDetailID = @OrderDetailID", answer);
+            // Status and Price are what the payment files read: an accepted quote is due at the inspected value once inspected
+            Db.Execute(@"UPDATE OrderDetail SET OrderStatus = @OrderStatus, Status = CASE WHEN @IsAccepted THEN 'Accepted' ELSE 'Rejected' END,
+                Price = CASE WHEN @IsAccepted THEN IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = @OrderDetailID), Price) ELSE Price END
+                WHERE OrderDetailID = @OrderDetailID", new { answer.OrderStatus, obj.IsAccepted, obj.OrderDetailID });
             answer.Status = true;
             answer.Message = obj.IsAccepted ? "Quote accepted" : "Quote rejected";
             return answer;

@@ -42,7 +42,7 @@ namespace BussinessLayer.Channels
                 INSERT INTO Box (WarehouseID, Grade) SELECT @WarehouseID, @Grade WHERE NOT EXISTS (SELECT 1 FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade);
                 UPDATE Box SET BoxName = 'W' || WarehouseID || '-' || Grade || '-' || BoxID WHERE BoxName IS NULL;
                 INSERT INTO BoxDevice (OrderDetailID, BoxID) SELECT @OrderDetailID, BoxID FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade;
-                UPDATE OrderDetail SET Status = 'Inspected' WHERE OrderDetailID = @OrderDetailID", args);
+                UPDATE OrderDetail SET Status = 'Inspected', InspectedDate = CURRENT_TIMESTAMP WHERE OrderDetailID = @OrderDetailID", args);
             return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 0, "Inspection saved");
         }
 

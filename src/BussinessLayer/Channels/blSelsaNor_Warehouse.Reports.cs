@@ -82,13 +82,20 @@ namespace BussinessLayer.Channels
                 new { EnterprisePartnerID = (int?)o["EnterprisePartnerID"], FromDate = (string)o["FromDate"], ToDate = (string)o["ToDate"] });
         }
 
-        /// <summary>The seller of a quoted device {OrderDetailID}, as stored (encrypted).</summary>
+        /// <summary>
+        /// The seller of a quoted device {OrderDetailID}, its personal fields encrypted with CryptoLib for the back-end action, which decrypts them
+        /// (the Customer table holds them as the online, common and retail jobs write them: in plain text).
+        /// </summary>
         public string GetQuotedHistoryReportCustomerData(object obj)
         {
-            return Db.QueryJson(@"SELECT d.OrderDetailID, c.FirstName AS SellerFName, c.LastName AS SellerLName, c.EmailAddress AS EmailId, c.Address1, c.Address2, c.Address3, c.City,
+            var rows = Db.QueryArray(@"SELECT d.OrderDetailID, c.FirstName AS SellerFName, c.LastName AS SellerLName, c.EmailAddress AS EmailId, c.Address1, c.Address2, c.Address3, c.City,
                 c.PostCode, c.StateCode, c.Country, c.ContactNumber, c.IdentityType, c.IDNumber AS IDnumber, c.PlaceNumber
                 FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID JOIN Customer c ON c.CustomerID = o.CustomerID WHERE d.OrderDetailID = @OrderDetailID",
                 new { OrderDetailID = Body(obj).Value<int?>("OrderDetailID") });
+            foreach (JObject row in rows)
+                foreach (var name in new[] { "SellerFName", "SellerLName", "EmailId", "Address1", "Address2", "Address3", "City", "PostCode", "ContactNumber", "StateCode", "IDnumber", "PlaceNumber" })
+                    row[name] = CryptoLib.Crypto.EncryptString((string)row[name] ?? "");
+            return rows.ToString(Formatting.None);
         }
 
         /// <summary>

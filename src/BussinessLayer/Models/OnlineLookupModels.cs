@@ -27,7 +27,7 @@ namespace CellDe_ModelLayer
         public List<PaymentIntegrationData> ShipmentTypes { get; set; }
     }
 
-    /// <summary>A customer's payout account (table CustomerPaymentInformation); holder and account kept encrypted when IsEncrypted.</summary>
+    /// <summary>A customer's payout account (table PaymentInformation); holder, account and bank code kept encrypted when IsEncrypted.</summary>
     public class PaymentInformation
     {
         public int CustomerID { get; set; }
