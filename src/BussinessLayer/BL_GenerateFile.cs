@@ -8,14 +8,15 @@ namespace BussinessLayer
 {
     /// <summary>
     /// Payment files: the customers due a payment (order details inspected and accepted, in no payment file that has not
-    /// failed), the files made of them and their status. Bank details stored encrypted (IsEncrypted) are decrypted here.
+    /// failed; the amount is the warehouse's inspected value the customer accepted, else the order's price), the files made of
+    /// them and their status. Bank details stored encrypted (IsEncrypted) are decrypted here.
     /// </summary>
     public class BL_GenerateFile
     {
         public static readonly BL_GenerateFile SingleInstance = new BL_GenerateFile();
 
         private const string DueRows = @"SELECT pt.PaymentTypeID, pt.PaymentType, od.OrderDetailID, pi.CustomerPaymentID, c.CustomerID, m.SKUID, od.IMEI, od.SerialNumber,
-            c.EmailAddress, pi.CurrencyType AS CurencyType, od.Price AS TransactionAmount, od.QuotedDate, od.InspectedDate,
+            c.EmailAddress, pi.CurrencyType AS CurencyType, IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = od.OrderDetailID), od.Price) AS TransactionAmount, od.QuotedDate, od.InspectedDate,
             CAST(julianday('now') - julianday(od.InspectedDate) AS INTEGER) AS Age, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3,
             c.City, c.StateCode, c.PostCode, pi.AccountName, pi.AccountNumber, pi.BSB, pi.AccountType AS CustomerAccountType, pi.BranchCode,
             c.MobileNumber AS CustomerMobileNumber, pi.IsEncrypted

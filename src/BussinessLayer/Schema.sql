@@ -296,7 +296,7 @@ CREATE TABLE IF NOT EXISTS PaymentFileDetail (
     UpdatedDateUTC DATETIME
 );
 INSERT OR IGNORE INTO PaymentType (PaymentTypeID, PaymentType) VALUES (1, 'Bank transfer'), (2, 'PayPal'), (3, 'Cheque'), (4, 'Cash');
--- Three customers with inspected orders (no route of these programs completes an order's inspection yet); Ann's bank details are
+-- Three customers with inspected, accepted orders (as gateway/SaveInspection and an accepted quote leave them); Ann's bank details are
 -- stored encrypted with the shipped CryptoKey, as AddCustomerPaymentInformation stores them when IsEncrypted is set
 INSERT OR IGNORE INTO Customer (CustomerID, EnterprisePartnerID, FirstName, LastName, EmailAddress, MobileNumber, Address1, Address2, City, StateCode, PostCode) VALUES
     (901, 1, 'Ann', 'Example', 'ann@example.com', '0400000001', '1 First Street', 'Unit 2', 'Sydney', 'NSW', '2000'),
@@ -490,19 +490,6 @@ CREATE TABLE IF NOT EXISTS NewsletterSubscriber (
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UNIQUE (EnterprisePartnerID, EmailAddress)
 );
-CREATE TABLE IF NOT EXISTS InspectionResult (
-    InspectionResultID INTEGER PRIMARY KEY AUTOINCREMENT,
-    OrderDetailID TEXT NOT NULL,
-    EnterprisePartnerID INTEGER NOT NULL,
-    Grade TEXT,
-    Comments TEXT,
-    InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-CREATE TABLE IF NOT EXISTS InspectionFailedTest (
-    InspectionResultID INTEGER NOT NULL REFERENCES InspectionResult(InspectionResultID),
-    TestID INTEGER NOT NULL,
-    PRIMARY KEY (InspectionResultID, TestID)
-);
 CREATE TABLE IF NOT EXISTS TestToolTip (
     EnterprisePartnerID INTEGER NOT NULL,
     TestID INTEGER NOT NULL,
@@ -521,9 +508,6 @@ INSERT OR IGNORE INTO TestToolTip (EnterprisePartnerID, TestID, LanguageID, Test
 INSERT OR IGNORE INTO DuediligenceQuestion (DuediligenceQuestionID, EnterprisePartnerID, Question, IsMandatory, SequenceID) VALUES
     (1, 1, 'Is the device your own property?', 1, 1), (2, 1, 'Has the device been reported lost or stolen?', 1, 2),
     (3, 1, 'Where did you buy the device?', 0, 3);
-INSERT OR IGNORE INTO InspectionResult (InspectionResultID, OrderDetailID, EnterprisePartnerID, Grade, Comments) VALUES
-    (1, 'OD-1001', 1, 'B', 'Rear camera blurred'), (2, 'OD-1002', 1, 'A', 'No faults found');
-INSERT OR IGNORE INTO InspectionFailedTest (InspectionResultID, TestID) VALUES (1, 2);
 INSERT OR IGNORE INTO PartnerSupportEmail (EnterprisePartnerID, SupportEmail) VALUES (1, 'support@demo-partner.example');
 
 -- Warehouse_x (issue 12): warehouses and their users with their roles, the orders and order details looked up, the

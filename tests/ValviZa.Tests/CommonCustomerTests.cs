@@ -98,10 +98,16 @@ namespace ValviZa.Tests
         [Fact]
         public void InspectionResultShowsTheGradeAndTheFailedTests()
         {
-            var result = Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = "OD-1001" }, signed: true)["Data"];
+            Func<string, int> detail = grade => // an online order's device, inspected in the warehouse
+            {
+                int id = (int)server.Post("api/Online/OrderCompleteTransaction", new { EmailAddress = "insp-" + tag + "@example.com", EnterprisePartnerID = 1, Make = "Apple", Model = "iPhone 12" }, server.Api)[0]["OrderDetailID"];
+                Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = grade, FailedTestIDs = grade == "B" ? new[] { 2 } : new int[0] }, signed: true);
+                return id;
+            };
+            var result = Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = detail("B").ToString() }, signed: true)["Data"];
             Assert.Equal("B|Camera", result["Grade"] + "|" + result["FailedTests"].Single()["Test"]);
-            Assert.Empty(Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = "OD-1002" }, signed: true)["Data"]["FailedTests"]);
-            Assert.Equal("No inspection result for the order detail", (string)Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = "OD-0" }, signed: true)["Message"]);
+            Assert.Empty(Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = detail("A").ToString() }, signed: true)["Data"]["FailedTests"]);
+            Assert.Equal("No inspection result for the order detail", (string)Post("gateway/InspectionWarehouseResultDetails", new { OrderDetailID = "0" }, signed: true)["Message"]);
         }
 
         [Fact]

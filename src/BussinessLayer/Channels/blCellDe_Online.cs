@@ -99,10 +99,9 @@ namespace BussinessLayer.Channels
             answer.OrderStatus = (unexpected ? "UnexpectedQuote" : "Quote") + (obj.IsAccepted ? "Accepted" : "Rejected");
             Db.Execute("INSERT INTO WarehouseQuote (OrderDetailID, IsUnexpected, QuotedPrice, CurrencySymbol, IsAccepted) VALUES (@OrderDetailID, @unexpected, @QuotedPrice, @CurrencySymbol, @IsAccepted)",
                 new { obj.OrderDetailID, unexpected, obj.QuotedPrice, obj.CurrencySymbol, obj.IsAccepted });
-            // Status and Price are what the payment files read: an accepted quote is due at the inspected value once inspected
-            Db.Execute(@"UPDATE OrderDetail SET OrderStatus = @OrderStatus, Status = CASE WHEN @IsAccepted THEN 'Accepted' ELSE 'Rejected' END,
-                Price = CASE WHEN @IsAccepted THEN IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = @OrderDetailID), Price) ELSE Price END
-                WHERE OrderDetailID = @OrderDetailID", new { answer.OrderStatus, obj.IsAccepted, obj.OrderDetailID });
+            // Status is what the payment files read: an accepted, inspected device is due a payment
+            Db.Execute("UPDATE OrderDetail SET OrderStatus = @OrderStatus, Status = CASE WHEN @IsAccepted THEN 'Accepted' ELSE 'Rejected' END WHERE OrderDetailID = @OrderDetailID",
+                new { answer.OrderStatus, obj.IsAccepted, obj.OrderDetailID });
             answer.Status = true;
             answer.Message = obj.IsAccepted ? "Quote accepted" : "Quote rejected";
             return answer;

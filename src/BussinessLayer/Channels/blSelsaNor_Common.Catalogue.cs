@@ -49,15 +49,16 @@ namespace BussinessLayer.Channels
             return GetDefaultPriceForWarehouse_x(new { DeviceModelID = Convert.ToInt32(ConfigurationManager.AppSettings["ZeroValueDeviceModelID"]) });
         }
 
-        /// <summary>The latest warehouse inspection of the order detail {OrderDetailID}: its grade and the partner's grading tests it failed.</summary>
+        /// <summary>The warehouse's inspection of the order detail {OrderDetailID} (gateway/SaveInspection): its grade and the partner's grading tests it failed.</summary>
         public object GetInspectionWarehouseResultDetails(InspectionResultModel obj)
         {
-            var result = Db.QueryArray(@"SELECT InspectionResultID, OrderDetailID, EnterprisePartnerID, Grade, Comments, InspectedDateUTC FROM InspectionResult
-                WHERE OrderDetailID = @OrderDetailID ORDER BY InspectionResultID DESC LIMIT 1", new { obj.OrderDetailID }).FirstOrDefault() as JObject;
+            var result = Db.QueryArray(@"SELECT i.OrderDetailID, o.EnterprisePartnerID, i.Grade, i.Comments, i.InspectedDateUTC, i.FailedTestIDs FROM Inspection i
+                JOIN OrderDetail d ON d.OrderDetailID = i.OrderDetailID JOIN Orders o ON o.OrderID = d.OrderID WHERE i.OrderDetailID = @OrderDetailID", new { obj.OrderDetailID }).FirstOrDefault() as JObject;
             if (result == null) return new ResponseMessage { IsSuccess = false, Message = "No inspection result for the order detail" };
-            result["FailedTests"] = Db.QueryArray(@"SELECT f.TestID, MAX(g.Test) AS Test, MAX(g.PercentageDeduction) AS PercentageDeduction FROM InspectionFailedTest f
-                LEFT JOIN Grading g ON g.TestID = f.TestID AND g.EnterprisePartnerID = @EnterprisePartnerID WHERE f.InspectionResultID = @InspectionResultID GROUP BY f.TestID ORDER BY f.TestID",
-                new { EnterprisePartnerID = (int)result["EnterprisePartnerID"], InspectionResultID = (long)result["InspectionResultID"] });
+            result["FailedTests"] = Db.QueryArray(@"SELECT f.value AS TestID, MAX(g.Test) AS Test, MAX(g.PercentageDeduction) AS PercentageDeduction FROM json_each(@FailedTestIDs) f
+                LEFT JOIN Grading g ON g.TestID = f.value AND g.EnterprisePartnerID = @EnterprisePartnerID GROUP BY f.value ORDER BY f.value",
+                new { EnterprisePartnerID = (int?)result["EnterprisePartnerID"], FailedTestIDs = (string)result["FailedTestIDs"] });
+            result.Remove("FailedTestIDs");
             return new ResponseMessage { IsSuccess = true, Message = "", Data = result };
         }
     }
