@@ -216,7 +216,6 @@ CREATE TABLE IF NOT EXISTS Customer (
     StateCode TEXT,
     PostCode TEXT,
     Country TEXT,
-    ContactNumber TEXT,
     IdentityType TEXT,
     IDNumber TEXT,
     PlaceNumber TEXT,

@@ -71,11 +71,11 @@ namespace ValviZa.Tests
         [Fact]
         public void QuotedReportCustomerDataComesBackDecrypted()
         {
-            long customer = (long)Sql(@"INSERT INTO Customer (FirstName, LastName, EmailAddress, Address1, City, PostCode, StateCode, Country, ContactNumber, IdentityType, IDNumber)
+            long customer = (long)Sql(@"INSERT INTO Customer (FirstName, LastName, EmailAddress, Address1, City, PostCode, StateCode, Country, MobileNumber, IdentityType, IDNumber)
                 VALUES ('Ann', 'Smith', 'ann@example.com', '1 Main St', 'Sydney', '2000', 'NSW', 'AU', '0400000000', 'Passport', 'P1234567'); SELECT last_insert_rowid();");
             var order = OrderOf(1, customer, 1);
             var seller = Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = order.ids[0] });
-            Assert.Equal("Ann Smith|Smith|ann@example.com|1 Main St|Sydney|AU|P1234567", string.Join("|", new[] { "SellerFName", "SellerLName", "EmailId", "Address1", "City", "Country", "IDnumber" }.Select(f => (string)seller[f])));
+            Assert.Equal("Ann Smith|Smith|ann@example.com|1 Main St|Sydney|AU|0400000000|P1234567", string.Join("|", new[] { "SellerFName", "SellerLName", "EmailId", "Address1", "City", "Country", "ContactNumber", "IDnumber" }.Select(f => (string)seller[f])));
             Assert.Equal("500", (string)Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = -1 }).Single()["code"]);
         }
 

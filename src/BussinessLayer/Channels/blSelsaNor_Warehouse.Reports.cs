@@ -89,7 +89,7 @@ namespace BussinessLayer.Channels
         public string GetQuotedHistoryReportCustomerData(object obj)
         {
             var rows = Db.QueryArray(@"SELECT d.OrderDetailID, c.FirstName AS SellerFName, c.LastName AS SellerLName, c.EmailAddress AS EmailId, c.Address1, c.Address2, c.Address3, c.City,
-                c.PostCode, c.StateCode, c.Country, c.ContactNumber, c.IdentityType, c.IDNumber AS IDnumber, c.PlaceNumber
+                c.PostCode, c.StateCode, c.Country, c.MobileNumber AS ContactNumber, c.IdentityType, c.IDNumber AS IDnumber, c.PlaceNumber
                 FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID JOIN Customer c ON c.CustomerID = o.CustomerID WHERE d.OrderDetailID = @OrderDetailID",
                 new { OrderDetailID = Body(obj).Value<int?>("OrderDetailID") });
             foreach (JObject row in rows)
