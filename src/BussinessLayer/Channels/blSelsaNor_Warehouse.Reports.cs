@@ -84,7 +84,7 @@ namespace BussinessLayer.Channels
 
         /// <summary>
         /// The seller of a quoted device {OrderDetailID}, its personal fields encrypted with CryptoLib for the back-end action, which decrypts them
-        /// (the Customer table holds them as the online, common and retail jobs write them: in plain text).
+        /// (the Customer table holds them as the online and common customer jobs write them: in plain text).
         /// </summary>
         public string GetQuotedHistoryReportCustomerData(object obj)
         {
