@@ -6,10 +6,12 @@ ROOT=$(cd "$(dirname "$0")" && pwd)
 GATEWAY_PORT=${GATEWAY_PORT:-8080}
 API_PORT=${API_PORT:-8081}
 STUB_PORT=${STUB_PORT:-8090}
+FTP_PORT=${FTP_PORT:-8021}
 RUN=${VALVIZA_RUN:-$ROOT/run}
 export VALVIZA_DB=${VALVIZA_DB:-$ROOT/data/valviza.db}
 export MONO_IOMAP=all
 mkdir -p "$RUN/tmp" "$RUN/logs" "$(dirname "$VALVIZA_DB")"
+mkdir -p "$RUN/labels/ftp" "$RUN/labels/local" && cp -rn "$ROOT/stubs/labels/." "$RUN/labels/" # stored shipment labels
 [ -n "${SKIP_BUILD:-}" ] || dotnet build "$ROOT/ValviZa.slnx" -nologo -v q
 
 STUB="http://127.0.0.1:$STUB_PORT"
@@ -25,6 +27,15 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="CellDe_TransactionServiceUrl" value="$STUB/cellde/" />
   <add key="microServiceApiUrl" value="$STUB/vas/" />
   <add key="MCollectServiceUrl" value="$STUB/mcollect/" />
+  <add key="AusPostServiceUrl" value="$STUB/auspost/" />
+  <add key="IDTServiceUrl" value="$STUB/idt/" />
+  <add key="EPICOREServiceUrl" value="$STUB/epicore/" />
+  <add key="FTPUrl" value="$RUN/labels/ftp/" />
+  <add key="FolderLocation" value="$RUN/labels/local/" />
+  <add key="FtpHost" value="127.0.0.1" />
+  <add key="FtpPort" value="$FTP_PORT" />
+  <add key="FtpUser" value="valviza" />
+  <add key="FtpPassword" value="valviza-ftp" />
 </appSettings>
 XML
 done
@@ -67,6 +78,8 @@ CONF
 trap 'trap - INT TERM EXIT; kill 0 2>/dev/null' INT TERM EXIT
 rm -f "$RUN/gateway.sock" "$RUN/api.sock"
 python3 "$ROOT/stubs/stubs.py" "$STUB_PORT" "$RUN/stubs-data.json" &
+# the label FTP server (Debian's python3-pyftpdlib) serves $RUN/labels/ftp
+/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p "$FTP_PORT" -d "$RUN/labels/ftp" -u valviza -P valviza-ftp >"$RUN/logs/ftp.out" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa" /socket=unix:"$RUN/gateway.sock" >"$RUN/logs/gateway.out" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa.Api" /socket=unix:"$RUN/api.sock" >"$RUN/logs/api.out" 2>&1 &
 nginx -c "$RUN/nginx.conf" -p "$RUN" -g 'daemon off;' &

@@ -14,11 +14,9 @@ namespace ValviZa.Controllers
     using BussinessLayer;
     using CellDe_ModelLayer.ActionLog;
     using BussinessLayer.Channels;
-    using BussinessLayer.Common;
     using System.Net.NetworkInformation;
     using System.Security.Cryptography;
     using CryptoLib;
-    using FileLogger;
     using System.Net.Http.Headers;
     using System.Net.Http.Formatting;
     using CellDe_ModelLayer.PhoneWizard;

@@ -8,7 +8,6 @@ using System.Web.Http;
 using SelsaNor_ModelLayer;
 using System.Net.Http.Headers;
 using BussinessLayer.Channels;
-using BussinessLayer.Common;
 using System.Web.Http.Results;
 
 using FileLogger;
@@ -79,10 +78,10 @@ namespace ValviZa.Controllers
                 loger.LogMessage("ShipmentController, Method: CreateShipmentAusPost, Create Shipment Response: " + getShipment);
                 isSavedShipmentDetails = getCreateShipment.AddShipmentDetails(objshipments);
                 shipmentLabels.shipments = objshipments.shipments;
-                loger.LogMessage("ShipmentController, Method: CreateShipmentAusPost, Create Shipment Request: " + JsonConvert.SerializeObject(shipmentLabels));
+                loger.LogMessage("ShipmentController, Method: CreateShipmentAusPost, Create Label Request: " + JsonConvert.SerializeObject(shipmentLabels));
                 var GetLabel = getCreateShipment.PostShipment(labels, shipmentLabels);
                 var objlabel = JsonConvert.DeserializeObject<CreateLabelModel>(GetLabel);
-                loger.LogMessage("ShipmentController, Method: CreateShipmentAusPost, Create Label Response: " + objlabel);
+                loger.LogMessage("ShipmentController, Method: CreateShipmentAusPost, Create Label Response: " + GetLabel);
                 if (objlabel == null || objlabel.labels.Count == 0)
                 {
                     var error = JsonConvert.DeserializeObject<SelsaNor_ModelLayer.ErrorsModel>(GetLabel);
@@ -326,7 +325,7 @@ namespace ValviZa.Controllers
                         new MediaTypeHeaderValue("application/pdf");
                     response.Content.Headers.ContentDisposition =
                         new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment");
-                    response.Content.Headers.ContentDisposition.FileName = path;
+                    response.Content.Headers.ContentDisposition.FileName = Path.GetFileName(path);
                     return response;
                 }
             }
@@ -388,7 +387,7 @@ namespace ValviZa.Controllers
                         new MediaTypeHeaderValue("application/pdf");
                     response.Content.Headers.ContentDisposition =
                         new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment");
-                    response.Content.Headers.ContentDisposition.FileName = path;
+                    response.Content.Headers.ContentDisposition.FileName = Path.GetFileName(path);
                     return response;
                 }
             }
@@ -561,7 +560,7 @@ namespace ValviZa.Controllers
                             var stream = new MemoryStream(System.IO.File.ReadAllBytes(downloadPath));
                             response.Content = new StreamContent(stream);
                         }
-                        catch { }
+                        catch { return Request.CreateResponse(HttpStatusCode.NotFound); }
                     }
                     else
                     {
@@ -643,7 +642,7 @@ namespace ValviZa.Controllers
                             var stream = new MemoryStream(System.IO.File.ReadAllBytes(downloadPath));
                             response.Content = new StreamContent(stream);
                         }
-                        catch { }
+                        catch { return Request.CreateResponse(HttpStatusCode.NotFound); }
                     }
                     else
                     {
@@ -683,7 +682,7 @@ namespace ValviZa.Controllers
             try
             {
                 int i = new blSelsaNor_Shipment().UpdateShipmentDocumentStatus(objList);
-                if (i == 0)
+                if (i > 0)
                 {
                     return Request.CreateResponse(HttpStatusCode.OK);
                 }
@@ -713,7 +712,7 @@ namespace ValviZa.Controllers
             try
             {
                 var returnShipmentModel = new blSelsaNor_Shipment().UpdateReturnShipmentBatchOrderDetailByOrderId(objList);
-                if (returnShipmentModel == null || returnShipmentModel.Count <= 0)
+                if (returnShipmentModel != null && returnShipmentModel.Count > 0)
                 {
                     return Request.CreateResponse(HttpStatusCode.OK, returnShipmentModel);
                 }

@@ -290,3 +290,108 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, D
     (9031, 903, '353288110000031', 'SN9031', 1, 340, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:00:00'),
     (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
     (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
+
+-- Shipments and self-service portal (issue 18): carrier shipments and their labels, shipment documents, return batches and kits, order-detail status history, inspections and fault images
+CREATE TABLE IF NOT EXISTS PartnerWarehouse (
+    EnterprisePartnerID INTEGER PRIMARY KEY,
+    Warehouse TEXT, Address1 TEXT, Address2 TEXT, City TEXT, StateCode TEXT, PostCode TEXT
+);
+CREATE TABLE IF NOT EXISTS Shipment (
+    ShipmentDetailId INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL,
+    LogisticChoiceKey TEXT NOT NULL,
+    ShipmentReference TEXT,
+    ShipmentId TEXT,
+    TrackingNoReference TEXT,
+    DocketImage TEXT,
+    HandlingInstructions TEXT,
+    ProductKey TEXT,
+    LabelRequestId TEXT,
+    LabelUrl TEXT,
+    Status TEXT NOT NULL DEFAULT 'Booked',
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS ShipmentError (
+    ShipmentErrorID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER, RequestApiUrl TEXT, Code TEXT, Message TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS LogisticRequestResponse (
+    LogisticRequestResponseID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER, Verb TEXT, Direction TEXT, Api TEXT, Body TEXT,
+    CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS ShipmentDocument (
+    ShipmentDocumentID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL,
+    ShopperTrackNo TEXT,
+    ShipmentTrackNo TEXT,
+    ShipmentNo TEXT NOT NULL,
+    LogisticChoice TEXT NOT NULL,
+    FTPId TEXT NOT NULL DEFAULT '0',
+    DocumentStatus TEXT NOT NULL DEFAULT 'New',
+    StatusDateUTC DATETIME
+);
+CREATE TABLE IF NOT EXISTS ReturnShipmentBatchDetail (
+    ReturnShipmentBatchID INTEGER NOT NULL,
+    OrderDetailID INTEGER NOT NULL,
+    ShipmentTrackNo TEXT,
+    Status TEXT NOT NULL DEFAULT 'Dispatched',
+    ReceivedDateUTC DATETIME,
+    PRIMARY KEY (ReturnShipmentBatchID, OrderDetailID)
+);
+CREATE TABLE IF NOT EXISTS ReturnKitRequest (
+    OrderDetailID INTEGER PRIMARY KEY,
+    Address1 TEXT, Address2 TEXT, City TEXT, StateCode TEXT, PostCode TEXT,
+    RequestedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS OrderDetailStatusHistory (
+    OrderDetailStatusHistoryID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL,
+    Status TEXT NOT NULL,
+    Remarks TEXT,
+    StatusDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS InspectionResult (
+    InspectionResultID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID TEXT NOT NULL,
+    EnterprisePartnerID INTEGER NOT NULL,
+    Grade TEXT,
+    Comments TEXT,
+    InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS FaultImage (
+    FaultImageID INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderDetailID INTEGER NOT NULL,
+    ImageURL TEXT NOT NULL,
+    Comments TEXT,
+    UploadedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+-- No route of these programs books IDT or EPICORE shipments, files shipment documents, makes return batches, inspects
+-- or photographs devices: the seeded orders 901-903 get some (the stand-in carriers hold the same consignments)
+INSERT OR IGNORE INTO PartnerWarehouse (EnterprisePartnerID, Warehouse, Address1, City, StateCode, PostCode) VALUES
+    (1, 'Demo Partner Warehouse', '20 Depot Road', 'Alexandria', 'NSW', '2015');
+INSERT OR IGNORE INTO Shipment (ShipmentDetailId, OrderDetailID, LogisticChoiceKey, ShipmentReference, ShipmentId, TrackingNoReference, DocketImage, HandlingInstructions, ProductKey, Status, CreatedDateUTC) VALUES
+    (9021, 9021, 'IDT', 'JS-1902', 'CN2021', 'CN2021', 'docketimages/CN2021', 'Fragile: phone with lithium battery', 'IDT-ROAD', 'Delivered', '2026-11-05 09:00:00'),
+    (9022, 9022, 'IDT', 'JS-1902', 'CN2022', 'CN2022', 'docketimages/CN2022', 'Keep dry', 'IDT-ROAD', 'In transit', '2026-11-05 09:05:00'),
+    (9031, 9031, 'EPICORE', '109031', 'EP9031', 'EP9031', 'docket/109031', 'Identity check on delivery', 'EPI-ID', 'Booked', '2026-11-06 10:00:00');
+INSERT OR IGNORE INTO ShipmentDocument (ShipmentDocumentID, OrderDetailID, ShopperTrackNo, ShipmentTrackNo, ShipmentNo, LogisticChoice, FTPId) VALUES
+    (1, 9011, 'SH-9011', 'CP000000901AU', '000901', 'ShopifyAusPost', '1'),
+    (2, 9021, 'SH-9021', 'CN2021', 'CN2021', 'ShopifyIDmax', '2'),
+    (3, 9022, 'SH-9022', 'CN2022', 'CN2022', 'ShopifyIDmax', '2'),
+    (4, 9031, 'SH-9031', 'DHL9031', 'DHL9031', 'DHL', '0'),
+    (5, 9032, 'SH-9032', 'DHL9032', 'DHL9032', 'DHL', '0');
+INSERT OR IGNORE INTO ReturnShipmentBatchDetail (ReturnShipmentBatchID, OrderDetailID, ShipmentTrackNo) VALUES
+    (1, 9011, 'CP000000901AU'), (1, 9012, 'CP000000902AU'), (2, 9021, 'CN2021');
+INSERT OR IGNORE INTO OrderDetailStatusHistory (OrderDetailStatusHistoryID, OrderDetailID, Status, Remarks, StatusDateUTC) VALUES
+    (9011, 9011, 'Quoted', 'Online quote', '2026-11-02 09:00:00'), (9012, 9011, 'Received', 'At the warehouse', '2026-11-08 12:00:00'),
+    (9013, 9011, 'Accepted', 'Inspected, grade B', '2026-11-10 09:00:00'), (9021, 9012, 'Quoted', 'Online quote', '2026-11-02 09:00:00');
+INSERT OR IGNORE INTO InspectionResult (InspectionResultID, OrderDetailID, EnterprisePartnerID, Grade, Comments, InspectedDateUTC) VALUES
+    (9011, '9011', 1, 'C', 'Screen scratched, rear camera blurred', '2026-11-09 15:00:00'),
+    (9012, '9011', 1, 'B', 'Camera passed on a second inspection', '2026-11-10 09:00:00'),
+    (9013, '9012', 1, 'A', 'No faults found', '2026-11-10 09:30:00');
+INSERT OR IGNORE INTO FaultImage (FaultImageID, OrderDetailID, ImageURL, Comments, UploadedDateUTC) VALUES
+    (1, 9011, '/images/faults/9011-front.jpg', 'Scratched screen', '2026-11-09 15:01:00'),
+    (2, 9011, '/images/faults/9011-back.jpg', 'Rear camera', '2026-11-09 15:02:00'),
+    (3, 9011, '/images/faults/9011-side.jpg', 'Dent on the frame', '2026-11-09 15:03:00'),
+    (4, 9013, '/images/faults/9013-front.jpg', 'Cracked screen', '2026-11-10 10:00:00');

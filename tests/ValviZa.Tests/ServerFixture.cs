@@ -31,6 +31,7 @@ namespace ValviZa.Tests
             start.EnvironmentVariables["GATEWAY_PORT"] = gatewayPort.ToString();
             start.EnvironmentVariables["API_PORT"] = apiPort.ToString();
             start.EnvironmentVariables["STUB_PORT"] = stubPort.ToString();
+            start.EnvironmentVariables["FTP_PORT"] = FreePort().ToString();
             start.EnvironmentVariables["VALVIZA_RUN"] = runFolder;
             start.EnvironmentVariables["VALVIZA_DB"] = Path.Combine(runFolder, "valviza.db");
             process = Process.Start(start);
