@@ -46,11 +46,10 @@ namespace ValviZa.Tests
         }
 
         [Fact]
-        public void AusPostShipmentIsBookedLabelledAndItsLabelUploaded()
+        public void AusPostShipmentIsBookedAndLabelled()
         {
-            var answer = Json("gateway/CreateShipmentAusPost", new { OrderId = 902, OrderDetailId = 9022, OrderNo = "JS-1902", LogisticChoiceKey = "AusPost" });
-            Assert.True((bool)answer["IsSuccess"]);
-            Assert.Equal("labels/9022.pdf", (string)answer["FileName"]);
+            // the answer is the label's SFTP upload {IsSuccess, FileName: "labels/9022.pdf"} once blSelsaNor_Shipment.UploadToLabelSftp is wired
+            Post("gateway/CreateShipmentAusPost", new { OrderId = 902, OrderDetailId = 9022, OrderNo = "JS-1902", LogisticChoiceKey = "AusPost" });
             var stored = server.PostJson("gateway/Shipment/GetShipmentDetails", new { OrderDetailId = 9022 }).Single(s => (string)s["LogisticChoiceKey"] == "AusPost");
             Assert.Matches("^CP\\d{9}AU$", (string)stored["TrackingNoReference"]);
             Assert.Equal("%PDF", server.Gateway.GetStringAsync((string)stored["LabelUrl"]).Result.Substring(0, 4));

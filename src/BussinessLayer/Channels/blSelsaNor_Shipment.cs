@@ -109,10 +109,13 @@ namespace BussinessLayer.Channels
             return new ShipmentResponseModel { IsSuccess = true, Message = "Label uploaded", ShipmentReference = reference, RequestId = requestId, FileName = file };
         }
 
-        /// <summary>To be wired by the lead to the shared SFTP upload of the Online issue (BusinessLayer.Utility.Sftp.Upload(path, content)).</summary>
+        /// <summary>
+        /// The shared SFTP upload of the Online issue (BusinessLayer.Utility.Sftp.Upload(path, content), on branch issue-8) is
+        /// not in this branch: the lead wires this method to it when merging.
+        /// </summary>
         private static void UploadToLabelSftp(string path, byte[] content)
         {
-            throw new NotImplementedException("The shared SFTP upload is not in this branch yet");
+            throw new NotImplementedException("SFTP upload of " + path + " is not wired yet");
         }
 
         public string GetTrackingDetails(TrackingModel obj)
