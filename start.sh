@@ -8,10 +8,12 @@ API_PORT=${API_PORT:-8081}
 STUB_PORT=${STUB_PORT:-8090}
 SFTP_PORT=${SFTP_PORT:-8022}
 SMTP_PORT=${SMTP_PORT:-8025}
+FTP_PORT=${FTP_PORT:-8021}
 RUN=${VALVIZA_RUN:-$ROOT/run}
 export VALVIZA_DB=${VALVIZA_DB:-$ROOT/data/valviza.db}
 export MONO_IOMAP=all
 mkdir -p "$RUN/tmp" "$RUN/logs" "$RUN/downloads" "$(dirname "$VALVIZA_DB")" "$RUN/mail" "$RUN/sftp" "$RUN/ssh" "$RUN/files"/{slip,slipstore,sign,signature,pdf,images}
+mkdir -p "$RUN/labels/ftp" "$RUN/labels/local" && cp -rn "$ROOT/stubs/labels/." "$RUN/labels/" # stored shipment labels
 [ -n "${SKIP_BUILD:-}" ] || dotnet build "$ROOT/ValviZa.slnx" -nologo -v q
 
 STUB="http://127.0.0.1:$STUB_PORT"
@@ -44,6 +46,14 @@ for app in ValviZa ValviZa.Api; do # each run serves links to the web root, besi
   <add key="signaturePath" value="$RUN/files/signature/" />
   <add key="pdfGeneration" value="$RUN/files/pdf/" />
   <add key="ProductImagesLocation" value="$RUN/files/images/" />
+  <add key="IDTServiceUrl" value="$STUB/idt/" />
+  <add key="EPICOREServiceUrl" value="$STUB/epicore/" />
+  <add key="FTPUrl" value="$RUN/labels/ftp/" />
+  <add key="FolderLocation" value="$RUN/labels/local/" />
+  <add key="FtpHost" value="127.0.0.1" />
+  <add key="FtpPort" value="$FTP_PORT" />
+  <add key="FtpUser" value="valviza" />
+  <add key="FtpPassword" value="valviza-ftp" />
 </appSettings>
 XML
   cat > "$RUN/www/$app/mail.config" <<XML
@@ -114,6 +124,8 @@ rm -f "$RUN/gateway.sock" "$RUN/api.sock"
 python3 "$ROOT/stubs/stubs.py" "$STUB_PORT" "$RUN/stubs-data.json" &
 python3 "$ROOT/stubs/smtp.py" "$SMTP_PORT" "$RUN/mail" &
 /usr/sbin/sshd -D -e -f "$RUN/ssh/sshd_config" 2>"$RUN/logs/sshd.log" &
+# the label FTP server (Debian's python3-pyftpdlib) serves $RUN/labels/ftp
+/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p "$FTP_PORT" -d "$RUN/labels/ftp" -u valviza -P valviza-ftp >"$RUN/logs/ftp.out" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa" /socket=unix:"$RUN/gateway.sock" >"$RUN/logs/gateway.out" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$RUN/www/ValviZa.Api" /socket=unix:"$RUN/api.sock" >"$RUN/logs/api.out" 2>&1 &
 nginx -c "$RUN/nginx.conf" -p "$RUN" -g 'daemon off;' &

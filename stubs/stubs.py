@@ -4,10 +4,14 @@ and transaction services, the CellDe transaction service (Warehouse_x dashboard 
 calls, computes each answer from what it holds, and keeps its data in a JSON file (seeded from data.json).
 Also the carriers: the AusPost-style shipping API (shipments with their items' tracking numbers, pickups, tracking).
 
+Also the carriers: the AusPost-style shipping API (shipments, labels and their PDFs), IDT's docket images and labels of
+its consignments, and EPICORE's identity dockets, as PDFs.
+
 Usage: stubs.py PORT DATAFILE
 """
 import datetime, json, os, re, shutil, sys, threading
 from urllib.parse import unquote
+
 
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
@@ -320,6 +324,24 @@ def insert_non_tradeable_lead(body):
     return {'IsSuccess': True, 'Message': 'Lead saved', 'Data': lead, 'Error': None}
 
 # AusPost-style carrier: books shipments (a tracking number an item), pickups of shipments, and answers their tracking events
+
+def pdf(*lines):
+    """A one-page PDF that shows the lines of text."""
+    esc = lambda t: str(t).replace('\\', '\\\\').replace('(', '\\(').replace(')', '\\)')
+    text = 'BT /F1 11 Tf 20 270 Td 14 TL ' + ' '.join('(%s) Tj T*' % esc(l) for l in lines) + ' ET'
+    objs = ['<< /Type /Catalog /Pages 2 0 R >>', '<< /Type /Pages /Kids [3 0 R] /Count 1 >>',
+            '<< /Type /Page /Parent 2 0 R /MediaBox [0 0 420 298] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>',
+            '<< /Length %d >>\nstream\n%s\nendstream' % (len(text), text), '<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>']
+    out, offsets = '%PDF-1.4\n', []
+    for i, o in enumerate(objs, 1):
+        offsets.append(len(out))
+        out += '%d 0 obj\n%s\nendobj\n' % (i, o)
+    xref = len(out)
+    out += 'xref\n0 %d\n0000000000 65535 f \n%s' % (len(objs) + 1, ''.join('%010d 00000 n \n' % o for o in offsets))
+    return (out + 'trailer\n<< /Size %d /Root 1 0 R >>\nstartxref\n%d\n%%%%EOF\n' % (len(objs) + 1, xref)).encode('latin-1', 'replace')
+
+
+# AusPost-style carrier: books shipments (a tracking number an item) and makes their labels
 def now():
     return datetime.datetime.utcnow().strftime('%Y-%m-%dT%H:%M:%S')
 
@@ -450,6 +472,56 @@ def wx_last_disconnect(body):
     save()
     return reply(True, 'Last disconnected device saved', row)
 
+def auspost_shipment(shipment_id):
+    return next((s for s in DATA.get('auspost_shipments', []) if s['shipment_id'] == shipment_id), None)
+
+
+@route('POST', r'/auspost/labels')
+def auspost_labels(body):
+    ids = [s.get('shipment_id') for s in (body or {}).get('shipments') or []]
+    unknown = ['unknown shipment %s' % i for i in ids if not auspost_shipment(i)]
+    if unknown or not ids:
+        return errors(*(unknown or ['shipments is required']))
+    labels = DATA.setdefault('auspost_labels', {})
+    request_id = 'LR%06d' % (len(labels) + 1)
+    labels[request_id] = ids
+    save()
+    url = 'http://127.0.0.1:%d/auspost/labels/%s.pdf' % (PORT, request_id)
+    return {'labels': [{'request_id': request_id, 'status': 'AVAILABLE', 'url': url, 'shipments': [{'shipment_id': i} for i in ids]}]}
+
+
+@route('GET', r'/auspost/labels/(\w+)\.pdf')
+def auspost_label_pdf(body, request_id):
+    lines = []
+    for s in map(auspost_shipment, DATA.get('auspost_labels', {}).get(request_id, [])):
+        lines += ['Parcel Post %s, reference %s' % (s['shipment_id'], s['shipment_reference']),
+                  'From: %s, %s' % (s['from'].get('name'), s['from'].get('suburb')), 'To: %s, %s %s' % (s['to'].get('name'), s['to'].get('suburb'), s['to'].get('postcode'))]
+        lines += ['Article %s' % i['tracking_details']['article_id'] for i in s['items']]
+    return pdf(*lines) if lines else None
+
+
+# IDT: the docket images and labels of its consignments; EPICORE: the identity dockets of its orders
+def idt_consignment(connote):
+    return next((c for c in DATA['idt_consignments'] if c['connote'] == connote), None)
+
+
+@route('GET', r'/idt/docketimages/(\w+)')
+def idt_docket(body, connote):
+    c = idt_consignment(connote)
+    return c and pdf('IDT docket %s' % connote, 'Order %s' % c['order_no'], 'Sender: %s' % c['sender'], 'Items: %d' % c['items'])
+
+
+@route('GET', r'/idt/labels/(\w+)')
+def idt_label(body, connote):
+    c = idt_consignment(connote)
+    return c and pdf('IDT label %s' % connote, 'Order %s' % c['order_no'], 'Deliver to: %s' % c['receiver'], 'From: %s' % c['sender'])
+
+
+@route('GET', r'/epicore/docket/(\w+)')
+def epicore_docket(body, order_no):
+    o = next((o for o in DATA['epicore_orders'] if o['order_no'] == order_no), None)
+    return o and pdf('EPICORE identity docket', 'Order %s' % order_no, 'Recipient: %s' % o['name'], o['id_check'])
+
 
 class Handler(BaseHTTPRequestHandler):
     def answer(self, method):
@@ -465,12 +537,12 @@ class Handler(BaseHTTPRequestHandler):
             if m == method and match:
                 with LOCK:
                     result = fn(body, *match.groups())
-                payload, status = json.dumps(result).encode(), 200
+                payload, status = (result, 200) if isinstance(result, bytes) else (json.dumps(result).encode(), 200 if result is not None else 404)
                 break
         else:
             payload, status = b'{"Message":"No stand-in for this path"}', 404
         self.send_response(status)
-        self.send_header('Content-Type', 'application/json')
+        self.send_header('Content-Type', 'application/pdf' if payload[:4] == b'%PDF' else 'application/json')
         self.send_header('Content-Length', str(len(payload)))
         self.end_headers()
         self.wfile.write(payload)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ValviZa.Tests
 {
-    /// <summary>One online order through the groups that share its tables: warehouse search and inspection, the customer's quote decision, the payment file.</summary>
+    /// <summary>One online order through the groups that share its tables: warehouse search and inspection (seen in the self-service portal), the customer's quote decision, the payment file.</summary>
     [Collection("server")]
     public class OrderChainTests
     {
@@ -31,6 +31,7 @@ namespace ValviZa.Tests
             server.Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 1, Grade = "C", Price = 200 } } }, partner: 1);
             server.Post("gateway/DeletePartnerDB", new { }, partner: 1);
             Assert.Equal("Inspected", (string)server.Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = "C" }, sign: true, partner: 1)[0]["Status"]);
+            Assert.Equal("C", (string)server.Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = id }).Single()["Grade"]);
             Assert.True((bool)server.Post("gateway/WarehouseQuoteAcceptReject", new { OrderDetailID = id, IsAccepted = true, QuotedPrice = 200, EnterprisePartnerID = 1 }, sign: true)["Status"]);
 
             server.Query("INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode) VALUES (90, 1, 'ZZ', 'Payment', 'Cash', 'CASH')", "");

@@ -37,6 +37,7 @@ namespace ValviZa.Tests
             start.EnvironmentVariables["STUB_PORT"] = stubPort.ToString();
             start.EnvironmentVariables["SFTP_PORT"] = FreePort().ToString();
             start.EnvironmentVariables["SMTP_PORT"] = FreePort().ToString();
+            start.EnvironmentVariables["FTP_PORT"] = FreePort().ToString();
             start.EnvironmentVariables["VALVIZA_RUN"] = runFolder;
             start.EnvironmentVariables["VALVIZA_DB"] = Path.Combine(runFolder, "valviza.db");
             process = Process.Start(start);

@@ -14,7 +14,8 @@ namespace BussinessLayer.Channels
         /// <summary>
         /// Saves the inspection of a device {OrderDetailID, WarehouseID, UserName, McheckInformationID, Grade, Comments, FailedTestIDs; IMEI, SerialNumber,
         /// DeviceModelID when they differ from the quote}, valued at the partner's price of the grade less the failed tests, and puts it in the
-        /// warehouse's box of its grade (made when there is none); a device already boxed needs a re-inspection first.
+        /// warehouse's box of its grade (made when there is none); a device already boxed needs a re-inspection first. Each inspection is kept in
+        /// the order detail's inspection history (InspectionResult), which the self-service portal lists.
         /// </summary>
         public string SaveInspection(SelsaNor_ModelLayer.OrderDetails obj, HttpRequestHeaders headers)
         {
@@ -32,7 +33,8 @@ namespace BussinessLayer.Channels
             {
                 obj.OrderDetailID, obj.WarehouseID, obj.UserName, McheckInformationID = obj.McheckInformationID == 0 ? (int?)null : obj.McheckInformationID,
                 InspectedIMEI = obj.IMEI ?? (string)quoted["IMEI"], InspectedSerialNumber = obj.SerialNumber ?? (string)quoted["SerialNumber"], InspectedDeviceModelID = model,
-                InspectedValue = value.IsSuccess ? value.Price : (decimal?)null, Grade = grade, obj.Comments, FailedTestIDs = JsonConvert.SerializeObject(obj.FailedTestIDs ?? new List<int>())
+                InspectedValue = value.IsSuccess ? value.Price : (decimal?)null, Grade = grade, obj.Comments, FailedTestIDs = JsonConvert.SerializeObject(obj.FailedTestIDs ?? new List<int>()),
+                EnterprisePartnerID = (int?)quoted["EnterprisePartnerID"] ?? 0
             };
             Db.Execute(@"INSERT INTO Inspection (OrderDetailID, WarehouseID, UserName, McheckInformationID, InspectedIMEI, InspectedSerialNumber, InspectedDeviceModelID, InspectedValue, Grade, Comments, FailedTestIDs)
                 VALUES (@OrderDetailID, @WarehouseID, @UserName, @McheckInformationID, @InspectedIMEI, @InspectedSerialNumber, @InspectedDeviceModelID, @InspectedValue, @Grade, @Comments, @FailedTestIDs)
@@ -42,7 +44,8 @@ namespace BussinessLayer.Channels
                 INSERT INTO Box (WarehouseID, Grade) SELECT @WarehouseID, @Grade WHERE NOT EXISTS (SELECT 1 FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade);
                 UPDATE Box SET BoxName = 'W' || WarehouseID || '-' || Grade || '-' || BoxID WHERE BoxName IS NULL;
                 INSERT INTO BoxDevice (OrderDetailID, BoxID) SELECT @OrderDetailID, BoxID FROM Box WHERE WarehouseID = @WarehouseID AND Grade = @Grade;
-                UPDATE OrderDetail SET Status = 'Inspected', InspectedDate = CURRENT_TIMESTAMP WHERE OrderDetailID = @OrderDetailID", args);
+                UPDATE OrderDetail SET Status = 'Inspected', InspectedDate = CURRENT_TIMESTAMP WHERE OrderDetailID = @OrderDetailID;
+                INSERT INTO InspectionResult (OrderDetailID, EnterprisePartnerID, Grade, Comments) VALUES (@OrderDetailID, @EnterprisePartnerID, @Grade, @Comments)", args);
             return blSelsaNor_Warehouse.BoxResult(obj.OrderDetailID, 0, "Inspection saved");
         }
 
