@@ -31,7 +31,7 @@ namespace ValviZa.Tests
             server.Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 1, Grade = "C", Price = 200 } } }, partner: 1);
             server.Post("gateway/DeletePartnerDB", new { }, partner: 1);
             Assert.Equal("Inspected", (string)server.Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = "C" }, sign: true, partner: 1)[0]["Status"]);
-            Assert.Equal("C", (string)server.Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = id }).Single()["Grade"]);
+            Assert.Equal("C", (string)server.Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = id }, sign: true).Single()["Grade"]);
             Assert.True((bool)server.Post("gateway/WarehouseQuoteAcceptReject", new { OrderDetailID = id, IsAccepted = true, QuotedPrice = 200, EnterprisePartnerID = 1 }, sign: true)["Status"]);
 
             server.Query("INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode) VALUES (90, 1, 'ZZ', 'Payment', 'Cash', 'CASH')", "");
