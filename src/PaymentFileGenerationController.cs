@@ -16,7 +16,7 @@ namespace ValviZa.Controllers
         {
             var resDataTable = BL_GenerateFile.SingleInstance.AddPaymentDetail(obj.PaymentType);
             var modelnDetails = BL_Order.SingleInstance.GetPhoneDetails();
-            var finalres = resDataTable.Join(modelnDetails, f => f.SKUID, s => s.SKUID, (f, s) => new CustomerPaymentTypeModel
+            var finalres = resDataTable.Join(modelnDetails, f => f.ModelID, s => s.DeviceModelID, (f, s) => new CustomerPaymentTypeModel
             {
                 PaymentTypeID = f.PaymentTypeID,
                 OrderDetailID=f.OrderDetailID,
@@ -65,7 +65,7 @@ namespace ValviZa.Controllers
         {
             var res = BL_GenerateFile.SingleInstance.GetPrePaymentDetails(obj);
             var modelnDetails = BL_Order.SingleInstance.GetPhoneDetails();
-            var finalres = res.Join(modelnDetails, f => f.SKUID, s => s.SKUID, (f, s) => new DownlaodExcelFileModel
+            var finalres = res.Join(modelnDetails, f => f.ModelID, s => s.DeviceModelID, (f, s) => new DownlaodExcelFileModel
             {
                 OrderDetailId = f.OrderDetailId,
                 IMEI = f.IMEI,

@@ -69,7 +69,7 @@ namespace ValviZa.Controllers
                 // The log text names SearchOrderDetails, so errors from this method and the one
                 // below share one method name in the log.
                 logger.LogMessage("API:ValviZa, Method : SearchOrderDetails, Exception : " + ex.Message, MessageType.ERROR);
-                // Any failure, including a missing or non-numeric OrderDetailID, returns a bare
+                // Any failure, including a non-numeric OrderDetailID, returns a bare
                 // 500 with only the message logged.
                 return Request.CreateResponse(HttpStatusCode.InternalServerError);
             }

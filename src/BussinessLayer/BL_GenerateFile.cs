@@ -15,7 +15,7 @@ namespace BussinessLayer
     {
         public static readonly BL_GenerateFile SingleInstance = new BL_GenerateFile();
 
-        private const string DueRows = @"SELECT pt.PaymentTypeID, pt.PaymentType, od.OrderDetailID, pi.CustomerPaymentID, c.CustomerID, m.SKUID, od.IMEI, od.SerialNumber,
+        private const string DueRows = @"SELECT pt.PaymentTypeID, pt.PaymentType, od.OrderDetailID, pi.CustomerPaymentID, c.CustomerID, m.DeviceModelID AS ModelID, od.IMEI, od.SerialNumber,
             c.EmailAddress, pi.CurrencyType AS CurencyType, IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = od.OrderDetailID), od.Price) AS TransactionAmount, od.QuotedDate, od.InspectedDate,
             CAST(julianday('now') - julianday(od.InspectedDate) AS INTEGER) AS Age, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3,
             c.City, c.StateCode, c.PostCode, pi.AccountName, pi.AccountNumber, pi.BSB, pi.AccountType AS CustomerAccountType, pi.BranchCode,
@@ -60,7 +60,7 @@ namespace BussinessLayer
         /// <summary>The rows of the payment file obj.PaymentFileID.</summary>
         public IEnumerable<DownlaodExcelFileModel> GetPrePaymentDetails(DownlaodExcelFileModel obj)
         {
-            var rows = Decrypted<DownlaodExcelFileModel>(Db.QueryArray(@"SELECT d.PaymentFileID, d.OrderDetailID AS OrderDetailId, m.SKUID, od.IMEI, od.SerialNumber,
+            var rows = Decrypted<DownlaodExcelFileModel>(Db.QueryArray(@"SELECT d.PaymentFileID, d.OrderDetailID AS OrderDetailId, m.DeviceModelID AS ModelID, od.IMEI, od.SerialNumber,
                 CAST(julianday('now') - julianday(od.InspectedDate) AS INTEGER) AS Age, od.QuotedDate, od.InspectedDate, c.EmailAddress, d.Amount,
                 pi.CurrencyType AS CurencyType, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3, c.City, c.StateCode, c.PostCode,
                 pi.BankName AS CustomerBankName, pi.AccountNumber, pi.AccountName, pi.BSB, pi.BranchCode, c.MobileNumber AS CustomerMobileNumber,

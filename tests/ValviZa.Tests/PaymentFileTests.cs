@@ -32,7 +32,10 @@ namespace ValviZa.Tests
         [Fact]
         public void PaymentFileIsMadeOfTheDueRowsWhichThenLeaveTheDueList()
         {
-            Assert.Equal(new[] { 9011, 9012 }, Due("Bank transfer").Select(r => (int)r["OrderDetailID"]));
+            // 9012 of a model added without SKU id: listed once, under its own model
+            int model = (int)JToken.Parse((string)server.PostJson("gateway/InsertPhoneDetails", new { DeviceVendor = "Samsung", DeviceModel = "Galaxy NoSku", StorageCapacity = "64GB" }))["Data"]["DeviceModelID"];
+            server.Query("UPDATE OrderDetail SET DeviceModelID = @v WHERE OrderDetailID = 9012", model);
+            Assert.Equal(new[] { "9011:Apple iPhone 12 64GB", "9012:Samsung Galaxy NoSku 64GB" }, Due("Bank transfer").Select(r => r["OrderDetailID"] + ":" + r["ModelName"]));
             var made = Post("add-payment-details", new { PaymentType = "Bank transfer" });
             Assert.Equal(2, (int)made["Data"]["Rows"]);
             int file = (int)made["Data"]["PaymentFileID"];
@@ -41,7 +44,7 @@ namespace ValviZa.Tests
             Assert.False((bool)Post("add-payment-details", new { PaymentType = "Gift card" })["IsSuccess"]);
 
             var rows = Post("get-payment-details", new { PaymentFileID = file });
-            Assert.Equal(new[] { "9011:Apple iPhone 12 64GB:350", "9012:Samsung Galaxy S21 128GB:280" }, rows.Select(r => r["OrderDetailId"] + ":" + r["ModelName"] + ":" + (int)r["Amount"]));
+            Assert.Equal(new[] { "9011:Apple iPhone 12 64GB:350", "9012:Samsung Galaxy NoSku 64GB:280" }, rows.Select(r => r["OrderDetailId"] + ":" + r["ModelName"] + ":" + (int)r["Amount"]));
             Assert.Equal("Ann Example|1 First Street, Unit 2, Sydney, NSW, 2000|12345678|062-000",
                 string.Join("|", new[] { "CustomerName", "CusomerAddress", "CustomerAccountNumber", "CustomerSortCode" }.Select(k => (string)rows[0][k])));
             var shown = Post("get-payment-file-details", new { PaymentFileID = file }).Single();

@@ -108,10 +108,13 @@ namespace ValviZa.Tests
         {
             var order = NewOrder(1, 2, 5);
             Post("gateway/ValidateFMIP", new { IMEI = order.imeis[1], IsLostStolen = true });
-            var found = Post("gateway/SearchOrderDetails", new { IMEI = order.imeis[1], OrderDetailID = order.ids[1] });
+            var found = Post("gateway/SearchOrderDetails", new { IMEI = order.imeis[1] });
             Assert.Equal(new[] { order.ids[0], order.ids[2], order.ids[1] }, found.Select(d => (int)d["OrderDetailID"]));
             Assert.Equal("This device has found Lost & Stolen.|Awaiting LBS Response", found.Last()["FMIPMessage"] + "|" + found.Last()["DeviceLocation"]);
             AssertPdf(found.Last()["PDFImage"]);
+            // searched by IMEI alone, the label is kept under the device's order detail
+            Assert.Equal("This device has found Lost & Stolen.", (string)Get("gateway/GetLabelInfo?OrderDetailID=" + order.ids[1])["FMIPMessage"]);
+            Assert.Null(Sql("SELECT 1 FROM WarehouseLabel WHERE OrderDetailID = 0"));
             Assert.Null((string)found.First()["PDFImage"]);
 
             Post("gateway/ValidateFMIP", new { IMEI = order.imeis[0], IsFMIPLocked = true });

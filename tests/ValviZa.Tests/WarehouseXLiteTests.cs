@@ -131,15 +131,15 @@ namespace ValviZa.Tests
         [Fact]
         public void VolumeConsumedIsTheNumberOfInspectionsTheClientsUsersMade()
         {
-            // the stand-in's transactions: users 1 and 2 of the demo client made 3 inspections, user 7 of no client one
+            // the stand-in's transactions: users 1 and 2 of the demo client made all 4 inspections
             var demo = Post("api/GetEnterpriseClientVolumeConsumeStatus", new { EnterPriseClientID = 1 })["Data"];
-            Assert.Equal("1,2:3:10", demo["UserIds"] + ":" + demo["VolumeConsumed"] + ":" + demo["TotalVolume"]);
+            Assert.Equal("1,2:4:10", demo["UserIds"] + ":" + demo["VolumeConsumed"] + ":" + demo["TotalVolume"]);
             int id = CreateClient("volume" + tag);
             Assert.Equal(0, (int)Post("api/GetEnterpriseClientVolumeConsumeStatus", new { EnterPriseClientID = id })["Data"]["VolumeConsumed"]);
             var report = Post("api/GetEnterpriseVolumeConsumeReport", new { EnterPriseClientID = 0 })["Data"];
-            Assert.Equal(3, (int)report.Single(r => (int)r["EnterPriseClientID"] == 1)["VolumeConsumed"]);
+            Assert.Equal(4, (int)report.Single(r => (int)r["EnterPriseClientID"] == 1)["VolumeConsumed"]);
             Assert.Equal(0, (int)report.Single(r => (int)r["EnterPriseClientID"] == id)["VolumeConsumed"]);
-            Assert.Equal(3, (int)Post("api/GetEnterpriseClientStatus", new { EnterPriseClientID = 1 })["VolumeConsumed"]);
+            Assert.Equal(4, (int)Post("api/GetEnterpriseClientStatus", new { EnterPriseClientID = 1 })["VolumeConsumed"]);
 
             Assert.Equal("Warning: No Record found", (string)Post("api/GetEnterpriseClientVolumeConsumeStatus", new { EnterPriseClientID = 999999 })["Message"]);
             Assert.Equal("Warning: No Record found", (string)Post("api/GetEnterpriseClientStatus", new { EnterPriseClientID = 999999 }));

@@ -254,6 +254,7 @@ namespace ValviZa.Tests
         public void FaultyImagesAreKeptListedAndReset()
         {
             int device = AddDevice("F" + tag);
+            Post("api/InsertDiagnosticsTests", new { UDI = "F" + tag, SubscriberProductID = 1, Tests = new[] { new { DiagnosticTestID = 2, TestResult = false }, new { DiagnosticTestID = 5, TestResult = false } } });
             var saved = Post("api/InsertFaultyImages", new object[] { new { DeviceID = device, DiagnosticTestID = 2, Image = "display.png" },
                 new { UDI = "F" + tag, SubscriberProductID = 1, DiagnosticTestID = 5, Image = "camera.png" }, new { DeviceID = 0, UDI = "none", DiagnosticTestID = 1, Image = "x.png" } });
             Assert.Equal("2 images saved, 1 refused", (string)saved["Message"]);
@@ -262,6 +263,10 @@ namespace ValviZa.Tests
             Assert.Equal("1 images reset", (string)Post("api/Warehouse_xResetFailTestImage", new { DeviceID = device, DiagnosticTestID = 2 })["Message"]);
             Assert.Equal("No images of the test", (string)Post("api/Warehouse_xResetFailTestImage", new { DeviceID = device, DiagnosticTestID = 2 })["Message"]);
             Assert.Equal(new[] { "camera.png" }, images());
+            // a failed test run again that passes has no faulty images
+            Post("api/InsertDiagnosticsTests", new { UDI = "F" + tag, SubscriberProductID = 1, Tests = new[] { new { DiagnosticTestID = 5, TestResult = true } } });
+            Assert.Empty(images());
+            Assert.Empty(Post("api/GetPrice_Tests_FailedTestImagesWarehouse_x", new { UDI = "F" + tag })["price"]["FailedTestImages"]);
         }
 
         [Fact]

@@ -147,10 +147,11 @@ namespace BussinessLayer.Channels
             return Warehouse_xAnswer(saved > 0 && refused == 0, saved + " images saved, " + refused + " refused", new { Saved = saved, Refused = refused });
         }
 
-        /// <summary>The images of the failed tests of the device id.</summary>
+        /// <summary>The images of the failed tests (whose latest result failed) of the device id.</summary>
         public string GetFaultyImages(int id)
         {
-            var images = Db.QueryArray("SELECT FaultyImageID, DeviceID, DiagnosticTestID, Image, CreatedDateUTC FROM Warehouse_xFaultyImage WHERE DeviceID = @DeviceID AND IsActive = 1 ORDER BY FaultyImageID", new { DeviceID = id });
+            var images = Db.QueryArray(@"SELECT FaultyImageID, DeviceID, DiagnosticTestID, Image, CreatedDateUTC FROM Warehouse_xFaultyImage i WHERE DeviceID = @DeviceID AND IsActive = 1
+                AND EXISTS (SELECT 1 FROM Warehouse_xDiagnosticResult r WHERE r.DeviceID = i.DeviceID AND r.DiagnosticTestID = i.DiagnosticTestID AND r.TestResult = 0) ORDER BY FaultyImageID", new { DeviceID = id });
             return Warehouse_xAnswer(images.Count > 0, images.Count + " images", images);
         }
 

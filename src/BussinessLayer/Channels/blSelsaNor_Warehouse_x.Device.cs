@@ -25,11 +25,12 @@ namespace BussinessLayer.Channels
             return device;
         }
 
-        /// <summary>The images of the device's failed tests, with the test names.</summary>
+        /// <summary>The images of the device's failed tests (whose latest result failed), with the test names.</summary>
         internal static List<FaultyImageModel> FailedTestImages(int DeviceID)
         {
             return Db.Query<FaultyImageModel>(@"SELECT i.FaultyImageID, i.DeviceID, i.DiagnosticTestID, t.TestName, i.Image FROM Warehouse_xFaultyImage i
-                JOIN DiagnosticTest t ON t.DiagnosticTestID = i.DiagnosticTestID WHERE i.DeviceID = @DeviceID AND i.IsActive = 1 ORDER BY i.FaultyImageID", new { DeviceID });
+                JOIN DiagnosticTest t ON t.DiagnosticTestID = i.DiagnosticTestID JOIN Warehouse_xDiagnosticResult r ON r.DeviceID = i.DeviceID AND r.DiagnosticTestID = i.DiagnosticTestID
+                WHERE i.DeviceID = @DeviceID AND i.IsActive = 1 AND r.TestResult = 0 ORDER BY i.FaultyImageID", new { DeviceID });
         }
 
         /// <summary>The device of the UDI with its diagnostic test results, in a response message.</summary>

@@ -49,12 +49,12 @@ namespace BussinessLayer.Channels
 
     public partial class blSelsaNor_Online
     {
-        /// <summary>Makes the warehouse label of a device that is FMIP locked, lost/stolen or of zero value, with its message, and keeps it as the device's latest label.</summary>
+        /// <summary>Makes the warehouse label of a device that is FMIP locked, lost/stolen or of zero value, with its message, and keeps it as the device's latest label (under the device's own order detail, whatever the request's).</summary>
         public bool SaveWarehouseLabelPDF(SelsaNor_ModelLayer.OrderDetails obj, int OrderDetailID)
         {
-            blCellDe_Shipment.SaveLabel(OrderDetailID, obj.FMIPMessage, obj.FMIPMessage, new JObject
+            blCellDe_Shipment.SaveLabel(obj.OrderDetailID, obj.FMIPMessage, obj.FMIPMessage, new JObject
             {
-                ["Order"] = obj.OrderID.ToString(), ["Order detail"] = OrderDetailID.ToString(), ["IMEI"] = obj.IMEI, ["Device"] = obj.DeviceModel
+                ["Order"] = obj.OrderID.ToString(), ["Order detail"] = obj.OrderDetailID.ToString(), ["IMEI"] = obj.IMEI, ["Device"] = obj.DeviceModel
             });
             return true;
         }
