@@ -100,16 +100,29 @@ namespace ValviZa.Tests
             Assert.True(File.Exists(Path.Combine(server.RunFolder, "files/pdf/RefurbishingReport/" + service["refstr"] + ".pdf")));
 
             File.WriteAllText(Path.Combine(server.RunFolder, "files/sign/DS-" + tag + ".txt"), jpeg);
-            var store = server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = code, FirstName = "Carl", LastName = "Lind", IMEI = imei + "1", DealerSign = "DS-" + tag });
+            var store = server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = code, FirstName = "Carl", LastName = "Lind", IMEI = imei + "1", QuotedPrice = 520, DealerSign = "DS-" + tag });
             Assert.True((bool)store["Status"]);
             Assert.True(File.Exists(Path.Combine(server.RunFolder, "files/pdf/Pre_Refurbishment/" + store["refstr"] + ".pdf")));
             Assert.False(File.Exists(Path.Combine(server.RunFolder, "files/sign/DS-" + tag + ".txt")));
             Assert.Equal("Your pre-condition document", (string)Mails(email).Last()["EmailSubject"]);
-            Assert.Contains(imei + "1", PickedUp(email).Last());
+            Assert.Contains(imei + "1), &#8364; 520", PickedUp(email).Last());
             Assert.Equal("Confirm|Confirm", string.Join("|", server.Query("SELECT OrderStatus FROM OrderDetail WHERE IMEI LIKE @v || '%'", imei).Select(r => r["OrderStatus"])));
 
             Assert.Equal("An order already holds the IMEI " + imei, (string)server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = code, IMEI = imei })["Message"]);
             Assert.Equal("Invalid or expired secret code", (string)server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = "x", IMEI = "1" })["Message"]);
+        }
+
+        [Fact]
+        public void GermanAndItadCustomersGetTheirSecretCodeAndOrderMails()
+        {
+            foreach (var c in new[] { new { Language = 2, Category = 1, Code = "Ihr Geheimcode", Order = "Ihre Bestellung " }, new { Language = 1, Category = 2, Code = "Your secret code", Order = "Your order " },
+                new { Language = 2, Category = 2, Code = "Ihr Geheimcode", Order = "Ihre Bestellung " } })
+            {
+                string email = "lang" + c.Language + "-" + c.Category + "-" + tag + "@example.com";
+                server.Post("gateway/ManageSecretCode", new { EmailAddress = email, EnterprisePartnerID = 1, LanguageID = c.Language, DeviceCategoryID = c.Category }, partner: 1);
+                var row = server.Post("api/Online/OrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, LanguageID = c.Language, DeviceCategoryID = c.Category, LogisticChoiceKey = "PrepaidShippingLabel" }, server.Api, partner: 1)[0];
+                Assert.Equal(new[] { c.Code, c.Order + row["OrderDetailID"] }, Mails(email).Select(m => (string)m["EmailSubject"]));
+            }
         }
 
         private int Order(string email)

@@ -23,7 +23,7 @@ namespace ValviZa.Tests
             server.Post("gateway/ManageSecretCode", new { EmailAddress = email, EnterprisePartnerID = 1 }, partner: 1);
             string code = server.Query("SELECT SecretCode FROM SecretCode WHERE EmailAddress = @v", email)[0]["SecretCode"].ToString();
             var order = server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = code, FirstName = "Chris", LastName = "Chain",
-                IMEI = imei, Make = "Apple", Model = "iPhone 12", Capacity = "64GB", QuotedPrice = 300 });
+                IMEI = imei, Make = "Apple", Model = "iPhone 12", Capacity = "64GB", QuotedPrice = 300, Address1 = "1 Chain St", City = "Perth", PostCode = "6000", StateCode = "WA" });
             int id = (int)order["refstr"];
 
             var found = server.Post("gateway/SearchOrderDetails", new { IMEI = imei }, sign: true, partner: 1).Single();
@@ -37,7 +37,8 @@ namespace ValviZa.Tests
             server.Query("INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode) VALUES (90, 1, 'ZZ', 'Payment', 'Cash', 'CASH')", "");
             server.Post("gateway/AddCustomerPaymentInformation", new { CustomerID = (int)order["refint"], PaymentTypeID = 90, AccountHolderName = "Chris Chain", AccountNumber = "12345678", BankCode = "062-000" });
             var due = server.PostJson("api/payment-generation/get-customer-type", new { PaymentType = "Cash" }).Single();
-            Assert.Equal(id + ":Apple iPhone 12 64GB:200:12345678:062-000", due["OrderDetailID"] + ":" + due["ModelName"] + ":" + (int)due["TransactionAmount"] + ":" + due["AccountNumber"] + ":" + due["BSB"]);
+            Assert.Equal(id + ":Apple iPhone 12 64GB:200:12345678:062-000:1 Chain St Perth WA 6000", due["OrderDetailID"] + ":" + due["ModelName"] + ":" + (int)due["TransactionAmount"] + ":" + due["AccountNumber"] + ":" + due["BSB"]
+                + ":" + due["Address1"] + " " + due["City"] + " " + due["StateCode"] + " " + due["PostCode"]);
             int file = (int)server.PostJson("api/payment-file-generation/add-payment-details", new { PaymentType = "Cash" })["Data"]["PaymentFileID"];
             var paid = server.PostJson("api/payment-file-generation/get-payment-details", new { PaymentFileID = file }).Single();
             Assert.Equal(id + ":200:Chris Chain", paid["OrderDetailId"] + ":" + (int)paid["Amount"] + ":" + paid["CustomerName"]);

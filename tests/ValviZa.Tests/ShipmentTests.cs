@@ -49,8 +49,8 @@ namespace ValviZa.Tests
         public void AusPostShipmentIsBookedAndLabelled()
         {
             var upload = Json("gateway/CreateShipmentAusPost", new { OrderId = 902, OrderDetailId = 9022, OrderNo = "JS-1902", LogisticChoiceKey = "AusPost" });
-            Assert.Equal("True:labels/9022.pdf", upload["IsSuccess"] + ":" + upload["FileName"]);
-            Assert.True(File.Exists(Path.Combine(server.RunFolder, "sftp", "labels", "9022.pdf")));
+            Assert.Equal("True:Labels/9022.pdf", upload["IsSuccess"] + ":" + upload["FileName"]);
+            Assert.True(File.Exists(Path.Combine(server.RunFolder, "sftp", "Labels", "9022.pdf")));
             var stored = server.PostJson("gateway/Shipment/GetShipmentDetails", new { OrderDetailId = 9022 }).Single(s => (string)s["LogisticChoiceKey"] == "AusPost");
             Assert.Matches("^CP\\d{9}AU$", (string)stored["TrackingNoReference"]);
             Assert.Equal("%PDF", server.Gateway.GetStringAsync((string)stored["LabelUrl"]).Result.Substring(0, 4));

@@ -14,6 +14,9 @@ namespace BussinessLayer.Channels
                 var check = new blCellDe_Common().IMEIDuplicateValidate(obj);
                 if (!check.IsValid) return new SuccessStatus { Message = check.ErrorMessage };
             }
+            var map = new blCellDe_Common().GetEnterpriseChannelMappingDetails(new EnterpriseChannelMappingDetails { EnterprisePartnerID = obj.EnterprisePartnerID });
+            obj.CurrencyID = map.CurrencyID;
+            obj.CurrencySymbol = map.CurrencySymbol;
             var row = new blCellDe_Online().OnlineOrderCompleteTransaction(obj)[0];
             if ((string)row.OrderStatus != "Confirm") return new SuccessStatus { Message = (string)row.ErrorMessage };
             return new SuccessStatus { Status = true, Message = (string)row.OrderDetailID, refstr = (string)row.OrderDetailID, refint = (int)row.CustomerID };

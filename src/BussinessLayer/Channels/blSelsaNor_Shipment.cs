@@ -101,10 +101,10 @@ namespace BussinessLayer.Channels
                 WHERE ShipmentId = (SELECT ShipmentId FROM Shipment WHERE ShipmentDetailId = @ShipmentDetailId)", label);
         }
 
-        /// <summary>Uploads the label PDF (Base64) to the SFTP server as labels/{reference}.pdf.</summary>
+        /// <summary>Uploads the label PDF (Base64) to the SFTP server as {ftpOrderLabelFolder}{reference}.pdf.</summary>
         public async Task<ShipmentResponseModel> UploadtoSftp(string base64Label, string reference, string requestId)
         {
-            string file = "labels/" + reference + ".pdf";
+            string file = ConfigurationManager.AppSettings["ftpOrderLabelFolder"] + reference + ".pdf";
             await Task.Run(() => BusinessLayer.Utility.Sftp.Upload(file, Convert.FromBase64String(base64Label)));
             return new ShipmentResponseModel { IsSuccess = true, Message = "Label uploaded", ShipmentReference = reference, RequestId = requestId, FileName = file };
         }
