@@ -953,15 +953,9 @@ CREATE TABLE IF NOT EXISTS InspectionResult (
     Comments TEXT,
     InspectedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
-CREATE TABLE IF NOT EXISTS FaultImage (
-    FaultImageID INTEGER PRIMARY KEY AUTOINCREMENT,
-    OrderDetailID INTEGER NOT NULL,
-    ImageURL TEXT NOT NULL,
-    Comments TEXT,
-    UploadedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
--- No route of these programs books IDT or EPICORE shipments, files shipment documents, makes return batches, inspects
--- or photographs devices: the seeded orders 901-903 get some (the stand-in carriers hold the same consignments)
+-- No route of these programs books IDT or EPICORE shipments, files shipment documents or makes return batches: the seeded
+-- orders 901-903 get some (the stand-in carriers hold the same consignments); their status history, inspections and pictures
+-- (which gateway/SaveInspection and gateway/SaveTestFailedImageDetail make for an order) give the portal something to show
 INSERT OR IGNORE INTO PartnerWarehouse (EnterprisePartnerID, Warehouse, Address1, City, StateCode, PostCode) VALUES
     (1, 'Demo Partner Warehouse', '20 Depot Road', 'Alexandria', 'NSW', '2015');
 INSERT OR IGNORE INTO Shipment (ShipmentDetailId, OrderDetailID, LogisticChoiceKey, ShipmentReference, ShipmentId, TrackingNoReference, DocketImage, HandlingInstructions, ProductKey, Status, CreatedDateUTC) VALUES
@@ -983,8 +977,13 @@ INSERT OR IGNORE INTO InspectionResult (InspectionResultID, OrderDetailID, Enter
     (9011, '9011', 1, 'C', 'Screen scratched, rear camera blurred', '2026-11-09 15:00:00'),
     (9012, '9011', 1, 'B', 'Camera passed on a second inspection', '2026-11-10 09:00:00'),
     (9013, '9012', 1, 'A', 'No faults found', '2026-11-10 09:30:00');
-INSERT OR IGNORE INTO FaultImage (FaultImageID, OrderDetailID, ImageURL, Comments, UploadedDateUTC) VALUES
-    (1, 9011, '/images/faults/9011-front.jpg', 'Scratched screen', '2026-11-09 15:01:00'),
-    (2, 9011, '/images/faults/9011-back.jpg', 'Rear camera', '2026-11-09 15:02:00'),
-    (3, 9011, '/images/faults/9011-side.jpg', 'Dent on the frame', '2026-11-09 15:03:00'),
-    (4, 9013, '/images/faults/9013-front.jpg', 'Cracked screen', '2026-11-10 10:00:00');
+INSERT OR IGNORE INTO TestFailedImage (TestFailedImageID, OrderDetailID, TestID, ImageName, ImageURL, CreatedDateUTC) VALUES
+    (9011, 9011, 1, '9011-front.jpg', '/images/faults/9011-front.jpg', '2026-11-09 15:01:00'),
+    (9012, 9011, 2, '9011-back.jpg', '/images/faults/9011-back.jpg', '2026-11-09 15:02:00'),
+    (9013, 9011, 4, '9011-side.jpg', '/images/faults/9011-side.jpg', '2026-11-09 15:03:00'),
+    (9014, 9013, 1, '9013-front.jpg', '/images/faults/9013-front.jpg', '2026-11-10 10:00:00');
+-- Each Status an order detail is given (a new one's, then each change) leaves a row in its status history
+CREATE TRIGGER IF NOT EXISTS OrderDetailStatusAdded AFTER INSERT ON OrderDetail WHEN NEW.Status IS NOT NULL
+BEGIN INSERT INTO OrderDetailStatusHistory (OrderDetailID, Status) VALUES (NEW.OrderDetailID, NEW.Status); END;
+CREATE TRIGGER IF NOT EXISTS OrderDetailStatusChanged AFTER UPDATE OF Status ON OrderDetail WHEN NEW.Status IS NOT OLD.Status AND NEW.Status IS NOT NULL
+BEGIN INSERT INTO OrderDetailStatusHistory (OrderDetailID, Status) VALUES (NEW.OrderDetailID, NEW.Status); END;

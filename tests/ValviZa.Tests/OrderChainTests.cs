@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ValviZa.Tests
 {
-    /// <summary>One online order through the groups that share its tables: warehouse search and inspection (seen in the self-service portal), the customer's quote decision, the payment file.</summary>
+    /// <summary>One online order through the groups that share its tables: warehouse search, inspection and pictures (seen in the self-service portal with the status history), the customer's quote decision, the payment file.</summary>
     [Collection("server")]
     public class OrderChainTests
     {
@@ -32,7 +32,11 @@ namespace ValviZa.Tests
             server.Post("gateway/DeletePartnerDB", new { }, partner: 1);
             Assert.Equal("Inspected", (string)server.Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = "C" }, sign: true, partner: 1)[0]["Status"]);
             Assert.Equal("C", (string)server.Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = id }, sign: true).Single()["Grade"]);
+            server.Post("gateway/SaveTestFailedImageDetail", new { OrderDetailID = id, TestID = 1, ImageName = "screen.jpg", ImageURL = "https://images.example/screen.jpg" }, sign: true);
+            var pictures = server.Post("gateway/GetWarehouseUploadedImages", new { OrderDetailID = id, PageNumber = 1, PageSize = 10 }, sign: true);
+            Assert.Equal("1:screen.jpg", pictures["Count"] + ":" + pictures["list"].Single()["ImageName"]);
             Assert.True((bool)server.Post("gateway/WarehouseQuoteAcceptReject", new { OrderDetailID = id, IsAccepted = true, QuotedPrice = 200, EnterprisePartnerID = 1 }, sign: true)["Status"]);
+            Assert.Equal(new[] { "Confirm", "Inspected", "Accepted" }, server.Post("gateway/GetOrderDetailStatusHistory", new { OrderDetailID = id }, sign: true).Select(s => (string)s["Status"]));
 
             server.Query("INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode) VALUES (90, 1, 'ZZ', 'Payment', 'Cash', 'CASH')", "");
             server.Post("gateway/AddCustomerPaymentInformation", new { CustomerID = (int)order["refint"], PaymentTypeID = 90, AccountHolderName = "Chris Chain", AccountNumber = "12345678", BankCode = "062-000" });

@@ -123,10 +123,12 @@ namespace ValviZa.Tests
             Assert.Equal("Turing|Store " + tag + "|Apple iPhone 13 128GB|420.5", order["LastName"] + "|" + order["Store"] + "|" + order["DeviceModelFullName"] + "|" + (decimal)order["QuotedPrice"]);
             Assert.False((bool)server.PostJson("gateway/get-enterprise-store-order-detail", new { EnterprisePartnerID = 2, TransactionId = "T-" + tag })["IsSuccess"]);
 
-            int temp;
-            lock (random) temp = random.Next(1, int.MaxValue);
+            Func<string, int> saveTemp = name => (int)server.Post("gateway/save-complete-order-info-temporarily", new { EnterprisePartnerID = 1, StoreID = store, FirstName = name })["Message"];
+            int kept = saveTemp("Kept"), temp = saveTemp("Rejected");
             Assert.True((bool)server.PostJson("gateway/temp-retail-order-rejected", new { TempOrderID = temp, Reason = "Changed mind" })["IsSuccess"]);
+            Assert.Equal(new[] { kept }, server.Post("gateway/get-temp-retail-order", new { EnterprisePartnerID = 1, StoreID = store })["ListObject"].Select(o => (int)o["TempOrderID"]));
             Assert.Equal("The temporary retail order is already rejected", (string)server.PostJson("gateway/temp-retail-order-rejected", new { TempOrderID = temp })["Message"]);
+            Assert.Equal("Unknown temporary order", (string)server.PostJson("gateway/temp-retail-order-rejected", new { TempOrderID = int.MaxValue })["Message"]);
             Assert.Equal("TempOrderID is required", (string)server.PostJson("gateway/temp-retail-order-rejected", new { Reason = "none" })["Message"]);
         }
 

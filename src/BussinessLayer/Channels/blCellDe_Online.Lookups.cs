@@ -101,7 +101,7 @@ namespace BussinessLayer.Channels
 
         public object GetTempRetailOrderDetails(TempRetailOrderDetailModel obj)
         {
-            return TempOrders("EnterprisePartnerID = @EnterprisePartnerID AND StoreID = @StoreID", obj);
+            return TempOrders("EnterprisePartnerID = @EnterprisePartnerID AND StoreID = @StoreID AND TempOrderID NOT IN (SELECT TempOrderID FROM RetailTempOrderRejected)", obj);
         }
 
         /// <summary>Keeps an IMEI typed in by hand; it must be 15 digits with a right check digit (Luhn).</summary>

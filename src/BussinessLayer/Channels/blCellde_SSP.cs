@@ -48,7 +48,7 @@ namespace BussinessLayer.Channels
         }
     }
 
-    /// <summary>The fault images that the warehouse uploaded for an order detail, a page at a time.</summary>
+    /// <summary>The pictures of failed tests that the warehouse took of an order detail (gateway/SaveTestFailedImageDetail), a page at a time.</summary>
     public class blCellde_GetfaultImages
     {
         public FaultedImagesResult GetFaultedImages(FaultedImageRequestModel obj)
@@ -56,8 +56,8 @@ namespace BussinessLayer.Channels
             var args = new { obj.OrderDetailID, Skip = (obj.PageNumber - 1) * obj.PageSize, obj.PageSize };
             return new FaultedImagesResult
             {
-                Results = Db.QueryArray("SELECT FaultImageID, OrderDetailID, ImageURL, Comments, UploadedDateUTC FROM FaultImage WHERE OrderDetailID = @OrderDetailID ORDER BY FaultImageID LIMIT @PageSize OFFSET @Skip", args),
-                TotalCount = Db.QueryArray("SELECT FaultImageID FROM FaultImage WHERE OrderDetailID = @OrderDetailID", args).Count
+                Results = Db.QueryArray("SELECT TestFailedImageID, OrderDetailID, TestID, ImageName, ImageURL, CreatedDateUTC FROM TestFailedImage WHERE OrderDetailID = @OrderDetailID ORDER BY TestFailedImageID LIMIT @PageSize OFFSET @Skip", args),
+                TotalCount = Db.QueryArray("SELECT TestFailedImageID FROM TestFailedImage WHERE OrderDetailID = @OrderDetailID", args).Count
             };
         }
     }

@@ -175,10 +175,11 @@ namespace BussinessLayer.Channels
             return new blSelsaNor_Common().DetailsFromUDI(new McheckRequest { UDI = udi });
         }
 
-        /// <summary>Marks a temporary retail order {TempOrderID, Reason} rejected; a second rejection is refused.</summary>
+        /// <summary>Marks a saved temporary retail order {TempOrderID, Reason} rejected, which takes it out of the store's list; an unknown order or a second rejection is refused.</summary>
         public object TempRetailOrderRejected(TempRetailOrderRejected obj)
         {
             if (obj.TempOrderID <= 0) return new ResponseMessage { IsSuccess = false, Message = "TempOrderID is required" };
+            if (Db.QueryArray("SELECT 1 FROM TempOrder WHERE TempOrderID = @TempOrderID", new { obj.TempOrderID }).Count == 0) return new ResponseMessage { IsSuccess = false, Message = "Unknown temporary order" };
             int saved = Db.Execute("INSERT OR IGNORE INTO RetailTempOrderRejected (TempOrderID, Reason) VALUES (@TempOrderID, @Reason)", new { obj.TempOrderID, obj.Reason });
             return new ResponseMessage { IsSuccess = saved == 1, Message = saved == 1 ? "Temporary retail order rejected" : "The temporary retail order is already rejected" };
         }
