@@ -725,6 +725,10 @@ CREATE TABLE IF NOT EXISTS DeviceSale (
     SalePrice NUMERIC,
     SoldDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
+-- No route sells devices: sales of three of the seeded orders' accepted devices
+INSERT OR IGNORE INTO DeviceSale (DeviceSaleID, OrderDetailID, BuyerEmail, SalePrice, SoldDateUTC) VALUES
+    (901, 9011, 'dana.buyer@example.com', 420, '2026-12-01 10:00:00'), (902, 9021, 'eli.buyer@example.com', 455, '2026-12-02 11:00:00'),
+    (903, 9031, 'dana.buyer@example.com', 410, '2026-12-03 12:00:00');
 
 -- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15): the teams of a warehouse and their
 -- members (a user is in one team at most)

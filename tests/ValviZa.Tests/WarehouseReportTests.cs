@@ -24,7 +24,7 @@ namespace ValviZa.Tests
         public void DeviceStatusReportsFilterTheDevicesOfTheOrders()
         {
             int partner = NewPartner();
-            var order = OrderOf(partner, 0, 1, 2, 4);
+            var order = OrderOf(partner, 902, 1, 2, 4); // the seeded customer Ben, paid by PayPal
             Post("gateway/SaveInspection", new { OrderDetailID = order.ids[0], WarehouseID = 1, Grade = "A" });
             Post("gateway/ValidateFMIP", new { IMEI = order.imeis[1], IsFMIPLocked = true });
             Func<JToken, string> row = r => r["OrderDetailID"] + ":" + r["OrderDetailStatus"];
@@ -33,6 +33,8 @@ namespace ValviZa.Tests
             Assert.Equal(new[] { order.ids[1] + ":Received", order.ids[2] + ":Received" }, Post("gateway/GetDeviceReport", new { EnterprisePartnerID = partner, DeviceStatus = "Received" }).Select(row));
             Assert.Equal(new[] { order.ids[2] + ":Received" }, Post("gateway/GetDeviceReport", new { EnterprisePartnerID = partner, SearchFilter = "DeviceModel", SearchText = "Galaxy", DeviceStatus = "" }).Select(row));
             Assert.Equal("500", (string)Post("gateway/GetDeviceReport", new { SearchFilter = "OrderID", SearchText = "abc" }).Single()["code"]);
+            Assert.Equal(new[] { order.ids[0] + ":Inspected" }, Post("gateway/GetDeviceReport", new { EnterprisePartnerID = partner, SearchFilter = "BoxName", SearchText = "W1-A-" }).Select(row));
+            Assert.Equal(new[] { order.ids[1] + ":Received", order.ids[2] + ":Received" }, Post("gateway/GetQuotedHistoryReport", new { EnterprisePartnerID = partner, SearchFilter = "PaymentType", SearchText = "paypal", DeviceStatus = "Received" }).Select(row));
 
             Assert.Equal(new[] { "Clear", "FMIP locked", "Clear" }, Post("gateway/GetBackOfficeDeviceReport", new { EnterprisePartnerID = partner }).Reverse().Select(r => (string)r["DeviceStatus"]));
 
@@ -41,9 +43,9 @@ namespace ValviZa.Tests
             Post("gateway/uploadDeviceLocation", new[] { new { UDI = udi, Latitude = -33.86, Longitude = 151.2 }, new { UDI = udi, Latitude = -37.81, Longitude = 144.96 } });
             Assert.Equal(new[] { "-37.81,144.96", "-33.86,151.2" }, Post("gateway/GetLocationHistoryReport", new { OrderDetailID = order.ids[1] }).Select(l => l["Latitude"] + "," + l["Longitude"]));
 
-            var request = new HttpRequestMessage(HttpMethod.Post, "api/Warehouse/DevicesStatus") { Content = new StringContent("{\"bp_id\":" + partner + ",\"Filter\":{\"SearchType\":\"IMEI\",\"SearchText\":\"" + order.imeis[2] + "\"}}", Encoding.UTF8, "application/json") };
+            var request = new HttpRequestMessage(HttpMethod.Post, "api/Warehouse/DevicesStatus") { Content = new StringContent("{\"bp_id\":" + partner + ",\"Filter\":{\"SearchType\":\"EmailId\",\"SearchText\":\"ben@example.com\"}}", Encoding.UTF8, "application/json") };
             request.Headers.TryAddWithoutValidation("Authorization", "Bearer some.token");
-            Assert.Equal(order.ids[2], (int)JToken.Parse(server.Api.SendAsync(request).Result.Content.ReadAsStringAsync().Result).Single()["OrderDetailID"]);
+            Assert.Equal(order.ids, JToken.Parse(server.Api.SendAsync(request).Result.Content.ReadAsStringAsync().Result).Select(d => (int)d["OrderDetailID"]));
         }
 
         [Fact]
@@ -51,13 +53,14 @@ namespace ValviZa.Tests
         {
             int partner = NewPartner();
             var order = OrderOf(partner, 0, 1, 1, 1);
-            Sql($"UPDATE OrderDetail SET Price = 250 WHERE OrderDetailID = {order.ids[1]}; UPDATE OrderDetail SET Price = 300 WHERE OrderDetailID = {order.ids[2]}");
+            Sql($"UPDATE OrderDetail SET Price = 250 WHERE OrderDetailID = {order.ids[1]}; UPDATE OrderDetail SET Price = 300 WHERE OrderDetailID = {order.ids[2]}; UPDATE OrderDetail SET QuotedDate = '2020-11-05 10:00:00' WHERE OrderID = (SELECT OrderID FROM OrderDetail WHERE OrderDetailID = {order.ids[0]})");
+            Post("gateway/McheckInformation", new { UDI = "R-" + order.imeis[2], IMEI = order.imeis[2], DeviceModelID = 1, EnterprisePartnerID = partner, Results = new[] { new { McheckTestID = 2, TestResult = false } } });
             Post("gateway/SaveInspection", new { OrderDetailID = order.ids[0], WarehouseID = 1, Grade = "B", FailedTestIDs = new[] { 2 } });
             Post("gateway/SaveTestFailedImageDetail", new { OrderDetailID = order.ids[0], TestID = 2, ImageName = "camera.jpg", ImageURL = "https://images.example/camera.jpg" });
             Post("gateway/SaveInspection", new { OrderDetailID = order.ids[1], WarehouseID = 1, Grade = "B" });
             Post("gateway/SaveInspection", new { OrderDetailID = order.ids[2], WarehouseID = 1, Grade = "A" });
             Post("gateway/WarehouseDeviceReInspection", new { OrderDetailID = order.ids[2] });
-            Func<string, int[]> ids = name => Post("gateway/" + name, new { EnterprisePartnerID = partner }).Select(r => (int)r["OrderDetailID"]).ToArray();
+            Func<string, int[]> ids = name => Post("gateway/" + name, new { EnterprisePartnerID = partner, FromDate = "2020-11-01", ToDate = "2020-11-30" }).Select(r => (int)r["OrderDetailID"]).ToArray();
 
             Assert.Equal(order.ids, ids("GetQuotedHistoryReport"));
             var variance = Post("gateway/GetVarianceReport", new { EnterprisePartnerID = partner }).Single();
@@ -65,7 +68,8 @@ namespace ValviZa.Tests
             var captured = Post("gateway/GetImageCapturedReport", new { EnterprisePartnerID = partner }).Single();
             Assert.Equal(order.ids[0] + ":Camera:https://images.example/camera.jpg", captured["OrderDetailID"] + ":" + captured["WarehouseINSPECTIONRESULT"] + ":" + captured["Assets"]);
             var reinspected = Post("gateway/GetReInspectionReport", new { EnterprisePartnerID = partner }).Single();
-            Assert.Equal(order.ids[2] + ":" + (int)variance["OrderID"] + ":Awaiting re-inspection", reinspected["OrderDetailID"] + ":" + reinspected["OrderID"] + ":" + reinspected["OrderDetailStatus"]);
+            Assert.Equal(order.ids[2] + ":" + (int)variance["OrderID"] + ":Awaiting re-inspection:Display:2020-11-05", reinspected["OrderDetailID"] + ":" + reinspected["OrderID"] + ":" + reinspected["OrderDetailStatus"]
+                + ":" + reinspected["FOHINSPECTIONRESULT"] + ":" + ((DateTime)reinspected["QuotedDate"]).ToString("yyyy-MM-dd"));
         }
 
         [Fact]
@@ -87,6 +91,7 @@ namespace ValviZa.Tests
             Sql($"INSERT INTO DeviceSale (OrderDetailID, BuyerEmail, SalePrice) VALUES ({order.ids[0]}, 'buyer-a@example.com', 420), ({order.ids[1]}, 'buyer-b@example.com', 390)");
             Assert.Equal(new[] { "buyer-a@example.com:420", "buyer-b@example.com:390" }, Post("gateway/GetDeviceSalesReport", new { EnterprisePartnerID = partner }).Select(s => s["EmailId"] + ":" + (int)s["SalePrice"]));
             Assert.Equal(order.imeis[1], (string)Post("gateway/GetDeviceSalesReport", new { EnterprisePartnerID = partner, SearchFilter = "EmailAddress", SearchText = "buyer-b@example.com" }).Single()["IMEI"]);
+            Assert.Equal(new[] { 9011, 9021, 9031 }, Post("gateway/GetDeviceSalesReport", new { EnterprisePartnerID = 1 }).Select(s => (int)s["OrderDetailID"])); // the seeded sales
         }
 
         [Fact]

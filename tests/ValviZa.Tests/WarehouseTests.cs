@@ -62,7 +62,7 @@ namespace ValviZa.Tests
         private (int[] ids, string[] imeis) OrderOf(int partner, long customer, params int[] models)
         {
             Post("gateway/GetWarehouseData"); // the back end makes the tables on its first data access
-            long order = (long)Sql($"INSERT INTO Orders (EnterprisePartnerID, CustomerID, OrderStatus, PaymentType) VALUES ({partner}, {customer}, 'Shipped', 'Voucher'); SELECT last_insert_rowid();");
+            long order = (long)Sql($"INSERT INTO Orders (EnterprisePartnerID, CustomerID, OrderStatus) VALUES ({partner}, {customer}, 'Shipped'); SELECT last_insert_rowid();");
             string[] imeis = models.Select(m => NewIMEI()).ToArray();
             int[] ids = models.Select((m, i) => (int)(long)Sql($"INSERT INTO OrderDetail (OrderID, IMEI, DeviceModelID, Price, Status) VALUES ({order}, '{imeis[i]}', {m}, 100, 'Received'); SELECT last_insert_rowid();")).ToArray();
             return (ids, imeis);

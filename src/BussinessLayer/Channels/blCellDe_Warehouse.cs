@@ -67,12 +67,12 @@ namespace BussinessLayer.Channels
             return blSelsaNor_Warehouse.BoxResult(id, 0, "Taken out of box " + box[0]["BoxName"] + " for re-inspection");
         }
 
-        /// <summary>The devices of the business partner bp_id (an EnterprisePartnerID) with their status, grade and box.</summary>
+        /// <summary>The devices of the business partner bp_id (an EnterprisePartnerID) with their customer's e-mail address, status, grade and box.</summary>
         public IEnumerable<DeviceStatusResponse> GetDevicesStatusList(object bp_id, string token)
         {
-            return Db.Query<DeviceStatusResponse>(@"SELECT d.OrderID, d.OrderDetailID, o.EnterprisePartnerID, d.IMEI, d.SerialNumber, IFNULL(m.SKUID, 0) AS SKUID,
-                v.DeviceVendor, m.DeviceModelFullName AS DeviceModel, i.Grade AS PhoneGrade, b.BoxID, b.BoxName, o.OrderStatus, d.Status AS OrderDetailStatus, d.CreatedDateUTC AS Date
-                FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID LEFT JOIN PhoneModel m ON m.DeviceModelID = d.DeviceModelID LEFT JOIN DeviceVendor v ON v.DeviceVendorID = m.DeviceVendorID
+            return Db.Query<DeviceStatusResponse>(@"SELECT d.OrderID, d.OrderDetailID, o.EnterprisePartnerID, c.EmailAddress AS EmailId, d.IMEI, d.SerialNumber, IFNULL(m.SKUID, 0) AS SKUID,
+                v.DeviceVendor, m.DeviceModelFullName AS DeviceModel, i.Grade AS PhoneGrade, b.BoxID, IFNULL(b.BoxName, '') AS BoxName, o.OrderStatus, d.Status AS OrderDetailStatus, d.CreatedDateUTC AS Date
+                FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID LEFT JOIN Customer c ON c.CustomerID = o.CustomerID LEFT JOIN PhoneModel m ON m.DeviceModelID = d.DeviceModelID LEFT JOIN DeviceVendor v ON v.DeviceVendorID = m.DeviceVendorID
                 LEFT JOIN Inspection i ON i.OrderDetailID = d.OrderDetailID LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID LEFT JOIN Box b ON b.BoxID = bd.BoxID
                 WHERE o.EnterprisePartnerID = @bp_id ORDER BY d.OrderDetailID", new { bp_id = bp_id?.ToString() });
         }

@@ -16,25 +16,30 @@ namespace BussinessLayer.Channels
     /// </summary>
     public partial class blSelsaNor_Warehouse
     {
+        /// <summary>The quote date (the creation date when there is none) and the type of the customer's latest payment information ("" when none).</summary>
+        internal const string QuoteDate = "IFNULL(d.QuotedDate, d.CreatedDateUTC)";
+        internal const string PaymentTypeOf = @"IFNULL((SELECT t.PaymentType FROM PaymentInformation pi JOIN PaymentType t ON t.PaymentTypeID = pi.PaymentTypeID
+            WHERE pi.CustomerID = o.CustomerID ORDER BY pi.CustomerPaymentID DESC LIMIT 1), '') AS PaymentType";
+
         internal const string ReportFrom = @" FROM OrderDetail d JOIN Orders o ON o.OrderID = d.OrderID LEFT JOIN EnterprisePartner p ON p.EnterprisePartnerID = o.EnterprisePartnerID
             LEFT JOIN PhoneModel qm ON qm.DeviceModelID = d.DeviceModelID LEFT JOIN DeviceVendor qv ON qv.DeviceVendorID = qm.DeviceVendorID
             LEFT JOIN Inspection i ON i.OrderDetailID = d.OrderDetailID LEFT JOIN PhoneModel im ON im.DeviceModelID = i.InspectedDeviceModelID
             LEFT JOIN BoxDevice bd ON bd.OrderDetailID = d.OrderDetailID LEFT JOIN Box b ON b.BoxID = bd.BoxID
             WHERE (@EnterprisePartnerID IS NULL OR o.EnterprisePartnerID = @EnterprisePartnerID)
-            AND (@FromDate IS NULL OR date(d.CreatedDateUTC) >= date(@FromDate)) AND (@ToDate IS NULL OR date(d.CreatedDateUTC) <= date(@ToDate)) ";
+            AND (@FromDate IS NULL OR date(" + QuoteDate + ") >= date(@FromDate)) AND (@ToDate IS NULL OR date(" + QuoteDate + ") <= date(@ToDate)) ";
 
         internal const string DeviceRows = @"SELECT d.OrderID, d.OrderDetailID, o.EnterprisePartnerID, p.EnterprisePartner AS Channel, d.IMEI, d.SerialNumber, IFNULL(qm.SKUID, 0) AS SKUID,
-            qv.DeviceVendor, qm.DeviceModelFullName AS DeviceModel, i.Grade AS PhoneGrade, b.BoxID, b.BoxName, o.PaymentType, o.OrderStatus, d.Status AS OrderDetailStatus, d.CreatedDateUTC AS Date" + ReportFrom;
+            qv.DeviceVendor, qm.DeviceModelFullName AS DeviceModel, i.Grade AS PhoneGrade, b.BoxID, IFNULL(b.BoxName, '') AS BoxName, " + PaymentTypeOf + ", o.OrderStatus, d.Status AS OrderDetailStatus, " + QuoteDate + " AS Date" + ReportFrom;
 
         internal const string QuoteRows = @"SELECT o.EnterprisePartnerID, p.EnterprisePartner AS Channel, d.OrderID, d.OrderDetailID, IFNULL(qm.SKUID, 0) AS SKUID, qv.DeviceVendor AS QuotedDeviceVendor,
-            d.CreatedDateUTC AS QuotedDate, i.InspectedDateUTC AS InspectedDate, d.IMEI AS QuotedIMEI, i.InspectedIMEI, d.SerialNumber AS QuotedSerailNumber, i.InspectedSerialNumber,
+            " + QuoteDate + @" AS QuotedDate, i.InspectedDateUTC AS InspectedDate, d.IMEI AS QuotedIMEI, i.InspectedIMEI, d.SerialNumber AS QuotedSerailNumber, i.InspectedSerialNumber,
             qm.DeviceModelFullName AS QuotedDevice, im.DeviceModelFullName AS InspectedDevice, d.Price AS QuotedValue, i.InspectedValue, i.InspectedValue - d.Price AS Variance,
             (SELECT COUNT(*) FROM TestFailedImage f WHERE f.OrderDetailID = d.OrderDetailID) AS Evidence,
             (SELECT json_group_array(r.McheckTestID) FROM MCheckResult r WHERE r.TestResult = 0 AND r.McheckInformationID =
                 (SELECT MAX(McheckInformationID) FROM McheckInformation WHERE IMEI = d.IMEI)) AS FOHINSPECTIONRESULT,
-            i.FailedTestIDs AS WarehouseINSPECTIONRESULT, i.Comments AS InspectionComments, o.PaymentType,
+            i.FailedTestIDs AS WarehouseINSPECTIONRESULT, i.Comments AS InspectionComments, " + PaymentTypeOf + @",
             (SELECT group_concat(f.ImageName, ', ') FROM TestFailedImage f WHERE f.OrderDetailID = d.OrderDetailID AND f.ImageName LIKE '%.mp4') AS VideoName,
-            (SELECT group_concat(f.ImageURL, ' ') FROM TestFailedImage f WHERE f.OrderDetailID = d.OrderDetailID) AS Assets, d.Status AS OrderDetailStatus, b.BoxName,
+            (SELECT group_concat(f.ImageURL, ' ') FROM TestFailedImage f WHERE f.OrderDetailID = d.OrderDetailID) AS Assets, d.Status AS OrderDetailStatus, IFNULL(b.BoxName, '') AS BoxName,
             (SELECT group_concat(Test, ', ') FROM (SELECT DISTINCT g.TestID, g.Test FROM Grading g JOIN json_each(i.FailedTestIDs) f ON f.value = g.TestID ORDER BY g.TestID)) AS FailedTest" + ReportFrom;
 
         /// <summary>The report's rows as JSON text: the SQL, then the request's partner and dates, then the rest of the condition (which may use @OrderDetailID).</summary>
@@ -48,7 +53,7 @@ namespace BussinessLayer.Channels
         public string GetDeviceReport(object obj) => Report(DeviceRows, obj, "ORDER BY d.OrderDetailID");
 
         /// <summary>The devices quoted to customers (not the unexpected ones) with their status.</summary>
-        public string GetQuotedHistoryReport(object obj) => Report(DeviceRows, obj, "AND d.OrderDetailID NOT IN (SELECT OrderDetailID FROM UnexpectedDevice) ORDER BY d.CreatedDateUTC, d.OrderDetailID");
+        public string GetQuotedHistoryReport(object obj) => Report(DeviceRows, obj, "AND d.OrderDetailID NOT IN (SELECT OrderDetailID FROM UnexpectedDevice) ORDER BY " + QuoteDate + ", d.OrderDetailID");
 
         /// <summary>The inspected devices with pictures of failed tests, beside their quotes.</summary>
         public string GetImageCapturedReport(object obj) => Report(QuoteRows, obj, "AND i.OrderDetailID IS NOT NULL AND EXISTS (SELECT 1 FROM TestFailedImage f WHERE f.OrderDetailID = d.OrderDetailID) ORDER BY d.OrderDetailID");
@@ -59,14 +64,14 @@ namespace BussinessLayer.Channels
         /// <summary>Every device with its lock state as DeviceStatus.</summary>
         public string GetBackOfficeDeviceReport(object obj)
         {
-            return Report(DeviceRows.Replace("d.CreatedDateUTC AS Date", @"d.CreatedDateUTC AS Date, CASE WHEN l.IsFMIPLocked = 1 THEN 'FMIP locked' WHEN l.IsLostStolen = 1 THEN 'Lost or stolen'
+            return Report(DeviceRows.Replace(QuoteDate + " AS Date", QuoteDate + @" AS Date, CASE WHEN l.IsFMIPLocked = 1 THEN 'FMIP locked' WHEN l.IsLostStolen = 1 THEN 'Lost or stolen'
                 ELSE 'Clear' END AS DeviceStatus").Replace("WHERE (@EnterprisePartnerID", "LEFT JOIN DeviceLockStatus l ON l.IMEI = d.IMEI WHERE (@EnterprisePartnerID"), obj, "ORDER BY d.OrderDetailID");
         }
 
         /// <summary>The places reported by the devices (through the mCheck runs of their IMEI), latest first; of one device {OrderDetailID} when given.</summary>
         public string GetLocationHistoryReport(object obj)
         {
-            string rows = DeviceRows.Replace("d.CreatedDateUTC AS Date", "l.Latitude, l.Longitude, l.CreatedDateUTC AS Date")
+            string rows = DeviceRows.Replace(QuoteDate + " AS Date", "l.Latitude, l.Longitude, l.CreatedDateUTC AS Date")
                 .Replace("WHERE (@EnterprisePartnerID", @"JOIN DeviceLocation l ON l.UDI IN (SELECT UDI FROM McheckInformation WHERE IMEI = d.IMEI) WHERE (@EnterprisePartnerID");
             return Report(rows, obj, "AND (@OrderDetailID IS NULL OR d.OrderDetailID = @OrderDetailID) ORDER BY l.DeviceLocationID DESC");
         }
