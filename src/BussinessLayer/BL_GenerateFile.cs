@@ -16,7 +16,7 @@ namespace BussinessLayer
         public static readonly BL_GenerateFile SingleInstance = new BL_GenerateFile();
 
         private const string DueRows = @"SELECT pt.PaymentTypeID, pt.PaymentType, od.OrderDetailID, pi.CustomerPaymentID, c.CustomerID, m.DeviceModelID AS ModelID, od.IMEI, od.SerialNumber,
-            c.EmailAddress, pi.CurrencyType AS CurencyType, IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = od.OrderDetailID), od.Price) AS TransactionAmount, od.QuotedDate, od.InspectedDate,
+            c.EmailAddress, IFNULL((SELECT CurrencyCode FROM Currency WHERE CurrencyID = od.CurrencyID), pi.CurrencyType) AS CurencyType, IFNULL((SELECT InspectedValue FROM Inspection WHERE OrderDetailID = od.OrderDetailID), od.Price) AS TransactionAmount, od.QuotedDate, od.InspectedDate,
             CAST(julianday('now') - julianday(od.InspectedDate) AS INTEGER) AS Age, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3,
             c.City, c.StateCode, c.PostCode, pi.AccountName, pi.AccountNumber, pi.BSB, pi.AccountType AS CustomerAccountType, pi.BranchCode,
             c.MobileNumber AS CustomerMobileNumber, pi.IsEncrypted
@@ -62,7 +62,7 @@ namespace BussinessLayer
         {
             var rows = Decrypted<DownlaodExcelFileModel>(Db.QueryArray(@"SELECT d.PaymentFileID, d.OrderDetailID AS OrderDetailId, m.DeviceModelID AS ModelID, od.IMEI, od.SerialNumber,
                 CAST(julianday('now') - julianday(od.InspectedDate) AS INTEGER) AS Age, od.QuotedDate, od.InspectedDate, c.EmailAddress, d.Amount,
-                pi.CurrencyType AS CurencyType, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3, c.City, c.StateCode, c.PostCode,
+                IFNULL((SELECT CurrencyCode FROM Currency WHERE CurrencyID = od.CurrencyID), pi.CurrencyType) AS CurencyType, c.FirstName, c.LastName, c.Address1, c.Address2, c.Address3, c.City, c.StateCode, c.PostCode,
                 pi.BankName AS CustomerBankName, pi.AccountNumber, pi.AccountName, pi.BSB, pi.BranchCode, c.MobileNumber AS CustomerMobileNumber,
                 pi.AccountType AS CustomerAccountType, pi.IsEncrypted
                 FROM PaymentFileDetail d JOIN OrderDetail od ON od.OrderDetailID = d.OrderDetailID JOIN Orders o ON o.OrderID = od.OrderID

@@ -787,7 +787,7 @@ CREATE TABLE IF NOT EXISTS EnterpriseChannelMapping (
     WarehouseRecievedDay INTEGER,
     ReturnKitReceiveDays INTEGER NOT NULL DEFAULT 0
 );
-INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID, CurrencySymbol, WarehouseRecievedDay, ReturnKitReceiveDays) VALUES (1, 1, '€', 14, 7);
+INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID, CurrencySymbol, WarehouseRecievedDay, ReturnKitReceiveDays) VALUES (1, 1, '$', 14, 7);
 INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterprisePartnerID, Warehouse, Address1, Address2, Address3, City, PostCode, State) VALUES
     (3, 1, 'Demo Warehouse', 'Unit 4', 'Dock Road', '', 'Leeds', 'LS1 4AB', 'West Yorkshire');
 

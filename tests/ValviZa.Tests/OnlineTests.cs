@@ -105,7 +105,7 @@ namespace ValviZa.Tests
             Assert.True(File.Exists(Path.Combine(server.RunFolder, "files/pdf/Pre_Refurbishment/" + store["refstr"] + ".pdf")));
             Assert.False(File.Exists(Path.Combine(server.RunFolder, "files/sign/DS-" + tag + ".txt")));
             Assert.Equal("Your pre-condition document", (string)Mails(email).Last()["EmailSubject"]);
-            Assert.Contains(imei + "1), &#8364; 520", PickedUp(email).Last());
+            Assert.Contains(imei + "1), $ 520", PickedUp(email).Last());
             Assert.Equal("Confirm|Confirm", string.Join("|", server.Query("SELECT OrderStatus FROM OrderDetail WHERE IMEI LIKE @v || '%'", imei).Select(r => r["OrderStatus"])));
 
             Assert.Equal("An order already holds the IMEI " + imei, (string)server.Post("gateway/OnlineOrderCompleteTransaction", new { EmailAddress = email, EnterprisePartnerID = 1, SecretCodeInput = code, IMEI = imei })["Message"]);
@@ -166,6 +166,8 @@ namespace ValviZa.Tests
             Assert.True(File.Exists(Path.Combine(server.RunFolder, "sftp/Labels/SaleAgreement_" + row["OrderDetailID"] + ".pdf")));
             var mail = Mails(email).Single();
             Assert.Equal("Your order " + row["OrderDetailID"] + "|1", mail["EmailSubject"] + "|" + mail["EventId"]);
+            Assert.Contains("for $ 320", (string)mail["EmailBodyContent"]);
+            Assert.Contains("\"https://demo-partner.valviza.example/terms-condition\"", (string)mail["EmailBodyContent"]);
             Assert.Equal(new[] { "ShipmentOrder_", "SaleAgreement_", "Label_" }.Select(n => n + row["OrderDetailID"] + ".pdf"),
                 server.Query("SELECT FileName FROM EmailQueueAttachment WHERE EmailQueueID = @v", mail["EmailQueueID"].ToString()).Select(a => (string)a["FileName"]));
             Assert.Equal("IMEIDuplicate", (string)server.Post("api/Online/OrderCompleteTransaction", order, server.Api, partner: 1)[0]["OrderStatus"]);

@@ -28,6 +28,7 @@ namespace ValviZa.Tests
 
             var found = server.Post("gateway/SearchOrderDetails", new { IMEI = imei }, sign: true, partner: 1).Single();
             Assert.Equal("Apple iPhone 12 64GB|300|Confirm", found["DeviceModel"] + "|" + (int)found["Price"] + "|" + found["Status"]);
+            Assert.Equal("Confirm", (string)server.Post("gateway/GetDeviceReport", new { EnterprisePartnerID = 1 }, sign: true, partner: 1).Single(r => (int)r["OrderDetailID"] == id)["OrderStatus"]);
             server.Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 1, Grade = "C", Price = 200 } } }, partner: 1);
             server.Post("gateway/DeletePartnerDB", new { }, partner: 1);
             Assert.Equal("Inspected", (string)server.Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = "C" }, sign: true, partner: 1)[0]["Status"]);
@@ -41,11 +42,11 @@ namespace ValviZa.Tests
             server.Query("INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, CountryCode, Kind, PaymentType, PaymentCode) VALUES (90, 1, 'ZZ', 'Payment', 'Cash', 'CASH')", "");
             server.Post("gateway/AddCustomerPaymentInformation", new { CustomerID = (int)order["refint"], PaymentTypeID = 90, AccountHolderName = "Chris Chain", AccountNumber = "12345678", BankCode = "062-000" });
             var due = server.PostJson("api/payment-generation/get-customer-type", new { PaymentType = "Cash" }).Single();
-            Assert.Equal(id + ":Apple iPhone 12 64GB:200:12345678:062-000:1 Chain St Perth WA 6000", due["OrderDetailID"] + ":" + due["ModelName"] + ":" + (int)due["TransactionAmount"] + ":" + due["AccountNumber"] + ":" + due["BSB"]
-                + ":" + due["Address1"] + " " + due["City"] + " " + due["StateCode"] + " " + due["PostCode"]);
+            Assert.Equal(id + ":Apple iPhone 12 64GB:200:12345678:062-000:1 Chain St Perth WA 6000:AUD", due["OrderDetailID"] + ":" + due["ModelName"] + ":" + (int)due["TransactionAmount"] + ":" + due["AccountNumber"] + ":" + due["BSB"]
+                + ":" + due["Address1"] + " " + due["City"] + " " + due["StateCode"] + " " + due["PostCode"] + ":" + due["CurencyType"]);
             int file = (int)server.PostJson("api/payment-file-generation/add-payment-details", new { PaymentType = "Cash" })["Data"]["PaymentFileID"];
             var paid = server.PostJson("api/payment-file-generation/get-payment-details", new { PaymentFileID = file }).Single();
-            Assert.Equal(id + ":200:Chris Chain", paid["OrderDetailId"] + ":" + (int)paid["Amount"] + ":" + paid["CustomerName"]);
+            Assert.Equal(id + ":200:Chris Chain:AUD", paid["OrderDetailId"] + ":" + (int)paid["Amount"] + ":" + paid["CustomerName"] + ":" + paid["CurencyType"]);
 
             var seller = server.Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = id }, sign: true, partner: 1);
             Assert.Equal("Chris Chain|" + email, seller["SellerFName"] + "|" + seller["EmailId"]);

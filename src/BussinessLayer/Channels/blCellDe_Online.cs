@@ -23,7 +23,7 @@ namespace BussinessLayer.Channels
                 obj.CustomerID = (int)Db.Insert(@"INSERT INTO Customer (EnterprisePartnerID, FirstName, LastName, EmailAddress, MobileNumber, DeviceCategoryID, Address1, Address2, Address3, City, PostCode, StateCode)
                     VALUES (@EnterprisePartnerID, @FirstName, @LastName, @EmailAddress, @MobileNumber, @DeviceCategoryID, @Address1, @Address2, @Address3, @City, @PostCode, @StateCode)",
                     new { obj.EnterprisePartnerID, obj.FirstName, obj.LastName, obj.EmailAddress, obj.MobileNumber, obj.DeviceCategoryID, obj.Address1, obj.Address2, obj.Address3, obj.City, obj.PostCode, obj.StateCode });
-            long orderId = Db.Insert("INSERT INTO Orders (CustomerID, EnterprisePartnerID, LogisticChoiceKey) VALUES (@CustomerID, @EnterprisePartnerID, @LogisticChoiceKey)",
+            long orderId = Db.Insert("INSERT INTO Orders (CustomerID, EnterprisePartnerID, LogisticChoiceKey, OrderStatus) VALUES (@CustomerID, @EnterprisePartnerID, @LogisticChoiceKey, 'Confirm')",
                 new { obj.CustomerID, obj.EnterprisePartnerID, obj.LogisticChoiceKey });
             // the warehouse and the payment files read the model (given, or found by make, model and capacity), Price, Status and QuotedDate
             long detailId = Db.Insert(@"INSERT INTO OrderDetail (OrderID, IMEI, Make, Model, Capacity, DeviceCategoryID, QuotedPrice, ActualPrice, PercentageDeduction,
