@@ -411,6 +411,7 @@ namespace ValviZa.Controllers
         #endregion
 
         #region Online Activation Customer
+        [HmacAuthentication]
         [Route("gateway/GetCustomerDetails/{CustomerID}"), HttpGet]
         async public Task<dynamic> GetCustomerDetails(int CustomerID)
         {
@@ -440,6 +441,7 @@ namespace ValviZa.Controllers
 
         #region Delete_Mongo_PartnerDB
 
+        [HmacAuthentication]
         [Route("gateway/UpdateCustomerDetails"), HttpPost]
         async public Task<dynamic> UpdateCustomerDetails(OnlineCustomerRequestModal objDetails)
         {
@@ -463,6 +465,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [Route("gateway/DeleteRecreateMongoPartnerDB/{EnterprisePartnerID}/{CacheManagerID}"), HttpGet]
         public Boolean DeletePartnerDB(int EnterprisePartnerID, int CacheManagerID)
         {

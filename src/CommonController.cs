@@ -259,6 +259,7 @@ namespace ValviZa.Controllers
         }
 
 
+        [HmacAuthentication]
         [HttpPost]
         [Route("gateway/DeletePartnerDB")]
         public Boolean DeletePartnerDB()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -468,7 +469,7 @@ namespace ValviZa.Controllers
                 logger.LogMessage("Start Controller:CorporateController, Method : GetOrderStatus", MessageType.Start);
 
                 var instance = new blCellDe_Corporate();
-                var result = instance.GetOrderStatus(obj);
+                var result = instance.GetOrderStatus(obj ?? Request.GetQueryNameValuePairs().ToDictionary(p => p.Key, p => p.Value));
                 var resData = JsonConvert.DeserializeObject(result);
                 logger.LogMessage("End Controller:CorporateController, Method : GetOrderStatus", MessageType.End);
                 return resData;
@@ -491,7 +492,7 @@ namespace ValviZa.Controllers
                 logger.LogMessage("Start Controller:CorporateController, Method : GetBasketStatus", MessageType.Start);
 
                 var instance = new blCellDe_Corporate();
-                var result = instance.GetBasketStatus(obj);
+                var result = instance.GetBasketStatus(obj ?? Request.GetQueryNameValuePairs().ToDictionary(p => p.Key, p => p.Value));
                 var resData = JsonConvert.DeserializeObject(result);
                 logger.LogMessage("End Controller:CorporateController, Method : GetBasketStatus", MessageType.End);
                 return resData;
@@ -790,10 +791,10 @@ namespace ValviZa.Controllers
                 // The customer record is deleted first, then the user record. If the first call
                 // throws, the second never runs.
                 var result = instance.DeleteCustomer(obj);
-                // The reply from the user-record delete is not sent to the client. The response
-                // reflects only the customer delete, so a failure in this step is reported only if
-                // it throws, and then as a 500.
-                var userInfo = instance.DeleteUser(obj);
+                // The user record is deleted only when the customer delete succeeded. Its reply is
+                // not sent to the client: the response reflects the customer delete, so a failure
+                // in this step is reported only if it throws, and then as a 500.
+                var userInfo = (bool)JObject.Parse((string)result)["IsSuccess"] ? instance.DeleteUser(obj) : 0;
                 // Parsing happens after both deletes. An unreadable reply therefore reports 500
                 // even though both records may already be gone.
                 var resData = JsonConvert.DeserializeObject(result);

@@ -523,8 +523,6 @@ namespace ValviZa.Controllers
                             WebsiteCommon webCommon = JsonConvert.DeserializeObject<WebsiteCommon>(File.ReadAllText(HttpContext.Current.Server.MapPath(path2 + obj.EnterprisePartnerID + "/" + Convert.ToInt16((LanguageList)
                                   ((Int16)obj.LanguageID)) + "/" + "WebsiteURL.json")));
                             webCommon.WebsiteURL = obj.WebsiteURL;
-                            File.WriteAllText(HttpContext.Current.Server.MapPath(path2 + obj.EnterprisePartnerID + "/" + Convert.ToInt16((LanguageList)
-                                  ((Int16)obj.LanguageID)) + "/" + "WebsiteURL.json"), JsonConvert.SerializeObject(webCommon));
 
                         }
                         #endregion

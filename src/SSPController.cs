@@ -111,10 +111,9 @@ namespace ValviZa.Controllers
                 // is absent, so a missing header ends in the catch block and a 500 response rather
                 // than a default id.
                 string str = Request.Headers.GetValues("SubscriberProductID").FirstOrDefault();
-                // Convert.ToInt16 throws on non-numeric text and on values outside -32768..32767,
-                // for example "40000", and both cases become a 500 response. A null header value
-                // converts to 0.
-                int ResellerProductId = Convert.ToInt16(str);
+                // Convert.ToInt32 throws on non-numeric text, which becomes a 500 response. A null
+                // header value converts to 0.
+                int ResellerProductId = Convert.ToInt32(str);
                 loger.LogMessage("Start SSPController, Method: GetInspectionHistoryDetails", FileLogger.MessageType.info);
                 var bl = new BussinessLayer.Channels.blCellde_SSP();
                 // The body arrives as an untyped object and is cast to dynamic, so overload choice

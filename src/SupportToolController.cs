@@ -45,6 +45,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpPost]
         [Route("api/support-tool/add-enterprise")]
         public async Task<object> AddEnterprise(object obj)
@@ -65,6 +66,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpGet]
         [Route("api/support-tool/get-store")]
         public async Task<object> GetStore()
@@ -87,6 +89,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpPost]
         [Route("api/support-tool/add-store")]
         public async Task<object> AddStore(object obj)
@@ -107,6 +110,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpGet]
         [Route("api/support-tool/get-partner")]
         public async Task<object> GetPartner()
@@ -129,6 +133,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpGet]
         [Route("api/support-tool/get-user")]
         public async Task<object> GetUser()

@@ -719,6 +719,7 @@ namespace ValviZa.Controllers
             }
         }
 
+        [HmacAuthentication]
         [HttpPost]
         [Route("gateway/AddTransactionReportNotes")]
         public async Task<object> AddTransactionReportNotes(SelsaNor_ModelLayer.TransactionReportNotes obj)
@@ -737,6 +738,7 @@ namespace ValviZa.Controllers
                 return new List<ErrorModel> { er };
             }
         }
+        [HmacAuthentication]
         [HttpPost]
         [Route("gateway/GetTransactionReportNotes")]
         public async Task<object> GetTransactionReportNotes(SelsaNor_ModelLayer.TransactionReportNotes obj)

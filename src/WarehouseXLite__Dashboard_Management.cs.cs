@@ -55,9 +55,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : getEnterpriseClientData , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -107,9 +107,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : CreateEnterpriseClient , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -146,9 +146,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : UpdateEnterprise , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -187,9 +187,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GetAll_Users , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -246,9 +246,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : AddUpdate_Users , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }
@@ -285,9 +285,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : AddUpdate_Users , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }
@@ -325,9 +325,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GetAll_Users , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -360,9 +360,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : CreateEnterPriseClientLicence , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }
@@ -391,9 +391,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GetEnterPriseClientLicenceType , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -424,9 +424,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GetEnterPriseClientLicenceCategory , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -466,9 +466,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GetEnterpriseClientLogo , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -501,9 +501,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : CreateEnterPriseClientLicence , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }
@@ -538,9 +538,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : UserManagementController , Method : GETEnterPriseClientInspectionType , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
 
             }
@@ -631,9 +631,9 @@ namespace ValviZa.Controllers
 
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController , Method : GetEnterpriseClientVolumeConsumeStatus , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }
@@ -708,9 +708,9 @@ namespace ValviZa.Controllers
 
                 logger.LogMessage("Selsanor-Gateway : WarehouseXLite_DashBoardController, Method : GetEnterpriseVolumeConsumeReport , Exception : " + ex.Message.ToString(), MessageType.Error);
                 data.IsSuccess = false;
-                data.Message = ex.Message.ToString();
+                data.Message = "Something went wrong.Please try again later";
                 data.Data = null;
-                data.Error = ex.StackTrace.ToString();
+                data.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, data);
             }
         }

@@ -56,12 +56,12 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 logger.LogMessage("mCheck-Gateway : TeamManagementController , Method : GetAllTeams , Exception : " + ex.Message.ToString(), MessageType.ERROR);
-                // Failures are still returned as HTTP 200, with IsSuccess false, no Data, the
-                // exception message, and the stack trace in Error.
+                // Failures are still returned as HTTP 200, with IsSuccess false, no Data, a
+                // general message, and no Error; the exception stays in the log.
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }
@@ -99,9 +99,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : TeamManagementController , Method : AddUpdateTeams , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }
@@ -139,9 +139,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : TeamManagementController , Method : ResetTeam , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }

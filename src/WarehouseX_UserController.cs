@@ -59,12 +59,12 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : UserManagementController , Method : GetAllUsers , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 // The error path keeps the same envelope as success: IsSuccess false, Data null,
-                // the message, and the stack trace in Error. Callers can therefore use a single
+                // a general message, and no Error. Callers can therefore use a single
                 // parser.
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }
@@ -104,9 +104,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : UserManagementController , Method : GetUsersBySupplier , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }
@@ -144,9 +144,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : UserManagementController , Method : AddUpdateUsers , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }
@@ -186,9 +186,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : UserManagementController , Method : DeleteResetUsers , Exception : " + ex.Message.ToString(), MessageType.ERROR);
                 objSelsaNor_ResponseMessage.IsSuccess = false;
-                objSelsaNor_ResponseMessage.Message = ex.Message.ToString();
+                objSelsaNor_ResponseMessage.Message = "Something went wrong.Please try again later";
                 objSelsaNor_ResponseMessage.Data = null;
-                objSelsaNor_ResponseMessage.Error = ex.StackTrace.ToString();
+                objSelsaNor_ResponseMessage.Error = null;
                 return Request.CreateResponse(System.Net.HttpStatusCode.OK, objSelsaNor_ResponseMessage);
             }
         }

@@ -177,9 +177,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Gateway : Warehouse_xController , Method : UpdateCustomIMEI , Exception : " + ex.Message.ToString(), FileLogger.MessageType.Exception);
                 returnobj.IsSuccess = false;
-                returnobj.Message = ex.Message.ToString();
+                returnobj.Message = "Something went wrong.Please try again later";
                 returnobj.Data = null;
-                returnobj.Error = ex.StackTrace.ToString();
+                returnobj.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, returnobj);
             }
         }

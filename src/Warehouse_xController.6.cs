@@ -64,9 +64,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Gateway : Warehouse_xController , Method : UpdateEraserStartDate , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponse.IsSuccess = false;
-                Warehouse_xResponse.Message = ex.Message.ToString();
+                Warehouse_xResponse.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponse.Data = null;
-                Warehouse_xResponse.Error = ex.StackTrace.ToString();
+                Warehouse_xResponse.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponse);
             }
         }
@@ -120,9 +120,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Gateway : Warehouse_xController , Method : UpdateInspectStartDate , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponse.IsSuccess = false;
-                Warehouse_xResponse.Message = ex.Message.ToString();
+                Warehouse_xResponse.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponse.Data = null;
-                Warehouse_xResponse.Error = ex.StackTrace.ToString();
+                Warehouse_xResponse.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponse);
             }
         }
@@ -151,9 +151,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : DeviceController , Method : UpdateInspectStartDate , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponsex.IsSuccess = false;
-                Warehouse_xResponsex.Message = ex.Message.ToString();
+                Warehouse_xResponsex.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponsex.Data = null;
-                Warehouse_xResponsex.Error = ex.StackTrace.ToString();
+                Warehouse_xResponsex.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponsex);
             }
         }
@@ -207,9 +207,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Gateway : Warehouse_xController , Method : UpdateInspectSingleStartDate , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponse.IsSuccess = false;
-                Warehouse_xResponse.Message = ex.Message.ToString();
+                Warehouse_xResponse.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponse.Data = null;
-                Warehouse_xResponse.Error = ex.StackTrace.ToString();
+                Warehouse_xResponse.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponse);
             }
         }
@@ -240,9 +240,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("weFix-Gateway : Warehouse_xController , Method : UpdateErrorStatus , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponsex.IsSuccess = false;
-                Warehouse_xResponsex.Message = ex.Message.ToString();
+                Warehouse_xResponsex.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponsex.Data = null;
-                Warehouse_xResponsex.Error = ex.StackTrace.ToString();
+                Warehouse_xResponsex.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponsex);
             }
         }
@@ -273,9 +273,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateErasedStatus , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponsex.IsSuccess = false;
-                Warehouse_xResponsex.Message = ex.Message.ToString();
+                Warehouse_xResponsex.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponsex.Data = null;
-                Warehouse_xResponsex.Error = ex.StackTrace.ToString();
+                Warehouse_xResponsex.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponsex);
             }
         }
@@ -306,9 +306,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController , Method : UpdateContentAfterErase , Exception : " + ex.Message.ToString(), MessageType.Exception);
                 Warehouse_xResponsex.IsSuccess = false;
-                Warehouse_xResponsex.Message = ex.Message.ToString();
+                Warehouse_xResponsex.Message = "Something went wrong.Please try again later";
                 Warehouse_xResponsex.Data = null;
-                Warehouse_xResponsex.Error = ex.StackTrace.ToString();
+                Warehouse_xResponsex.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, Warehouse_xResponsex);
             }
         }

@@ -41,9 +41,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : DeviceController , Method : UpdateDevicesColor , Exception : " + ex.Message.ToString(), FileLogger.MessageType.DataLogging);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
 
@@ -128,9 +128,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : Warehouse_xDeviceController , Method : Warehouse_xValidateBatchID , Exception : " + ex.Message.ToString(), FileLogger.MessageType.DataLogging);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
 
@@ -220,9 +220,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : DeviceController , Method : InsertFaultyImages , Exception : " + ex.Message.ToString(), FileLogger.MessageType.DataLogging);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -251,9 +251,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : DeviceController , Method : GetFaultyImages , Exception : " + ex.Message.ToString(), MessageType.DataLogging);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -287,9 +287,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : DeviceController , Method : UpdateFaultyImages , Exception : " + ex.Message.ToString(), FileLogger.MessageType.DataLogging);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
 

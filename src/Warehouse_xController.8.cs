@@ -39,10 +39,10 @@ namespace ValviZa.Controllers
                 // If the call or parsing fails, record is still the fresh instance from the start,
                 // so these fields are set on that.
                 record.IsSuccess = false;
-                record.Message = ex.Message.ToString();
+                record.Message = "Something went wrong.Please try again later";
                 record.Data = null;
-                // The stack trace is returned to the caller in Error.
-                record.Error = ex.StackTrace.ToString();
+                // The exception's details are not sent to the caller.
+                record.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, record);
             }
         }

@@ -61,9 +61,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetQuoteInspectPrice , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -96,9 +96,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : getPhoneVendorDetail , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -126,9 +126,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : getWarehouseAdminID , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
 
@@ -162,9 +162,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : getWarehouseDetail , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -194,9 +194,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : WarehouseProcessLogs , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -225,9 +225,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : getOrderDetailStatusWarehouse_X , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -256,9 +256,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : CheckUserFromWhichEnterprise , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -299,9 +299,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetAllPartners , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -331,9 +331,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : Warehouse_xLogin , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -363,9 +363,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : Warehouse_xCheckIMEI , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -395,9 +395,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : AddDeviceInfo_x , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -426,9 +426,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : AddDeviceInfo_x , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -459,9 +459,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : InsertDiagnosticsTests , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -489,9 +489,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetWarehouse_xReport , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -519,9 +519,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetAllUsersByUserID , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -548,9 +548,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetWarehouse_x_Lite_Full_Report , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -578,9 +578,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetWarehouse_xliteReport , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -610,9 +610,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetAverageReport , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -640,9 +640,9 @@ namespace ValviZa.Controllers
                 Warehouse_xResponseMessage msg = new Warehouse_xResponseMessage();
                 logger.LogMessage("mCheck-Gateway : Warehouse_xController, Method : GetHourlyReport , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return msg;
 
             }
@@ -670,9 +670,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : RoleMangementController , Method : AddUpdateRoles , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, msg);
 
             }
@@ -701,9 +701,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("mCheck-Gateway : RoleMangementController , Method : DeleteResetRoles , Exception : " + ex.Message.ToString(), MessageType.Error);
                 msg.IsSuccess = false;
-                msg.Message = ex.Message.ToString();
+                msg.Message = "Something went wrong.Please try again later";
                 msg.Data = null;
-                msg.Error = ex.StackTrace.ToString();
+                msg.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, msg);
 
             }
@@ -760,7 +760,7 @@ namespace ValviZa.Controllers
                 File.Copy(inputFile, path, true);
                 File.Copy(inputFile, fileCreationPath);
                 HttpResponseMessage resultHTTP = new HttpResponseMessage(HttpStatusCode.OK);
-                var stream = new FileStream(fileCreationPath, FileMode.Open);
+                var stream = new FileStream(fileCreationPath, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete);
                 try
                 {
 
@@ -808,7 +808,7 @@ namespace ValviZa.Controllers
                 File.Copy(inputFile, path, true);
                 File.Copy(inputFile, fileCreationPath);
                 HttpResponseMessage resultHTTP = new HttpResponseMessage(HttpStatusCode.OK);
-                var stream = new FileStream(fileCreationPath, FileMode.Open);
+                var stream = new FileStream(fileCreationPath, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete);
                 try
                 {
 

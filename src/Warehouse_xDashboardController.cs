@@ -36,9 +36,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Cellde-Gateway : DeviceController , Method : GetDashboard , Exception : " + Ex.Message.ToString(), FileLogger.MessageType.Error);
                 ResponseMessage.IsSuccess = false;
-                ResponseMessage.Message = Ex.Message.ToString();
+                ResponseMessage.Message = "Something went wrong.Please try again later";
                 ResponseMessage.Data = null;
-                ResponseMessage.Error = Ex.StackTrace.ToString();
+                ResponseMessage.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, ResponseMessage);
             }
         }
@@ -67,9 +67,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Cellde-Gateway : DeviceController , Method : GetDashboardLineChart , Exception : " + Ex.Message.ToString(), FileLogger.MessageType.Error);
                 ResponseMessage.IsSuccess = false;
-                ResponseMessage.Message = Ex.Message.ToString();
+                ResponseMessage.Message = "Something went wrong.Please try again later";
                 ResponseMessage.Data = null;
-                ResponseMessage.Error = Ex.StackTrace.ToString();
+                ResponseMessage.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, ResponseMessage);
             }
         }
@@ -126,9 +126,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Cellde-Gateway : DeviceController , Method : GetLatestDevices , Exception : " + Ex.Message.ToString(), FileLogger.MessageType.Error);
                 ResponseMessage.IsSuccess = false;
-                ResponseMessage.Message = Ex.Message.ToString();
+                ResponseMessage.Message = "Something went wrong.Please try again later";
                 ResponseMessage.Data = null;
-                ResponseMessage.Error = Ex.StackTrace.ToString();
+                ResponseMessage.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, ResponseMessage);
             }
         }

@@ -187,9 +187,7 @@ namespace ValviZa.Controllers
                         if (Convert.ToInt16(obj.IsGetImages) == 1)
                         {
                             blSelsaNor_Warehouse bl1 = new blSelsaNor_Warehouse();
-                            // DeviceID is narrowed to Int16, so any value above 32767 throws
-                            // OverflowException and the request returns 500.
-                            string result2 = bl1.GetFaultyImages(Convert.ToInt16(obj.DeviceID));
+                            string result2 = bl1.GetFaultyImages(Convert.ToInt32(obj.DeviceID));
                             result1 = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(result2);
                             commonResult.images = result1;
                         }

@@ -52,10 +52,10 @@ namespace ValviZa.Controllers
                 // Failures are reported inside the body with IsSuccess false, not through the HTTP
                 // status, so callers must check IsSuccess.
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                // The stack trace is copied into the response sent to the caller.
-                response.Error = ex.StackTrace.ToString();
+                // The exception's details are not sent to the caller.
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -82,9 +82,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : FirmwareController , Method : DeleteFirmwareInfo , Exception : " + ex.Message.ToString(), MessageType.EXCEPTION);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -109,9 +109,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : FirmwareController , Method : GetFirmwareInfo , Exception : " + ex.Message.ToString(), MessageType.EXCEPTION);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -139,9 +139,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : FirmwareController , Method : GetFirmWareDownloadPath , Exception : " + ex.Message.ToString(), MessageType.EXCEPTION);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -167,9 +167,9 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Selsanor-Gateway : FirmwareController , Method : WarehouseGetFirmWareDownloadPathDashboard , Exception : " + ex.Message.ToString(), MessageType.EXCEPTION);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }
@@ -198,9 +198,9 @@ namespace ValviZa.Controllers
                 
                 logger.LogMessage("Selsanor-Gateway : FirmwareController , Method : AddUpdateFirmwarePath , Exception : " + ex.Message.ToString(), MessageType.EXCEPTION);
                 response.IsSuccess = false;
-                response.Message = ex.Message.ToString();
+                response.Message = "Something went wrong.Please try again later";
                 response.Data = null;
-                response.Error = ex.StackTrace.ToString();
+                response.Error = null;
                 return Request.CreateResponse(HttpStatusCode.OK, response);
             }
         }

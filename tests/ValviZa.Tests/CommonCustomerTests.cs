@@ -46,31 +46,33 @@ namespace ValviZa.Tests
         /// <summary>The gateway's due-diligence and newsletter actions hand on the business layer's JSON text as a JSON string.</summary>
         private JToken PostText(string path, object body, bool signed = false) => JToken.Parse((string)Post(path, body, signed));
 
-        private int NewPartner() => (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Cust " + Guid.NewGuid().ToString("N"), EnterprisePartner = "P " + tag })["Data"]["EnterprisePartnerID"];
+        private int NewPartner() => (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Cust " + Guid.NewGuid().ToString("N"), EnterprisePartner = "P " + tag }, sign: true)["Data"]["EnterprisePartnerID"];
 
         [Fact]
         public void CustomerIsAddedAndReadByIdAndByEmail()
         {
-            var added = Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Ada", EmailAddress = tag + "@example.org", City = "London" });
+            var added = Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Ada", EmailAddress = tag + "@example.org", City = "London" }, signed: true);
             int id = (int)added["refint"];
             Assert.Equal("Customer added", (string)added["Message"]);
-            var read = server.GetJson("gateway/GetCustomerDetails/" + id);
+            var read = server.GetJson("gateway/GetCustomerDetails/" + id, sign: true);
             Assert.Equal("Ada|London", read["FirstName"] + "|" + read["City"]);
             Assert.Equal(id, (int)Post("gateway/GetCustDetails", new { EnterprisePartnerID = 1, EmailAddress = tag + "@example.org" }, signed: true)["CustomerID"]);
             Assert.Equal(HttpStatusCode.Unauthorized, Send("gateway/GetCustDetails", new { CustomerID = id }, signed: false).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.GetAsync("gateway/GetCustomerDetails/" + id).Result.StatusCode);
         }
 
         [Fact]
         public void CustomerUpdateChangesOnlyTheFieldsGivenAndUnknownCustomersAreReported()
         {
-            int id = (int)Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Ada", EmailAddress = tag + "@example.org", City = "London" })["refint"];
-            Assert.Equal("Customer updated", (string)Post("gateway/UpdateCustomerDetails", new { CustomerID = id, City = "Paris", MobileNumber = "0123" })["Message"]);
+            int id = (int)Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Ada", EmailAddress = tag + "@example.org", City = "London" }, signed: true)["refint"];
+            Assert.Equal("Customer updated", (string)Post("gateway/UpdateCustomerDetails", new { CustomerID = id, City = "Paris", MobileNumber = "0123" }, signed: true)["Message"]);
             var read = Post("gateway/GetCustDetails", new { CustomerID = id }, signed: true);
             Assert.Equal("Ada|Paris|0123", read["FirstName"] + "|" + read["City"] + "|" + read["MobileNumber"]);
-            var unknown = Post("gateway/UpdateCustomerDetails", new { CustomerID = 999999, City = "Rome" });
+            var unknown = Post("gateway/UpdateCustomerDetails", new { CustomerID = 999999, City = "Rome" }, signed: true);
+            Assert.Equal(HttpStatusCode.Unauthorized, Send("gateway/UpdateCustomerDetails", new { CustomerID = id, City = "Rome" }, signed: false).StatusCode);
             Assert.Equal("False|Customer not found", unknown["Status"] + "|" + unknown["Message"]);
-            Assert.Equal("EmailAddress is required", (string)Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Bob" })["Message"]);
-            Assert.Equal(0, (int)server.GetJson("gateway/GetCustomerDetails/999999")["CustomerID"]);
+            Assert.Equal("EmailAddress is required", (string)Post("gateway/UpdateCustomerDetails", new { EnterprisePartnerID = 1, FirstName = "Bob" }, signed: true)["Message"]);
+            Assert.Equal(0, (int)server.GetJson("gateway/GetCustomerDetails/999999", sign: true)["CustomerID"]);
         }
 
         [Fact]
@@ -156,7 +158,9 @@ namespace ValviZa.Tests
             Assert.Equal(100, price());
             Post("gateway/uploadPrice", new { EnterprisePartnerID = partner, Prices = new[] { new { DeviceModelID = 3, Grade = "A", Price = 120 } } }, partner: partner);
             Assert.Equal(100, price()); // the gateway still holds the cached list
-            Assert.True((bool)server.GetJson("gateway/DeleteRecreateMongoPartnerDB/" + partner + "/" + cache));
+            Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.GetAsync("gateway/DeleteRecreateMongoPartnerDB/" + partner + "/" + cache).Result.StatusCode);
+            Assert.Equal(100, price());
+            Assert.True((bool)server.GetJson("gateway/DeleteRecreateMongoPartnerDB/" + partner + "/" + cache, sign: true));
             Assert.Equal(120, price());
         }
 

@@ -42,8 +42,8 @@ namespace ValviZa.Tests
         [Fact]
         public void LoginAcceptsTheRightPasswordOnly()
         {
-            int partnerId = (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Login " + tag, EnterprisePartner = "P " + tag })["Data"]["EnterprisePartnerID"];
-            int storeId = (int)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = partnerId, Store = "S " + tag })["Data"]["StoreID"];
+            int partnerId = (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Login " + tag, EnterprisePartner = "P " + tag }, sign: true)["Data"]["EnterprisePartnerID"];
+            int storeId = (int)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = partnerId, Store = "S " + tag }, sign: true)["Data"]["StoreID"];
             server.PostJson("gateway/CreateUsers", new[] { new { StoreID = storeId, UserName = "u" + tag, Password = "pw-" + tag } });
             var login = Post("gateway/UserLoginCheck", new { UserName = "u" + tag, Password = "pw-" + tag });
             Assert.Equal("S " + tag, (string)login["Data"]["Store"]);

@@ -176,6 +176,7 @@ namespace ValviZa.Tests
             var id = new { CorporateOrderID = (int)order["CorporateOrderID"] };
             string OrderStatus() => (string)Call(HttpMethod.Get, "gateway/GetOrderStatus", new { OrderNo = (string)order["OrderNo"] })["Data"]["Status"];
             Assert.Equal("Ordered", OrderStatus());
+            Assert.Equal("Ordered|Ordered", Call(HttpMethod.Get, "gateway/GetOrderStatus?OrderNo=" + order["OrderNo"])["Data"]["Status"] + "|" + Call(HttpMethod.Get, "gateway/GetBasketStatus?CorporateBasketID=" + basket)["Data"]["Status"]);
             Refused(Post("gateway/QuoteOrderConfirmComplete", id), "The order is Ordered, not Completed");
             Assert.True((bool)Post("gateway/QuoteOrderCompleteTransaction", id)["IsSuccess"]);
             Assert.Equal("Completed", OrderStatus());

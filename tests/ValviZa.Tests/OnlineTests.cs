@@ -62,7 +62,7 @@ namespace ValviZa.Tests
         public void CustomersRegisterWithTheirDocumentOrAccountMailAndGetTheirPasswordAgain()
         {
             string store = "store-" + tag + "@example.com", online = "online-" + tag + "@example.com";
-            var customer = new { EmailAddress = store, EnterprisePartnerID = 1, SecretCodeInput = SecretCode(store), FirstName = "Anna", LastName = "Berg", DeviceCategoryID = 1, CustomerImage = jpeg, TheftCheck = 2 };
+            var customer = new { EmailAddress = store, EnterprisePartnerID = 1, SecretCodeInput = SecretCode(store), FirstName = "Anna", LastName = "Berg", DeviceCategoryID = 1, CustomerImage = jpeg, TheftCheck = 2, WebsiteURL = "https://shop.example/trade" };
             Assert.Equal("Email address not registered", (string)server.Post("gateway/IsEmailRegistered", new { EmailAddress = store, EnterprisePartnerID = 1 }, sign: true)["Message"]);
             var added = server.Post("gateway/AddOnlineCustomer", customer);
             Assert.True((bool)added["Status"]);
@@ -72,6 +72,7 @@ namespace ValviZa.Tests
             Assert.Contains("Dear Anna Berg", (string)mail["EmailBodyContent"]);
             Assert.Contains("Theft check passed: No-Service", (string)mail["EmailBodyContent"]);
             Assert.Contains("Subject: Your order", PickedUp(store).Last());
+            Assert.Contains("www.valviza.example", File.ReadAllText(Path.Combine(server.RunFolder, "www/ValviZa/MailTemplates/1/1/WebsiteURL.json"))); // the partner's own stays
             Assert.Equal("Email address registered", (string)server.Post("gateway/IsEmailRegistered", new { EmailAddress = store, EnterprisePartnerID = 1 }, sign: true)["Message"]);
             Assert.Equal("The email address is already registered", (string)server.Post("gateway/AddOnlineCustomer", customer)["Message"]);
             Assert.Equal("Invalid or expired secret code", (string)server.Post("gateway/AddOnlineCustomer", new { EmailAddress = online, EnterprisePartnerID = 1, SecretCodeInput = "1" })["Message"]);

@@ -30,7 +30,7 @@ namespace ValviZa.Tests
             Assert.Equal("Apple iPhone 12 64GB|300|Confirm", found["DeviceModel"] + "|" + (int)found["Price"] + "|" + found["Status"]);
             Assert.Equal("Confirm", (string)server.Post("gateway/GetDeviceReport", new { EnterprisePartnerID = 1 }, sign: true, partner: 1).Single(r => (int)r["OrderDetailID"] == id)["OrderStatus"]);
             server.Post("gateway/uploadPrice", new { EnterprisePartnerID = 1, Prices = new[] { new { DeviceModelID = 1, Grade = "C", Price = 200 } } }, partner: 1);
-            server.Post("gateway/DeletePartnerDB", new { }, partner: 1);
+            server.Post("gateway/DeletePartnerDB", new { }, sign: true, partner: 1);
             Assert.Equal("Inspected", (string)server.Post("gateway/SaveInspection", new { OrderDetailID = id, WarehouseID = 1, Grade = "C" }, sign: true, partner: 1)[0]["Status"]);
             Assert.Equal("C", (string)server.Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = id }, sign: true).Single()["Grade"]);
             server.Post("gateway/SaveTestFailedImageDetail", new { OrderDetailID = id, TestID = 1, ImageName = "screen.jpg", ImageURL = "https://images.example/screen.jpg" }, sign: true);

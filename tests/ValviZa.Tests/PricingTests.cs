@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
@@ -56,7 +57,7 @@ namespace ValviZa.Tests
         public void QuotesTakeTheGradePriceLessTheFailedTests()
         {
             Upload(new { DeviceModelID = 1, Grade = "A", Price = 400 }, new { DeviceModelID = 1, Grade = "B", Price = 320 });
-            Post("gateway/DeletePartnerDB", new { }, signed: false);
+            Post("gateway/DeletePartnerDB", new { });
             var quote = Post("gateway/GetPriceForTradeInPro", new { DeviceModelID = 1, Grade = "B", FailedTestIDs = new[] { 2 } });
             Assert.Equal(272m, (decimal)quote["Price"]); // the camera test takes 15%
             Assert.Equal(400m, (decimal)Post("gateway/GetDefaultPriceForWarehouse_x", new { DeviceModelID = 1 })["Price"]);
@@ -82,7 +83,7 @@ namespace ValviZa.Tests
         {
             var price = new { DeviceModelID = 2, Grade = "A", FailedTestIDs = new int[0] };
             Upload(new { DeviceModelID = 2, Grade = "A", Price = 500 });
-            Post("gateway/DeletePartnerDB", new { }, cache: 2, signed: false);
+            Post("gateway/DeletePartnerDB", new { }, cache: 2);
             Assert.Equal(500m, (decimal)Post("gateway/GetPriceForTradeInPro", price, cache: 2)["Price"]);
 
             var upload = Upload(new { DeviceModelID = 2, Grade = "A", Price = 480 }, new { DeviceModelID = 99, Grade = "A", Price = 1 });
@@ -90,9 +91,12 @@ namespace ValviZa.Tests
             Assert.Equal(99, (int)upload["Data"]["Refused"].Single()["DeviceModelID"]);
             Assert.Equal(480m, (decimal)Post("gateway/GetPartnerPricingList", new { DeviceModelID = 2 }).Single()["Price"]);
             Assert.Equal(500m, (decimal)Post("gateway/GetPriceForTradeInPro", price, cache: 2)["Price"]);
-            Assert.True((bool)Post("gateway/DeletePartnerDB", new { }, cache: 2, signed: false));
+            var unsigned = new HttpRequestMessage(HttpMethod.Post, "gateway/DeletePartnerDB") { Content = new StringContent("{}", Encoding.UTF8, "application/json") };
+            unsigned.Headers.Add("EnterPrisePartnerID", "1");
+            Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.SendAsync(unsigned).Result.StatusCode);
+            Assert.True((bool)Post("gateway/DeletePartnerDB", new { }, cache: 2));
             Assert.Equal(480m, (decimal)Post("gateway/GetPriceForTradeInPro", price, cache: 2)["Price"]);
-            Assert.False((bool)Post("gateway/DeletePartnerDB", new { }, partner: 0, signed: false)); // no partner headers
+            Assert.False((bool)Post("gateway/DeletePartnerDB", new { }, partner: 0)); // no partner headers
         }
 
         [Fact]

@@ -94,12 +94,13 @@ namespace ValviZa.Tests
 
         public string Get(string path) => Gateway.GetStringAsync(path).Result;
 
-        public JToken GetJson(string path) => JToken.Parse(Get(path));
+        public JToken GetJson(string path, bool sign = false) => sign ? JToken.Parse(Gateway.SendAsync(Signed(HttpMethod.Get, path)).Result.Content.ReadAsStringAsync().Result) : JToken.Parse(Get(path));
 
-        public JToken PostJson(string path, object body)
+        public JToken PostJson(string path, object body, bool sign = false)
         {
-            var content = new StringContent(body is string s ? s : JToken.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-            return JToken.Parse(Gateway.PostAsync(path, content).Result.Content.ReadAsStringAsync().Result);
+            string text = body is string s ? s : JToken.FromObject(body).ToString();
+            var request = sign ? Signed(HttpMethod.Post, path, text) : new HttpRequestMessage(HttpMethod.Post, path) { Content = new StringContent(text, Encoding.UTF8, "application/json") };
+            return JToken.Parse(Gateway.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
         }
 
         public void Dispose()

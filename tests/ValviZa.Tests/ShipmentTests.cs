@@ -136,6 +136,7 @@ namespace ValviZa.Tests
         public void InspectionsAndFaultImagesNeedTheSubscriberProductHeader()
         {
             Assert.Equal(new[] { "C", "B" }, Json("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }, "1").Select(i => (string)i["Grade"]));
+            Assert.Equal(2, Json("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }, "40000").Count());
             Assert.Equal(HttpStatusCode.InternalServerError, Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }).StatusCode);
             var page = Json("gateway/GetWarehouseUploadedImages", new { OrderDetailID = 9011, PageNumber = 2, PageSize = 2 }, "1");
             Assert.Equal("3:9011-side.jpg", page["Count"] + ":" + Path.GetFileName((string)page["list"].Single()["ImageURL"]));

@@ -21,7 +21,7 @@ namespace ValviZa.Tests
         [Fact]
         public void StoresAndUsersAreCreatedListedAndDeactivated()
         {
-            var ids = server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "PriviNix " + tag, EnterprisePartner = "Partner " + tag })["Data"];
+            var ids = server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "PriviNix " + tag, EnterprisePartner = "Partner " + tag }, sign: true)["Data"];
             int enterpriseId = (int)ids["EnterpriseID"], partnerId = (int)ids["EnterprisePartnerID"];
             Assert.Contains(server.GetJson("gateway/GetEnterPriseData"), e => (int)e["EnterpriseID"] == enterpriseId);
             Assert.Equal(partnerId, (int)server.PostJson("gateway/GetEnterprisePartnerData", new { EnterpriseID = enterpriseId }).Single()["EnterprisePartnerID"]);
@@ -42,7 +42,7 @@ namespace ValviZa.Tests
             Assert.False((bool)server.PostJson("gateway/CreateUsers", new { StoreID = 99999, UserName = "x" + tag, Password = "x" })["IsSuccess"]);
             Assert.False((bool)server.PostJson("gateway/CreateUsers", users[0])["IsSuccess"]);
             var listed = server.PostJson("gateway/GetUsers", new { EnterprisePartnerID = partnerId });
-            Assert.Equal(new[] { "ann" + tag + ":pw-1!:First", "ben" + tag + ":pw-2:Second" }, listed.Select(u => u["UserName"] + ":" + u["Password"] + ":" + u["Store"]));
+            Assert.Equal(new[] { "ann" + tag + "::First", "ben" + tag + "::Second" }, listed.Select(u => u["UserName"] + ":" + u["Password"] + ":" + u["Store"])); // no password leaves
         }
     }
 }

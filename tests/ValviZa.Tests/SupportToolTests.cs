@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -19,22 +20,22 @@ namespace ValviZa.Tests
         }
 
         private JToken AddPartner(string enterprise, string partner) =>
-            server.PostJson("api/support-tool/add-enterprise", new { Enterprise = enterprise, EnterprisePartner = partner })["Data"];
+            server.PostJson("api/support-tool/add-enterprise", new { Enterprise = enterprise, EnterprisePartner = partner }, sign: true)["Data"];
 
         [Fact]
         public void DirectoryAddsEnterprisesPartnersAndStoresAndListsThem()
         {
             int partnerId = (int)AddPartner("Ent " + tag, "North " + tag)["EnterprisePartnerID"];
             Assert.NotEqual(partnerId, (int)AddPartner("Ent " + tag, "South " + tag)["EnterprisePartnerID"]);
-            var again = server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Ent " + tag });
+            var again = server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Ent " + tag }, sign: true);
             Assert.False((bool)again["IsSuccess"]);
             foreach (var store in new[] { "A", "B" })
-                Assert.True((bool)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = partnerId, Store = store + tag })["IsSuccess"]);
-            Assert.Equal("Enterprise partner not found", (string)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = 99999, Store = "X" })["Message"]);
+                Assert.True((bool)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = partnerId, Store = store + tag }, sign: true)["IsSuccess"]);
+            Assert.Equal("Enterprise partner not found", (string)server.PostJson("api/support-tool/add-store", new { EnterprisePartnerID = 99999, Store = "X" }, sign: true)["Message"]);
 
-            Assert.Equal(2, server.GetJson("api/support-tool/get-store")["Data"].Count(s => (int)s["EnterprisePartnerID"] == partnerId));
-            Assert.Equal(2, server.GetJson("api/support-tool/get-partner")["Data"].Count(p => (string)p["Enterprise"] == "Ent " + tag));
-            Assert.True((bool)server.GetJson("api/support-tool/get-user")["IsSuccess"]);
+            Assert.Equal(2, server.GetJson("api/support-tool/get-store", sign: true)["Data"].Count(s => (int)s["EnterprisePartnerID"] == partnerId));
+            Assert.Equal(2, server.GetJson("api/support-tool/get-partner", sign: true)["Data"].Count(p => (string)p["Enterprise"] == "Ent " + tag));
+            Assert.True((bool)server.GetJson("api/support-tool/get-user", sign: true)["IsSuccess"]);
             var signed = server.Gateway.SendAsync(ServerFixture.Signed(HttpMethod.Get, "api/support-tool/get-enterprise")).Result;
             Assert.Contains(JToken.Parse(signed.Content.ReadAsStringAsync().Result)["Data"], e => (string)e["Enterprise"] == "Ent " + tag);
         }
@@ -45,6 +46,8 @@ namespace ValviZa.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.GetAsync("api/support-tool/get-enterprise").Result.StatusCode);
             var wrong = ServerFixture.Signed(HttpMethod.Get, "api/support-tool/get-enterprise", secret: "not-the-secret");
             Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.SendAsync(wrong).Result.StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.PostAsync("api/support-tool/add-enterprise", new StringContent("{\"Enterprise\":\"Unsigned\"}", Encoding.UTF8, "application/json")).Result.StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, server.Gateway.GetAsync("api/support-tool/get-user").Result.StatusCode);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace ValviZa.Tests
         private int NewPartner()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-            int partner = (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Reports " + tag, EnterprisePartner = "Channel " + tag })["Data"]["EnterprisePartnerID"];
+            int partner = (int)server.PostJson("api/support-tool/add-enterprise", new { Enterprise = "Reports " + tag, EnterprisePartner = "Channel " + tag }, sign: true)["Data"]["EnterprisePartnerID"];
             Call(HttpMethod.Post, "gateway/uploadPrice", new { EnterprisePartnerID = partner, Prices = new[] { new { DeviceModelID = 1, Grade = "A", Price = 300 }, new { DeviceModelID = 1, Grade = "B", Price = 250 } } }, signed: false);
             return partner;
         }
@@ -119,9 +119,10 @@ namespace ValviZa.Tests
         {
             var order = NewOrder(1);
             foreach (var note in new[] { "Customer called about the price", "Price agreed" })
-                Assert.True((bool)Call(HttpMethod.Post, "gateway/AddTransactionReportNotes", new { OrderDetailID = order.ids[0], UserName = "warehouse", Notes = note }, signed: false)["IsSuccess"]);
-            Assert.Equal("Notes are required", (string)Call(HttpMethod.Post, "gateway/AddTransactionReportNotes", new { OrderDetailID = order.ids[0], Notes = " " }, signed: false)["Message"]);
-            Assert.Equal(new[] { "Customer called about the price", "Price agreed" }, Call(HttpMethod.Post, "gateway/GetTransactionReportNotes", new { OrderDetailID = order.ids[0] }, signed: false).Select(n => (string)n["Notes"]));
+                Assert.True((bool)Call(HttpMethod.Post, "gateway/AddTransactionReportNotes", new { OrderDetailID = order.ids[0], UserName = "warehouse", Notes = note })["IsSuccess"]);
+            Assert.Equal("Notes are required", (string)Call(HttpMethod.Post, "gateway/AddTransactionReportNotes", new { OrderDetailID = order.ids[0], Notes = " " })["Message"]);
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Post, "gateway/AddTransactionReportNotes", new { OrderDetailID = order.ids[0], Notes = "Unsigned" }, signed: false).StatusCode);
+            Assert.Equal(new[] { "Customer called about the price", "Price agreed" }, Post("gateway/GetTransactionReportNotes", new { OrderDetailID = order.ids[0] }).Select(n => (string)n["Notes"]));
         }
     }
 }

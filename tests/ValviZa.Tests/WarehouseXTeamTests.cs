@@ -72,6 +72,8 @@ namespace ValviZa.Tests
             Assert.Equal("Team reset, 2 members freed", (string)Post("api/ResetTeam", new { TeamID = team })["Message"]);
             Assert.True((bool)Post("api/AddUpdateTeam", new { TeamName = "Early" + tag, WarehouseID = 121, UserIDs = new[] { b, c } })["IsSuccess"]);
             Assert.Equal("No team 999999", (string)Post("api/ResetTeam", new { TeamID = 999999 })["Message"]);
+            var failed = JToken.Parse(server.Gateway.SendAsync(ServerFixture.Signed(HttpMethod.Post, "api/GetAllTeams")).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("False:", failed["IsSuccess"] + ":" + failed["Error"]); // the exception stays in the log
         }
 
         [Fact]
@@ -152,6 +154,7 @@ namespace ValviZa.Tests
             var full = Post("api/GetPriceAndTestsWarehouse_x", new { UDI = "WX-DEMO-0001", IsDefaultAPP = 0, Grade = grade, IsGetImages = 1, DeviceID = 151 }, cache);
             Assert.Equal("400:45:220", (decimal)full["price"]["ListPrice"] + ":" + (decimal)full["price"]["PercentageDeduction"] + ":" + (decimal)full["price"]["Price"]);
             Assert.Equal(3, full["images"]["Data"].Count());
+            Assert.Empty(Post("api/GetPriceAndTestsWarehouse_x", new { UDI = "WX-DEMO-0001", IsDefaultAPP = 0, Grade = grade, IsGetImages = 1, DeviceID = 40000 }, cache)["images"]["Data"]);
             Assert.Equal(6, full["tests"]["Tests"].Count());
             var noImages = Post("api/GetPriceAndTestsWarehouse_x", new { UDI = "WX-DEMO-0001", IsDefaultAPP = 0, Grade = grade }, cache);
             Assert.Equal(JTokenType.Null, noImages["images"].Type);

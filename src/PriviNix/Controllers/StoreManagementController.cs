@@ -160,7 +160,7 @@ namespace PriviNix.Controllers
                 lstFormats = JsonConvert.DeserializeObject<List<EnterPriseModel>>(OutPut);
                 var users = lstFormats.Select(e => new EnterPriseModel
                 {
-                    Password = !string.IsNullOrEmpty(e.Password) ? CryptoLib.Crypto.DecryptString(e.Password) : e.Password,
+                    Password = null,
                     Enterprise = e.Enterprise,
                     EmailAddress = e.EmailAddress,
                     EnterprisePartner = e.EnterprisePartner,
