@@ -16,8 +16,6 @@ namespace ValviZa.Controllers
     {
         [HttpGet]
         [ActionName("getBackOfficeDeviceReport")]
-        [OverrideAuthorization]
-        [OverrideAuthentication]
         public async Task<object> GetBackOfficeDeviceReport(dynamic obj)
         {
             try
@@ -69,8 +67,6 @@ namespace ValviZa.Controllers
 
         [HttpGet]
         [ActionName("GetReInspectionReport")]
-        [OverrideAuthorization]
-        [OverrideAuthentication]
         public async Task<object> GetReInspectionReport(dynamic obj)
         {
             try
