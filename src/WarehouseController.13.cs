@@ -100,10 +100,10 @@ namespace ValviZa.Controllers
             {
 
                 blSelsaNor_Warehouse BL_WarehouseOnlineQc = new blSelsaNor_Warehouse();
-                // The response is true whenever CheckFMIP completes without throwing. Its result
-                // is not passed to the caller; CheckFMIPDetails returns it instead.
-                var result = BL_WarehouseOnlineQc.CheckFMIP(IMEI);
-                return true;
+                // The response is true only when CheckFMIP finds the device neither FMIP locked nor
+                // lost or stolen; CheckFMIPDetails returns the whole result.
+                dynamic result = BL_WarehouseOnlineQc.CheckFMIP(IMEI);
+                return !(bool)result.IsFMIPLocked && !(bool)result.IsLostStolen;
             }
             catch (Exception ex)
             {

@@ -30,8 +30,9 @@ namespace ValviZa.Controllers
                 obj.EnterprisePartnerID = 0;
                 blSelsaNor_Warehouse objJalriRa = new blSelsaNor_Warehouse(obj);
                 List<OrderDetails> lstOrderDetails = objJalriRa.SearchOrderDetailsMiddleCode(null, obj);
-                // Only the last entry of the list is checked and changed; an empty list makes the
-                // index -1, which throws and ends in the catch below with a 500 response.
+                // Only the last entry of the list is checked and changed; a search that finds no
+                // order answers the empty list.
+                if (lstOrderDetails.Count == 0) return lstOrderDetails;
                 OrderDetails lastOrder = lstOrderDetails[lstOrderDetails.Count - 1];
                 // A zero-value device takes the label branch only when IsZeroValuePDF is also set;
                 // locked or lost/stolen devices always do.
@@ -92,6 +93,7 @@ namespace ValviZa.Controllers
                 // This uses the _Frank search, unlike the method above; the label steps after it
                 // are the same.
                 List<OrderDetails> lstOrderDetails = objJalriRa.SearchOrderDetailsMiddleCode_Frank(null, obj);
+                if (lstOrderDetails.Count == 0) return lstOrderDetails;
                 if (lstOrderDetails[lstOrderDetails.Count - 1].IsFMIPLocked || lstOrderDetails[lstOrderDetails.Count - 1].IsLostStolen || (lstOrderDetails[lstOrderDetails.Count - 1].IsZeroValue && lstOrderDetails[lstOrderDetails.Count - 1].IsZeroValuePDF))
                 {
                     blSelsaNor_Online objOnlineB = new blSelsaNor_Online();

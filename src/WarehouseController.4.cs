@@ -32,8 +32,8 @@ namespace ValviZa.Controllers
         List<OrderDetails> lstOrderdetail = objblSelsaNor_Warehouse.SearchOrderDetailsMiddleCode_Rematra(null, obj);
         #region check L&S and FMIP
         // Only the last item in the list is checked and labelled; any earlier items are returned
-        // unchanged. An empty list makes Count - 1 equal -1, so the index throws and the catch
-        // returns 500.
+        // unchanged. A search that finds no order answers the empty list.
+        if (lstOrderdetail.Count == 0) return lstOrderdetail;
         if (lstOrderdetail[lstOrderdetail.Count - 1].IsFMIPLocked ||
             lstOrderdetail[lstOrderdetail.Count - 1].IsLostStolen ||
             (lstOrderdetail[lstOrderdetail.Count - 1].IsZeroValue &&

@@ -127,7 +127,9 @@ namespace ValviZa.Tests
             AssertPdf(scrap["PDFImage"]);
             Assert.Null((string)Post("gateway/SearchOrderDetails_Frank", new { IMEI = order.imeis[2], OrderDetailID = order.ids[2] }).Last()["FMIPMessage"]);
 
-            Assert.Equal("500", (string)Post("gateway/SearchOrderDetails", new { IMEI = NewIMEI() }).Single()["code"]);
+            Assert.Empty(Post("gateway/SearchOrderDetails", new { IMEI = NewIMEI() }));
+            Assert.Empty(Post("gateway/SearchOrderDetails_Frank", new { IMEI = NewIMEI() }));
+            Assert.Equal("[]", server.Api.PostAsync("api/Warehouse/SearchOrderDetailsByMiddleCode", new StringContent("{\"IMEI\":\"" + NewIMEI() + "\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
         }
 
         [Fact]
@@ -140,7 +142,8 @@ namespace ValviZa.Tests
             Assert.Equal("True:False", state["IsFMIPLocked"] + ":" + state["IsLostStolen"]);
             Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "api/CheckIMEI/" + order.imeis[0], signed: false).StatusCode);
 
-            Assert.True((bool)Call(HttpMethod.Get, "gateway/CheckIMEI?IMEI=" + order.imeis[0], signed: false));
+            Assert.False((bool)Call(HttpMethod.Get, "gateway/CheckIMEI?IMEI=" + order.imeis[0], signed: false));
+            Assert.True((bool)Call(HttpMethod.Get, "gateway/CheckIMEI?IMEI=" + NewIMEI(), signed: false));
             Assert.Equal("500", (string)Call(HttpMethod.Get, "gateway/CheckIMEI?IMEI=12345", signed: false).Single()["code"]);
 
             string dummy = (string)Call(HttpMethod.Get, "gateway/GetDummyIMEI", signed: false).Single()["IMEI"];
