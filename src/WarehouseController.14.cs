@@ -141,7 +141,7 @@ namespace ValviZa.Controllers
 
                 BussinessLayer.Channels.blSelsaNor_Common blSelsaNor_Common = new BussinessLayer.Channels.blSelsaNor_Common();
 
-                if (objFinalResult != null)
+                if (objFinalResult != null && objFinalResult.Count > 0)
                 {
 
                     foreach (var item in objFinalResult)

@@ -80,7 +80,7 @@ namespace ValviZa.Tests
             var order = OrderOf(1, customer, 1);
             var seller = Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = order.ids[0] });
             Assert.Equal("Ann Smith|Smith|ann@example.com|1 Main St|Sydney|AU|0400000000|P1234567", string.Join("|", new[] { "SellerFName", "SellerLName", "EmailId", "Address1", "City", "Country", "ContactNumber", "IDnumber" }.Select(f => (string)seller[f])));
-            Assert.Equal("500", (string)Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = -1 }).Single()["code"]);
+            Assert.Empty(Post("gateway/GetQuotedHistoryReportCustomerData", new { OrderDetailID = -1 }));
         }
 
         [Fact]
