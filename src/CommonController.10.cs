@@ -27,7 +27,7 @@ namespace ValviZa.Controllers
                     additionalData.EnterprisePartnerID = Convert.ToInt32(Request.Headers.GetValues("EnterPrisePartnerID").First());
                     additionalData.CacheManagerID = Convert.ToInt32(Request.Headers.GetValues("CacheManagerID").First());
                 }
-                List<PhoneModel> objList = new blCellDe_Common(additionalData.EnterprisePartnerID, additionalData.CacheManagerID).GetAllPhoneModelList(additionalData);
+                List<PhoneModel> objList = new blCellDe_Common(additionalData).GetAllPhoneModelList(additionalData);
                 objList = objList.Where(x => x.DeviceVendor != "ZeroValue").ToList();
                 var objModelMake = objList.Select(s => new { s.DeviceVendorID, s.DeviceVendor }).Distinct().ToList();
                 logger.LogMessage("End Controller:CommonController, Method : MakeModelList", MessageType.Debug);
@@ -53,7 +53,7 @@ namespace ValviZa.Controllers
                     additionalData.EnterprisePartnerID = Convert.ToInt32(Request.Headers.GetValues("EnterPrisePartnerID").First());
                     additionalData.CacheManagerID = Convert.ToInt32(Request.Headers.GetValues("CacheManagerID").First());
                 }
-                List<PhoneModel> objList = new blCellDe_Common(additionalData.EnterprisePartnerID, additionalData.CacheManagerID).GetAllPhoneModelList(additionalData);
+                List<PhoneModel> objList = new blCellDe_Common(additionalData).GetAllPhoneModelList(additionalData);
                 var objModelList = objList.Where(x => x.DeviceVendorID == objModel.DeviceVendorID).Select(s => new { s.DeviceModelID, s.DeviceModel }).Distinct().ToList();
                 logger.LogMessage("End Controller:CommonController, Method : PhoneModelListByMake", MessageType.Debug);
                 return objModelList;

@@ -39,7 +39,7 @@ namespace ValviZa.Controllers
                     strAddress.EnterprisePartnerID = Convert.ToInt32(headers.GetValues("EnterPrisePartnerID").First());
                     strAddress.CacheManagerID = Convert.ToInt32(headers.GetValues("CacheManagerID").First());
                 }
-                blSelsaNor_Common objblSelsaNor_Common = new blSelsaNor_Common(strAddress.EnterprisePartnerID, strAddress.CacheManagerID);
+                blSelsaNor_Common objblSelsaNor_Common = new blSelsaNor_Common(strAddress);
 
                 List<PhoneModel> objlistPhoneModel = objblSelsaNor_Common.GetAllPhoneModelList(strAddress);
                 var listPhoneModel1 = objlistPhoneModel.Where(x => x.DeviceModelID == objModel.DeviceModelID).Select(s => new { StorageCapacity = s.StorageCapacity }).Distinct().ToList();

@@ -185,6 +185,9 @@ namespace ValviZa.Tests
             Assert.DoesNotContain("ZeroValue", makes);
             Assert.Equal(new[] { "Galaxy S21" }, Post("api/Common/PhoneModelListByMake", new { DeviceVendorID = 2 }, client: server.Api).Where(m => (int)m["DeviceModelID"] <= 5).Select(m => (string)m["DeviceModel"]));
             Assert.Equal("128", (string)Post("api/Common/PhoneModelStorageListByModel", new { DeviceModelID = 2 }, client: server.Api).Single()["StorageCapacity"]);
+            Assert.Contains("Samsung", server.Post("api/Common/MakeModelList", new { }, server.Api).Select(m => (string)m["DeviceVendor"])); // no partner headers
+            Assert.Equal(new[] { "Galaxy S21" }, server.Post("api/Common/PhoneModelListByMake", new { DeviceVendorID = 2 }, server.Api).Where(m => (int)m["DeviceModelID"] <= 5).Select(m => (string)m["DeviceModel"]));
+            Assert.Equal("128", (string)server.Post("api/Common/PhoneModelStorageListByModel", new { DeviceModelID = 2 }, server.Api).Single()["StorageCapacity"]);
             Assert.Equal(3, Post("api/Common/GetApplicationDuediligenceConstraints", new { EnterprisePartnerID = 1 }, client: server.Api)["Questions"].Count());
             var saved = Post("api/Common/SETDuediligenceMaster", new { EnterprisePartnerID = 1, ApplicationID = "API-" + tag, Answers = new[] { new { DuediligenceQuestionID = 3, Answer = "Shop" } } }, client: server.Api);
             Assert.False((bool)saved["IsComplete"]);
