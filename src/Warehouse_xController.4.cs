@@ -223,7 +223,8 @@ namespace ValviZa.Controllers
             }
             catch (Exception exx)
             {
-                return exx.Message;
+                logger.LogMessage("API:ValviZa, Method : UploadWarehouse_xReport , Call to UploadWarehouse_xReport Exception : " + exx.Message.ToString(), MessageType.Error);
+                return Request.CreateResponse(HttpStatusCode.InternalServerError);
 
             }
             try

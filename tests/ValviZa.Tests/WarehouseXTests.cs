@@ -179,6 +179,9 @@ namespace ValviZa.Tests
             Assert.Equal("True|" + name, answer["IsSuccess"] + "|" + answer["Data"]["FileName"]);
             string stored = Directory.GetDirectories(Path.GetTempPath(), "valviza-test-*").Select(run => Path.Combine(run, "DiagnosticReports", name)).Single(File.Exists);
             Assert.Equal("Report of T" + tag + "\n********: ******42, ************\n", File.ReadAllText(stored));
+            var bare = new HttpRequestMessage(HttpMethod.Post, "UploadWarehouse_xReport") { Content = new MultipartFormDataContent { { new StringContent("T" + tag), "UDI" } } };
+            bare.Headers.Add("referenceNumber", "REF-" + tag);
+            Assert.Equal(HttpStatusCode.InternalServerError, server.Api.SendAsync(bare).Result.StatusCode); // no report file
         }
 
         private void Sync(string udi, DateTime start, int eraseMinutes, string status, int inspectMinutes)
