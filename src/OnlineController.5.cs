@@ -65,11 +65,12 @@ namespace ValviZa.Controllers
                     string strUrls = obj.CustomerDocument;
                     // Entries are joined by '#', and each one holds a name and a base64 body
                     // separated by a comma. The literal "undefined" is stripped first, and a
-                    // trailing '#' is trimmed so Split yields no empty last entry. For example,
-                    // "a.jpg,AAA#b.pdf,BBB#" splits into two entries.
+                    // trailing '#' is trimmed; Split drops the empty entries left, so a field
+                    // holding only "undefined" has none. For example, "a.jpg,AAA#b.pdf,BBB#"
+                    // splits into two entries.
                     strUrls = strUrls.Replace("undefined", "");
                     strUrls = strUrls.TrimEnd('#');
-                    string[] urls = strUrls.Split('#');
+                    string[] urls = strUrls.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries);
                     string docName = "";
                     string pic = "";
                     // An entry with no comma makes Split(',')[1] throw IndexOutOfRangeException.
