@@ -32,7 +32,7 @@ namespace ValviZa.Controllers
                 {
                 // The watermark path is built from two app settings joined with no separator, so
                 // the folder setting must end with one.
-                Image waterImage = Image.FromFile(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["MailTemplateFolder"] + ConfigurationManager.AppSettings["WaterMarkImageName"]));
+                using Image waterImage = Image.FromFile(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["MailTemplateFolder"] + ConfigurationManager.AppSettings["WaterMarkImageName"]));
 
                 // Initialize a Watermarker object with the Image...
                 Watermarker wm = new Watermarker(image);
@@ -64,10 +64,10 @@ namespace ValviZa.Controllers
 
 
                 // Get a copy of the bitmap from Watermarker.
-                Bitmap bitmap = new Bitmap(image.Width, image.Height);
+                using Bitmap bitmap = new Bitmap(image.Width, image.Height);
                 // wm.Image is copied onto a fresh bitmap of the same size, and that bitmap is what
                 // gets encoded.
-                Graphics graphics = Graphics.FromImage(bitmap);
+                using Graphics graphics = Graphics.FromImage(bitmap);
                 graphics.DrawImage(wm.Image, new Point(0, 0));
 
                 string fileExt = "";
