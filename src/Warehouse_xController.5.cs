@@ -32,7 +32,7 @@ namespace ValviZa.Controllers
 
                     Channels.blSelsaNor_Warehouse wg = new Channels.blSelsaNor_Warehouse(); 
                     string usersResult = wg.GetAllUsersByUserID(ln);
-                    var responseMessage = JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(usersResult);
+                    var responseMessage = usersResult == null ? null : JsonConvert.DeserializeObject<Warehouse_xResponseMessage>(usersResult);
                     if (usersResult != null)
                     {
                         var response = JsonConvert.DeserializeObject<Warehouse_xGetUserResponseModel>(responseMessage.Data.ToString());
