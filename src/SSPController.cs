@@ -107,14 +107,10 @@ namespace ValviZa.Controllers
         {
             try
             {
-                // GetValues throws InvalidOperationException when the SubscriberProductID header
-                // is absent, so a missing header ends in the catch block and a 500 response rather
-                // than a default id.
-                string str = Request.Headers.GetValues("SubscriberProductID").FirstOrDefault();
-                // Convert.ToInt16 throws on non-numeric text and on values outside -32768..32767,
-                // for example "40000", and both cases become a 500 response. A null header value
-                // converts to 0.
-                int ResellerProductId = Convert.ToInt16(str);
+                // The SubscriberProductID header is optional: a missing header reads as null and a
+                // missing or non-numeric id as 0.
+                string str = Request.Headers.Contains("SubscriberProductID") ? Request.Headers.GetValues("SubscriberProductID").FirstOrDefault() : null;
+                int.TryParse(str, out int ResellerProductId);
                 loger.LogMessage("Start SSPController, Method: GetInspectionHistoryDetails", FileLogger.MessageType.info);
                 var bl = new BussinessLayer.Channels.blCellde_SSP();
                 // The body arrives as an untyped object and is cast to dynamic, so overload choice
@@ -176,10 +172,10 @@ namespace ValviZa.Controllers
                 // The anonymous shape fixes the response contract to the property names list and
                 // Count, so renaming either changes what callers receive.
                 var response = new { list = result.Results, Count = result.TotalCount };
-                // This header is read after the images are already fetched, so a missing or
-                // non-numeric SubscriberProductID still turns a successful lookup into a 500.
-                string str = Request.Headers.GetValues("SubscriberProductID").FirstOrDefault();
-                int ResellerProductId = Convert.ToInt16(str);
+                // The SubscriberProductID header is optional: a missing or non-numeric id reads as 0
+                // and does not turn the images already fetched into a 500.
+                string str = Request.Headers.Contains("SubscriberProductID") ? Request.Headers.GetValues("SubscriberProductID").FirstOrDefault() : null;
+                int.TryParse(str, out int ResellerProductId);
                 loger.LogMessage("End SSPController, Method: GetWarehouseUploadedImages", FileLogger.MessageType.end);
                 return Request.CreateResponse(HttpStatusCode.OK, response, JsonMediaTypeFormatter.DefaultMediaType);
             }

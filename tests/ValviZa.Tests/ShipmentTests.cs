@@ -133,13 +133,14 @@ namespace ValviZa.Tests
         }
 
         [Fact]
-        public void InspectionsAndFaultImagesNeedTheSubscriberProductHeader()
+        public void InspectionsAndFaultImagesAnswerWithAnyOrNoSubscriberProductHeader()
         {
-            Assert.Equal(new[] { "C", "B" }, Json("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }, "1").Select(i => (string)i["Grade"]));
-            Assert.Equal(HttpStatusCode.InternalServerError, Post("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }).StatusCode);
-            var page = Json("gateway/GetWarehouseUploadedImages", new { OrderDetailID = 9011, PageNumber = 2, PageSize = 2 }, "1");
-            Assert.Equal("3:9011-side.jpg", page["Count"] + ":" + Path.GetFileName((string)page["list"].Single()["ImageURL"]));
-            Assert.Equal(HttpStatusCode.InternalServerError, Post("gateway/GetWarehouseUploadedImages", new { OrderDetailID = 9011 }).StatusCode);
+            foreach (var product in new[] { "1", null, "40000" })
+            {
+                Assert.Equal(new[] { "C", "B" }, Json("gateway/GetInspectionHistoryDetails", new { OrderDetailID = 9011 }, product).Select(i => (string)i["Grade"]));
+                var page = Json("gateway/GetWarehouseUploadedImages", new { OrderDetailID = 9011, PageNumber = 2, PageSize = 2 }, product);
+                Assert.Equal("3:9011-side.jpg", page["Count"] + ":" + Path.GetFileName((string)page["list"].Single()["ImageURL"]));
+            }
         }
 
         [Fact]
