@@ -288,11 +288,11 @@ namespace ValviZa.Controllers
                     // 200.
                     return Request.CreateResponse(System.Net.HttpStatusCode.OK, result);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any failure during PDF creation becomes 200 with an empty string and is not
-                    // logged. Callers have to treat an empty body as failure.
-                    return Request.CreateResponse(System.Net.HttpStatusCode.OK, string.Empty);
+                    // Any failure during PDF creation is logged and answers 500.
+                    logger.LogMessage("Warehouse_xController, Method : Warehouse_xGetReportpdf : ," + ex.ToString(), MessageType.Error);
+                    return Request.CreateResponse(System.Net.HttpStatusCode.InternalServerError);
                 }
             }
             catch (Exception)
@@ -315,11 +315,11 @@ namespace ValviZa.Controllers
                     var result = bl.CreateWarehouse_x_liteDetailPDF(obj);
                     return Request.CreateResponse(System.Net.HttpStatusCode.OK, result);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // As with the full report, failure returns 200 with an empty string and no log
-                    // entry.
-                    return Request.CreateResponse(System.Net.HttpStatusCode.OK, string.Empty);
+                    // As with the full report, failure is logged and answers 500.
+                    logger.LogMessage("Warehouse_xController, Method : Warehouse_x_liteGetReportpdf : ," + ex.ToString(), MessageType.Error);
+                    return Request.CreateResponse(System.Net.HttpStatusCode.InternalServerError);
                 }
             }
             catch (Exception)

@@ -83,10 +83,11 @@ namespace BussinessLayer.Channels
             return ReportPdf(obj, "Warehouse_x_liteDetail.html", true);
         }
 
-        /// <summary>Fills the template of ~/ReportTemplates/ ({Field} of the device, {Rows} of its tests) and makes its PDF.</summary>
+        /// <summary>Fills the template of ~/ReportTemplates/ ({Field} of the device, {Rows} of its tests) and makes its PDF; "" for a device not registered.</summary>
         private static string ReportPdf(ReposrtPdfRequestMosel obj, string template, bool failedOnly)
         {
-            var device = DeviceDiagnostic(obj?.UDI, obj?.SubscriberProductID ?? 0) ?? throw new ArgumentException("Device not registered");
+            var device = DeviceDiagnostic(obj?.UDI, obj?.SubscriberProductID ?? 0);
+            if (device == null) return "";
             string path = "~/ReportTemplates/" + template, html = File.ReadAllText(HostingEnvironment.MapPath(path) ?? path);
             foreach (var p in typeof(warehouseX_Diagnostic).GetProperties().Where(p => p.Name != "Tests"))
                 html = html.Replace("{" + p.Name + "}", WebUtility.HtmlEncode(Convert.ToString(p.GetValue(device))));
