@@ -758,7 +758,7 @@ namespace ValviZa.Controllers
                 var fileCreationPath = ConfigurationManager.AppSettings["PdfPath"] + curId + "UserManual.pdf";
                 string inputFile = System.Web.Hosting.HostingEnvironment.MapPath("~/UserManual") + @"/UserManual.pdf";
                 File.Copy(inputFile, path, true);
-                File.Copy(inputFile, fileCreationPath);
+                File.Copy(inputFile, fileCreationPath, true);
                 HttpResponseMessage resultHTTP = new HttpResponseMessage(HttpStatusCode.OK);
                 var stream = new FileStream(fileCreationPath, FileMode.Open);
                 try
@@ -806,7 +806,7 @@ namespace ValviZa.Controllers
                 var fileCreationPath = ConfigurationManager.AppSettings["Warehouse_XGuide"] + curId + "Warehouse_X_Guide.mp4";
                 string inputFile = System.Web.Hosting.HostingEnvironment.MapPath("~/Warehouse_XGuide") + @"/Warehouse_X_Guide.mp4";
                 File.Copy(inputFile, path, true);
-                File.Copy(inputFile, fileCreationPath);
+                File.Copy(inputFile, fileCreationPath, true);
                 HttpResponseMessage resultHTTP = new HttpResponseMessage(HttpStatusCode.OK);
                 var stream = new FileStream(fileCreationPath, FileMode.Open);
                 try
