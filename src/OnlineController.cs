@@ -78,6 +78,7 @@ namespace ValviZa.Controllers
                         {
                             currentImage.Save(signpath, System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
+                        currentImage.Dispose();
                         currentImage = null;
                         currentImage = new System.Drawing.Bitmap(returnImage);
                         signpath = ConfigurationManager.AppSettings["slipSignatureFilePath_Store"].ToString() + signimage;
@@ -85,6 +86,7 @@ namespace ValviZa.Controllers
                         {
                             currentImage.Save(signpath, System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
+                        currentImage.Dispose(); returnImage.Dispose(); ms.Dispose();
 
 
                         var obj_serviceDetail = new
@@ -261,6 +263,7 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 loger.LogMessage("mCheck-Wrapper-Service : ApiController , Method : SendEmail, Error : " + ex.Message.ToString(), MessageType.ERROR);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
             }
             return "success";
         }
@@ -512,6 +515,7 @@ namespace ValviZa.Controllers
                         {
                             currentImage.Save(signpath, System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
+                        currentImage.Dispose(); returnImage.Dispose(); ms.Dispose();
                     }
                     #endregion 
                     if (obj.DeviceCategoryID == 1)
@@ -1137,8 +1141,10 @@ namespace ValviZa.Controllers
                 status = bl.GetCustomerEncryptedData(OrderDetailID);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                loger.LogMessage("Controller : OnlineCOntroller, Method : GetCustomerEncryptedData, Exception :  " + ex.Message.ToString(), MessageType.ERROR);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
             }
 
             return status;
