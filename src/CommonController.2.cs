@@ -37,6 +37,7 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 logger.LogMessage("Controller:CommonController, Method : GetCustDetails,Exception : " + ex.Message, MessageType.Error);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
             }
 
             logger.LogMessage("End Controller:CommonController, Method : GetCustDetails", MessageType.Debug);
@@ -60,6 +61,7 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 logger.LogMessage("Controller:CommonController, Method : GetTestToolTip,Exception : " + ex.Message, MessageType.Error);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
             }
 
             logger.LogMessage("End Controller:CommonController, Method : GetTestToolTip", MessageType.Debug);
@@ -93,6 +95,7 @@ namespace ValviZa.Controllers
             {
 
                 logger.LogMessage("Controller:CommonController, Method : getTradingDevices,Exception : " + ex.Message, MessageType.Error);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
             }
 
             logger.LogMessage("End Controller:CommonController, Method : getTradingDevices", MessageType.Debug);
@@ -338,6 +341,7 @@ namespace ValviZa.Controllers
                 {
 
                     logger.LogMessage("Controller:CommonController, Method : getZerovaluePrice,Exception : " + ex.Message, MessageType.Error);
+                    return Request.CreateResponse(HttpStatusCode.InternalServerError);
                 }
 
                 logger.LogMessage("End Controller:CommonController, Method : getZerovaluePrice", MessageType.Debug);

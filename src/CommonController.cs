@@ -224,6 +224,7 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 logger.LogMessage("Controller:CommonController, Method : GetPriceForTradeInPro,Exception : " + ex.Message, MessageType.Exception);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
 
             }
             logger.LogMessage("End Controller:CommonController, Method : GetPriceForTradeInPro", MessageType.Response);
@@ -252,6 +253,7 @@ namespace ValviZa.Controllers
             catch (Exception ex)
             {
                 logger.LogMessage("Controller:CommonController, Method : GetDefaultPriceForWarehouse_x,Exception : " + ex.Message, MessageType.Exception);
+                throw new HttpResponseException(HttpStatusCode.InternalServerError);
 
             }
             logger.LogMessage("End Controller:CommonController, Method : GetDefaultPriceForWarehouse_x", MessageType.Response);
