@@ -60,7 +60,7 @@ namespace ValviZa.Controllers
                 if (httpRequest.Headers["EnterPrisePartnerID"] != null)
                 {
                     EnterprisePartnerID = Convert.ToInt32(httpRequest.Headers.GetValues("EnterprisePartnerID").First());
-                    CacheManagerID = Convert.ToInt32(httpRequest.Headers.GetValues("CacheManagerID").First());
+                    CacheManagerID = Convert.ToInt32(httpRequest.Headers.GetValues("CacheManagerID")?.First());
                 }
                 blSelsaNor_Shipment getCreateShipment = new blSelsaNor_Shipment(EnterprisePartnerID, CacheManagerID);
                 getCreateShipment.GetShipmentDetailsForApi(obj, Createshipments, shipmentLabels);
