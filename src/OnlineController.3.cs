@@ -138,6 +138,7 @@ namespace ValviZa.Controllers
 
                             StreamReader r = new StreamReader(HttpContext.Current.Server.MapPath(templateFolder + ent.EnterprisePartnerID + "/" + languageId + templateSuffix + "/WebsiteURL.json"), Encoding.GetEncoding("iso-8859-1"));
                             WebsiteCommon webCommon = JsonConvert.DeserializeObject<WebsiteCommon>(r.ReadToEnd());
+                            r.Close();
 
                             var EmailSubjectData = "";
                             if (ent.EnterprisePartnerID > 0)

@@ -69,6 +69,7 @@ namespace ValviZa.Controllers
 
                 StreamReader re = new StreamReader(HttpContext.Current.Server.MapPath(partnerFolder + "/WebsiteURL.json"), System.Text.Encoding.GetEncoding("iso-8859-1"));
                 string jsonString = re.ReadToEnd();
+                re.Close();
                 WebsiteCommon wb = JsonConvert.DeserializeObject<WebsiteCommon>(jsonString);
 
                 string subject = "";
