@@ -54,7 +54,7 @@ namespace ValviZa.Controllers
                     obj.CacheManagerID = Convert.ToInt32(headers.GetValues("CacheManagerID").First());
                 }
                 blCellDe_Common objBL = new blCellDe_Common(obj);
-                List<PhoneModel> phoneModels = objBL.GetPhoneModelInfoByIMEI(obj, Convert.ToBoolean(JsonConvert.SerializeObject(obj.IsMcheckSearch)));
+                List<PhoneModel> phoneModels = objBL.GetPhoneModelInfoByIMEI(obj, Convert.ToBoolean((bool?)obj.IsMcheckSearch ?? false));
                 var distinctModels = phoneModels.Select(f => new
                 {
                     f.DeviceModel,
@@ -73,7 +73,7 @@ namespace ValviZa.Controllers
                     f.StorageCapacity
                 }).ToList().Distinct();
                 logger.LogMessage("End Controller:CommonController, Method : GetPhoneModelInfoByIMEI", MessageType.End);
-                return phoneModels;
+                return distinctModels;
             }
             catch (Exception ex)
             {
