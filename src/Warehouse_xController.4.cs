@@ -185,7 +185,7 @@ namespace ValviZa.Controllers
             Thread.Sleep(4000);
             var headers = Request.Headers;
 
-            var refNumber = Request.Headers.GetValues(@"referenceNumber");
+            var refNumber = headers.Contains(@"referenceNumber") ? headers.GetValues(@"referenceNumber") : null;
 
             try
             {
