@@ -151,11 +151,11 @@ namespace ValviZa.Controllers
                     {
                         if (flter.SearchType == "OrderNumber")
                         {
-                            objdata = objdata.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                            objdata = objdata.Where(x => int.TryParse(flter.SearchText, out int orderID) && x.OrderID == orderID).ToList();
                         }
                         else if (flter.SearchType == "OrderDetailID")
                         {
-                            objdata = objdata.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                            objdata = objdata.Where(x => int.TryParse(flter.SearchText, out int orderDetailID) && x.OrderDetailID == orderDetailID).ToList();
                         }
                         else if (flter.SearchType == "EmailId")
                         {
