@@ -69,10 +69,10 @@ namespace ValviZa.Controllers
             {
                 logger.LogMessage("Start Controller:CommonController, Method : uploadPrice", MessageType.Information);
                 var httpHeaders = Request.Headers;
-                var result = new blSelsaNor_Common().uploadPrice(obj);
-                bool deletePartnerCache = false;
                 int enterprisepartnerID = Convert.ToInt32(httpHeaders.GetValues("EnterprisePartnerID").First());
                 int cachemanagerID = Convert.ToInt32(httpHeaders.GetValues("CacheManagerID").First());
+                var result = new blSelsaNor_Common().uploadPrice(obj);
+                bool deletePartnerCache = false;
                 blSelsaNor_Common oblSelsaNor_Common = new blSelsaNor_Common(enterprisepartnerID, cachemanagerID);
                 deletePartnerCache = oblSelsaNor_Common.DropPartnerDB();
                 logger.LogMessage("End Controller:CommonController, Method : uploadPrice", MessageType.Exit);
@@ -130,6 +130,7 @@ namespace ValviZa.Controllers
                 catch (Exception ex)
                 {
                     _returnInfo = ex.Message;
+                    throw;
                 }
                 if (isLogging)
                    logger.LogMessage("[MCollectInformation] Get device information end:" + DateTime.Now);
