@@ -12,7 +12,7 @@ using Xunit;
 
 namespace ValviZa.Tests
 {
-    /// <summary>The gateway's jobs of CommonController.2 (customers, due diligence, newsletter, inspection results, tooltips,
+    /// <summary>The gateway's jobs of CommonController.Customers (customers, due diligence, newsletter, inspection results, tooltips,
     /// trading devices, model lists, partner cache, location notifications) and the back-end actions of .10 and .11.</summary>
     [Collection("server")]
     public class CommonCustomerTests
