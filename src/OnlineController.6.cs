@@ -1,9 +1,0 @@
-using System.Web.Http;
-
-
-namespace ValviZa.Controllers
-{
-    public partial class OnlineController : ApiController
-    {
-    }
-}
