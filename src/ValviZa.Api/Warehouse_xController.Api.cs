@@ -6,7 +6,7 @@ using System.Web;
 
 namespace ValviZa.Controllers
 {
-    /// <summary>The back-end Warehouse_x service's pieces (Warehouse_xController.3.cs ... .5.cs) log through this; the report upload masks with it.</summary>
+    /// <summary>The back-end Warehouse_x service's pieces (Warehouse_xController.VerbActions.cs, .LoginAndDevices.cs, .Reports.cs) log through this; the report upload masks with it.</summary>
     public partial class Warehouse_xController
     {
         FileLogger.FileLogger logger = FileLogger.FileLogger.SingleInstance;
