@@ -26,7 +26,7 @@ namespace ValviZa.Controllers
             {
                 blSelsaNor_Warehouse objcelldeBL = new blSelsaNor_Warehouse();
 
-                FilterData flter = new FilterData()
+                FilterData filter = new FilterData()
                 {
                     SearchFilter = obj.SearchFilter,
                     SearchText = obj.SearchText,
@@ -38,47 +38,47 @@ namespace ValviZa.Controllers
                 var tntk = objcelldeBL.GetDeviceReport(obj);
                 List<DeviceStatusResponse> receivedMatcherList = JsonConvert.DeserializeObject<List<DeviceStatusResponse>>(tntk);
 
-                if (flter.SearchFilter == "OrderID")
+                if (filter.SearchFilter == "OrderID")
                 {
                     // The search text is converted once per record; text that is not a number
                     // throws on the first record and ends in the error response.
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "OrderDetailID")
+                else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "Channel")
+                else if (filter.SearchFilter == "Channel")
                 {
                     // Channel and payment type match whole values ignoring case, while model and
                     // box name match any case-sensitive substring.
-                    receivedMatcherList = receivedMatcherList.Where(x => x.Channel.ToLower() == Convert.ToString(flter.SearchText.ToLower())).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
                 }
-                else if (flter.SearchFilter == "IMEI")
+                else if (filter.SearchFilter == "IMEI")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.IMEI == flter.SearchText).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.IMEI == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "SerialNumber")
+                else if (filter.SearchFilter == "SerialNumber")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.SerialNumber == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "DeviceModel")
+                else if (filter.SearchFilter == "DeviceModel")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.DeviceModel.Contains(flter.SearchText)).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.DeviceModel.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "BoxName")
+                else if (filter.SearchFilter == "BoxName")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "PaymentType")
+                else if (filter.SearchFilter == "PaymentType")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
                 }
 
                 // An empty or missing status skips this step.
-                if (!string.IsNullOrEmpty(flter.DeviceStatus))
+                if (!string.IsNullOrEmpty(filter.DeviceStatus))
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                 }
                 // An unknown search field applies no field filter, so only the status filter
                 // narrows the list.

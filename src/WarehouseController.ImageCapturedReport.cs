@@ -29,10 +29,10 @@ namespace ValviZa.Controllers
             {
                 blSelsaNor_Warehouse objWHese = new blSelsaNor_Warehouse();
 
-                FilterData flter = new FilterData();
-                flter.SearchFilter = ((dynamic)obj).SearchFilter;
-                flter.SearchText = ((dynamic)obj).SearchText;
-                flter.DeviceStatus = ((dynamic)obj).DeviceStatus;
+                FilterData filter = new FilterData();
+                filter.SearchFilter = ((dynamic)obj).SearchFilter;
+                filter.SearchText = ((dynamic)obj).SearchText;
+                filter.DeviceStatus = ((dynamic)obj).DeviceStatus;
               
 
 
@@ -114,44 +114,44 @@ namespace ValviZa.Controllers
                 response.AddRange(finalresult);
                 // Only one search filter applies. An unrecognised SearchFilter leaves the list
                 // unfiltered, apart from the status filter.
-                if (flter.SearchFilter == "OrderID")
+                if (filter.SearchFilter == "OrderID")
                 {
                     // Non-numeric SearchText makes Convert.ToInt32 throw, which ends in the 500
                     // response. Null SearchText converts to 0.
-                    response = response.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                    response = response.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "OrderDetailID")
+                else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    response = response.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                    response = response.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "Channel")
+                else if (filter.SearchFilter == "Channel")
                 {
                     // Case-insensitive exact match on the channel name.
-                    response = response.Where(x => x.Channel.ToLower() == Convert.ToString(flter.SearchText.ToLower())).ToList();
+                    response = response.Where(x => x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
                 }
-                else if (flter.SearchFilter == "IMEI")
+                else if (filter.SearchFilter == "IMEI")
                 {
                     // Matches when either the quoted or the inspected IMEI equals the text.
-                    response = response.Where(x => x.InspectedIMEI == flter.SearchText || x.QuotedIMEI==flter.SearchText).ToList();
+                    response = response.Where(x => x.InspectedIMEI == filter.SearchText || x.QuotedIMEI==filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "SerialNumber")
+                else if (filter.SearchFilter == "SerialNumber")
                 {
-                    response = response.Where(x => x.InspectedSerialNumber == flter.SearchText || x.QuotedSerailNumber == flter.SearchText).ToList();
+                    response = response.Where(x => x.InspectedSerialNumber == filter.SearchText || x.QuotedSerailNumber == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "BoxName")
+                else if (filter.SearchFilter == "BoxName")
                 {
                     // Case-sensitive substring match, so a partial box name is enough.
-                    response = response.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                    response = response.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "PaymentType")
+                else if (filter.SearchFilter == "PaymentType")
                 {
                     // Case-insensitive exact match on the payment type.
-                    response = response.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
+                    response = response.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
                 }
                 // An empty or missing DeviceStatus skips this filter.
-                if(!string.IsNullOrEmpty(flter.DeviceStatus))
+                if(!string.IsNullOrEmpty(filter.DeviceStatus))
                 {
-                    response = response.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                    response = response.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                 }
                 return response;
             }

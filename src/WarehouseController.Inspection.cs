@@ -146,44 +146,44 @@ namespace ValviZa.Controllers
 
                 if (objcall.MethodName == "DevicesStatus")
                 {
-                    FilterData flter = obj.Filter?.ToObject<FilterData>();
-                    if (flter != null)
+                    FilterData filter = obj.Filter?.ToObject<FilterData>();
+                    if (filter != null)
                     {
-                        if (flter.SearchType == "OrderNumber")
+                        if (filter.SearchType == "OrderNumber")
                         {
-                            objdata = objdata.Where(x => int.TryParse(flter.SearchText, out int orderID) && x.OrderID == orderID).ToList();
+                            objdata = objdata.Where(x => int.TryParse(filter.SearchText, out int orderID) && x.OrderID == orderID).ToList();
                         }
-                        else if (flter.SearchType == "OrderDetailID")
+                        else if (filter.SearchType == "OrderDetailID")
                         {
-                            objdata = objdata.Where(x => int.TryParse(flter.SearchText, out int orderDetailID) && x.OrderDetailID == orderDetailID).ToList();
+                            objdata = objdata.Where(x => int.TryParse(filter.SearchText, out int orderDetailID) && x.OrderDetailID == orderDetailID).ToList();
                         }
-                        else if (flter.SearchType == "EmailId")
+                        else if (filter.SearchType == "EmailId")
                         {
-                            objdata = objdata.Where(x => x.EmailId == Convert.ToString(flter.SearchText)).ToList();
+                            objdata = objdata.Where(x => x.EmailId == Convert.ToString(filter.SearchText)).ToList();
                         }
-                        else if (flter.SearchType == "IMEI")
+                        else if (filter.SearchType == "IMEI")
                         {
-                            objdata = objdata.Where(x => x.IMEI == flter.SearchText).ToList();
+                            objdata = objdata.Where(x => x.IMEI == filter.SearchText).ToList();
                         }
-                        else if (flter.SearchType == "SerialNumber")
+                        else if (filter.SearchType == "SerialNumber")
                         {
-                            objdata = objdata.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                            objdata = objdata.Where(x => x.SerialNumber == filter.SearchText).ToList();
                         }
-                        else if (flter.SearchType == "DeviceModel")
+                        else if (filter.SearchType == "DeviceModel")
                         {
-                            objdata = objdata.Where(x => x.DeviceModel.Contains(flter.SearchText)).ToList();
+                            objdata = objdata.Where(x => x.DeviceModel.Contains(filter.SearchText)).ToList();
                         }
-                        else if (flter.SearchType == "BoxName")
+                        else if (filter.SearchType == "BoxName")
                         {
-                            objdata = objdata.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                            objdata = objdata.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                         }
-                        else if (flter.SearchType == "PhoneGrade")
+                        else if (filter.SearchType == "PhoneGrade")
                         {
-                            objdata = objdata.Where(x => x.PhoneGrade == flter.SearchText).ToList();
+                            objdata = objdata.Where(x => x.PhoneGrade == filter.SearchText).ToList();
                         }
-                        else if (flter.SearchType == "Status")
+                        else if (filter.SearchType == "Status")
                         {
-                            objdata = objdata.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                            objdata = objdata.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                         }
                     }
                 }

@@ -22,7 +22,7 @@ namespace ValviZa.Controllers
             try
             {
                 blSelsaNor_Warehouse blWarehouse = new blSelsaNor_Warehouse();
-                FilterData flter = new FilterData()
+                FilterData filter = new FilterData()
                 {
                     SearchFilter = obj.SearchFilter,
                     SearchText = obj.SearchText,
@@ -35,52 +35,52 @@ namespace ValviZa.Controllers
 
                 blSelsaNor_Common cmn = new blSelsaNor_Common();
                 // An unrecognised or empty SearchFilter leaves the report unfiltered.
-                if (flter.SearchFilter == "OrderID")
+                if (filter.SearchFilter == "OrderID")
                 {
                     // SearchText is parsed once per row here; a non-numeric value throws, which
                     // lands in the catch and yields a 500.
-                    Results = Results.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                    Results = Results.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
 
                 }
-                else if (flter.SearchFilter == "OrderDetailID")
+                else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    Results = Results.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                    Results = Results.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "Channel")
+                else if (filter.SearchFilter == "Channel")
                 {
                     // ToLower on both sides makes the channel match case-insensitive; a row with a
                     // null Channel throws.
-                    Results = Results.Where(x => x.Channel.ToLower() == Convert.ToString(flter.SearchText.ToLower())).ToList();
+                    Results = Results.Where(x => x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
                 }
-                else if (flter.SearchFilter == "IMEI")
+                else if (filter.SearchFilter == "IMEI")
                 {
-                    Results = Results.Where(x => x.IMEI == flter.SearchText).ToList();
+                    Results = Results.Where(x => x.IMEI == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "SerialNumber")
+                else if (filter.SearchFilter == "SerialNumber")
                 {
-                    Results = Results.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                    Results = Results.Where(x => x.SerialNumber == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "DeviceModel")
+                else if (filter.SearchFilter == "DeviceModel")
                 {
                     // Contains is ordinal and case-sensitive, so partial model names match but
                     // differing case does not.
-                    Results = Results.Where(x => x.DeviceModel.Contains(flter.SearchText)).ToList();
+                    Results = Results.Where(x => x.DeviceModel.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "BoxName")
+                else if (filter.SearchFilter == "BoxName")
                 {
-                    Results = Results.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                    Results = Results.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "PaymentType")
+                else if (filter.SearchFilter == "PaymentType")
                 {
-                    Results = Results.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
+                    Results = Results.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
                 }
 
 
                 // The status filter is applied after and on top of the search filter, so both must
                 // hold; an empty or null status skips it.
-                if (!string.IsNullOrEmpty(flter.DeviceStatus))
+                if (!string.IsNullOrEmpty(filter.DeviceStatus))
                 {
-                    Results = Results.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                    Results = Results.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                 }
                 return Results;
             }

@@ -22,9 +22,9 @@ namespace ValviZa.Controllers
         {
             try
             {
-                SelsaNor_ModelLayer.FilterData flter = new SelsaNor_ModelLayer.FilterData();
-                flter.SearchFilter = obj.SearchFilter;
-                flter.SearchText = obj.SearchText;
+                SelsaNor_ModelLayer.FilterData filter = new SelsaNor_ModelLayer.FilterData();
+                filter.SearchFilter = obj.SearchFilter;
+                filter.SearchText = obj.SearchText;
 
                 BussinessLayer.Channels.blSelsaNor_Warehouse blSelsaNor_Warehouse = new BussinessLayer.Channels.blSelsaNor_Warehouse();
                 var objResult = blSelsaNor_Warehouse.GetDeviceSalesReport(obj);
@@ -33,25 +33,25 @@ namespace ValviZa.Controllers
                 List<DeviceSalesResponse> SalesReportDataResult = JsonConvert.DeserializeObject<List<DeviceSalesResponse>>(objResult);
 
 
-                if (flter.SearchFilter == "EmailAddress")
+                if (filter.SearchFilter == "EmailAddress")
                 {
-                    SalesReportDataResult = SalesReportDataResult.Where(x => x.EmailId == flter.SearchText).ToList();
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.EmailId == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "OrderDetailID")
+                else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "IMEI")
+                else if (filter.SearchFilter == "IMEI")
                 {
-                    SalesReportDataResult = SalesReportDataResult.Where(x => x.IMEI == flter.SearchText).ToList();
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.IMEI == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "SerialNumber")
+                else if (filter.SearchFilter == "SerialNumber")
                 {
-                    SalesReportDataResult = SalesReportDataResult.Where(x => x.SerialNumber == flter.SearchText).ToList();
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.SerialNumber == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "OrderId")
+                else if (filter.SearchFilter == "OrderId")
                 {
-                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                    SalesReportDataResult = SalesReportDataResult.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
 
 

@@ -32,52 +32,52 @@ namespace ValviZa.Controllers
             {
                 blCellDe_Warehouse objblCommon = new blCellDe_Warehouse();
 
-                FilterData flter = new FilterData();
+                FilterData filter = new FilterData();
 
 
-                flter.SearchFilter = obj.SearchFilter;
-                flter.SearchText = obj.SearchText;
-                flter.DeviceStatus = obj.DeviceStatus;
+                filter.SearchFilter = obj.SearchFilter;
+                filter.SearchText = obj.SearchText;
+                filter.DeviceStatus = obj.DeviceStatus;
                 dynamic VarianceReportData = objblCommon.GetVarianceReport(obj);
                 List<VarianceReportResponse> data = JsonConvert.DeserializeObject<List<VarianceReportResponse>>(VarianceReportData);
                 // Filters are compared by exact, case-sensitive name; any other value, including
                 // null, leaves the list unfiltered before the status filter.
-                if (flter.SearchFilter == "OrderID")
+                if (filter.SearchFilter == "OrderID")
                 {
                     // Convert.ToInt32 runs once per row; a null SearchText converts to 0, which
                     // matches no order, while non-numeric text throws.
-                    data = data.Where(x => x.OrderID == Convert.ToInt32(flter.SearchText)).ToList();
+                    data = data.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "OrderDetailID")
+                else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    data = data.Where(x => x.OrderDetailID == Convert.ToInt32(flter.SearchText)).ToList();
+                    data = data.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "Channel")
+                else if (filter.SearchFilter == "Channel")
                 {
-                    data = data.Where(x =>  x.Channel.ToLower() == Convert.ToString(flter.SearchText.ToLower())).ToList();
+                    data = data.Where(x =>  x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
                 }
-                else if (flter.SearchFilter == "IMEI")
+                else if (filter.SearchFilter == "IMEI")
                 {
-                    data = data.Where(x => x.InspectedIMEI == flter.SearchText || x.QuotedIMEI == flter.SearchText).ToList();
+                    data = data.Where(x => x.InspectedIMEI == filter.SearchText || x.QuotedIMEI == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "SerialNumber")
+                else if (filter.SearchFilter == "SerialNumber")
                 {
-                    data = data.Where(x => x.InspectedSerialNumber == flter.SearchText || x.QuotedSerailNumber == flter.SearchText).ToList();
+                    data = data.Where(x => x.InspectedSerialNumber == filter.SearchText || x.QuotedSerailNumber == filter.SearchText).ToList();
                 }
-                else if (flter.SearchFilter == "BoxName")
+                else if (filter.SearchFilter == "BoxName")
                 {
                     // Contains is case-sensitive here, unlike the Channel and PaymentType matches.
-                    data = data.Where(x => x.BoxName.Contains(flter.SearchText)).ToList();
+                    data = data.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                 }
-                else if (flter.SearchFilter == "PaymentType")
+                else if (filter.SearchFilter == "PaymentType")
                 {
-                    data = data.Where(x => x.PaymentType.ToLower() == flter.SearchText.ToLower()).ToList();
+                    data = data.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
                 }
                 // Device status applies on top of the search filter; an empty status keeps every
                 // row.
-                if (!string.IsNullOrEmpty(flter.DeviceStatus))
+                if (!string.IsNullOrEmpty(filter.DeviceStatus))
                 {
-                    data = data.Where(x => x.OrderDetailStatus == flter.DeviceStatus).ToList();
+                    data = data.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                 }
                 return data;
             }
