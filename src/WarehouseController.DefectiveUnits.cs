@@ -24,11 +24,11 @@ namespace ValviZa.Controllers
                 // A new business-layer object is created for every request, so no state is shared
                 // between calls.
                 blSelsaNor_Warehouse BL_ActiveOrder = new blSelsaNor_Warehouse();
-                var geBoxing = BL_ActiveOrder.GetBoxingDetails(obj);
+                var boxingDetails = BL_ActiveOrder.GetBoxingDetails(obj);
                 // The JSON round trip reshapes the result into a list of plain JSON tokens. If the
                 // result does not serialize to a JSON array, deserializing throws and the caller
                 // gets a 500. A null result becomes "null" and is returned as null.
-                var _res = JsonConvert.DeserializeObject<List<object>>(JsonConvert.SerializeObject(geBoxing));
+                var _res = JsonConvert.DeserializeObject<List<object>>(JsonConvert.SerializeObject(boxingDetails));
                 return _res;
             }
             catch (Exception ex)

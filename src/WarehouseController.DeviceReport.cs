@@ -24,7 +24,7 @@ namespace ValviZa.Controllers
             // list.
             try
             {
-                blSelsaNor_Warehouse objcelldeBL = new blSelsaNor_Warehouse();
+                blSelsaNor_Warehouse warehouseBL = new blSelsaNor_Warehouse();
 
                 FilterData filter = new FilterData()
                 {
@@ -35,54 +35,54 @@ namespace ValviZa.Controllers
 
                 // The whole request object goes to the business layer, so the filtering below runs
                 // in memory on every record it returns as JSON.
-                var tntk = objcelldeBL.GetDeviceReport(obj);
-                List<DeviceStatusResponse> receivedMatcherList = JsonConvert.DeserializeObject<List<DeviceStatusResponse>>(tntk);
+                var reportJson = warehouseBL.GetDeviceReport(obj);
+                List<DeviceStatusResponse> deviceReport = JsonConvert.DeserializeObject<List<DeviceStatusResponse>>(reportJson);
 
                 if (filter.SearchFilter == "OrderID")
                 {
                     // The search text is converted once per record; text that is not a number
                     // throws on the first record and ends in the error response.
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
+                    deviceReport = deviceReport.Where(x => x.OrderID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
                 else if (filter.SearchFilter == "OrderDetailID")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
+                    deviceReport = deviceReport.Where(x => x.OrderDetailID == Convert.ToInt32(filter.SearchText)).ToList();
                 }
                 else if (filter.SearchFilter == "Channel")
                 {
                     // Channel and payment type match whole values ignoring case, while model and
                     // box name match any case-sensitive substring.
-                    receivedMatcherList = receivedMatcherList.Where(x => x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
+                    deviceReport = deviceReport.Where(x => x.Channel.ToLower() == Convert.ToString(filter.SearchText.ToLower())).ToList();
                 }
                 else if (filter.SearchFilter == "IMEI")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.IMEI == filter.SearchText).ToList();
+                    deviceReport = deviceReport.Where(x => x.IMEI == filter.SearchText).ToList();
                 }
                 else if (filter.SearchFilter == "SerialNumber")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.SerialNumber == filter.SearchText).ToList();
+                    deviceReport = deviceReport.Where(x => x.SerialNumber == filter.SearchText).ToList();
                 }
                 else if (filter.SearchFilter == "DeviceModel")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.DeviceModel.Contains(filter.SearchText)).ToList();
+                    deviceReport = deviceReport.Where(x => x.DeviceModel.Contains(filter.SearchText)).ToList();
                 }
                 else if (filter.SearchFilter == "BoxName")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
+                    deviceReport = deviceReport.Where(x => x.BoxName.Contains(filter.SearchText)).ToList();
                 }
                 else if (filter.SearchFilter == "PaymentType")
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
+                    deviceReport = deviceReport.Where(x => x.PaymentType.ToLower() == filter.SearchText.ToLower()).ToList();
                 }
 
                 // An empty or missing status skips this step.
                 if (!string.IsNullOrEmpty(filter.DeviceStatus))
                 {
-                    receivedMatcherList = receivedMatcherList.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
+                    deviceReport = deviceReport.Where(x => x.OrderDetailStatus == filter.DeviceStatus).ToList();
                 }
                 // An unknown search field applies no field filter, so only the status filter
                 // narrows the list.
-                return receivedMatcherList;
+                return deviceReport;
             }
             catch (Exception ex)
             {

@@ -27,7 +27,7 @@ namespace ValviZa.Controllers
         {
             try
             {
-                blSelsaNor_Warehouse objWHese = new blSelsaNor_Warehouse();
+                blSelsaNor_Warehouse warehouseBL = new blSelsaNor_Warehouse();
 
                 FilterData filter = new FilterData();
                 filter.SearchFilter = ((dynamic)obj).SearchFilter;
@@ -36,15 +36,15 @@ namespace ValviZa.Controllers
               
 
 
-                var rawData = objWHese.GetImageCapturedReport(obj);
+                var rawData = warehouseBL.GetImageCapturedReport(obj);
                 List<VarianceReportResponse> result = JsonConvert.DeserializeObject<List<VarianceReportResponse>>(rawData);//models list
 
                 blSelsaNor_Common objcomm = new blSelsaNor_Common();
                 
-                var key = objcomm.getPhoneModelList();
-                var chanel = objcomm.GetEnterpriseChannels();
+                var phoneModelJson = objcomm.getPhoneModelList();
+                var channels = objcomm.GetEnterpriseChannels();
               
-                List<PhoneModel> objPhoneModels = JsonConvert.DeserializeObject<List<PhoneModel>>(key);
+                List<PhoneModel> objPhoneModels = JsonConvert.DeserializeObject<List<PhoneModel>>(phoneModelJson);
                 
                 // Rows with SKUID 0 have no catalogue model, so they cannot go through the model
                 // join. They are kept separately, and only when a quoted vendor is present.
@@ -54,7 +54,7 @@ namespace ValviZa.Controllers
                 // whose partner is missing from the channel list, is dropped from the report.
                 // QuotedDevice and InspectedDevice both take the one model name that matches
                 // SKUID.
-                var response = result.Join(objPhoneModels, f => f.SKUID, s => s.SKUID, (f, s) => new { f, s }).Join(chanel, a => a.f.EnterprisePartnerID, t => t.EnterprisePartnerID, (a, t) => new VarianceReportResponse()
+                var response = result.Join(objPhoneModels, f => f.SKUID, s => s.SKUID, (f, s) => new { f, s }).Join(channels, a => a.f.EnterprisePartnerID, t => t.EnterprisePartnerID, (a, t) => new VarianceReportResponse()
                 {
                     Channel = t.EnterprisePartner,
 
@@ -84,7 +84,7 @@ namespace ValviZa.Controllers
                 }).ToList();
                 // Same channel join for the SKUID 0 rows. QuotedDevice and InspectedDevice are not
                 // set here because there is no model to name.
-                finalresult = finalresult.Join(chanel, f => f.EnterprisePartnerID, t => t.EnterprisePartnerID, (f, t) => new VarianceReportResponse()
+                finalresult = finalresult.Join(channels, f => f.EnterprisePartnerID, t => t.EnterprisePartnerID, (f, t) => new VarianceReportResponse()
                 {
                     Channel = t.EnterprisePartner,
                     OrderID = f.OrderID,
