@@ -210,13 +210,13 @@ namespace ValviZa.Controllers
                         TemplateFolderPath = TemplateLocation + "DefaultTemplate" + System.Configuration.ConfigurationManager.AppSettings["TradebleTemplatepath"].ToString();
                     }
                     //Send Email
-                    string SupportEmai = System.Configuration.ConfigurationManager.AppSettings["TradebleSupportEmail"].ToString();
+                    string supportEmail = System.Configuration.ConfigurationManager.AppSettings["TradebleSupportEmail"].ToString();
                     string EmailSubject = urls.TradebleSubject;
                     TemplateObject_DeviceTradeable DeviceTradeable_TemplateObject = new TemplateObject_DeviceTradeable
                     {
                         appBaseUrl = BaseURL + TemplateLocation.TrimStart('~', '/') + EEP,
                         TemplatePath = TemplateFolderPath,
-                        SupportEmail = SupportEmai,
+                        SupportEmail = supportEmail,
                         UDI = obj.UDI,
                         DeviceModel = obj.DeviceMake + " " + obj.DeviceModel + " " + obj.DeviceCapacity,
                         EmailID = obj.EmailID,

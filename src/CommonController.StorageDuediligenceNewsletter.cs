@@ -32,16 +32,16 @@ namespace ValviZa.Controllers
             try
             {
 
-                dynamic strAddress = new System.Dynamic.ExpandoObject();
+                dynamic additionalData = new System.Dynamic.ExpandoObject();
                 var headers = this.Request.Headers;
                 if (headers.Contains("EnterPrisePartnerID"))
                 {
-                    strAddress.EnterprisePartnerID = Convert.ToInt32(headers.GetValues("EnterPrisePartnerID").First());
-                    strAddress.CacheManagerID = Convert.ToInt32(headers.GetValues("CacheManagerID").First());
+                    additionalData.EnterprisePartnerID = Convert.ToInt32(headers.GetValues("EnterPrisePartnerID").First());
+                    additionalData.CacheManagerID = Convert.ToInt32(headers.GetValues("CacheManagerID").First());
                 }
-                blSelsaNor_Common objblSelsaNor_Common = new blSelsaNor_Common(strAddress);
+                blSelsaNor_Common objblSelsaNor_Common = new blSelsaNor_Common(additionalData);
 
-                List<PhoneModel> objlistPhoneModel = objblSelsaNor_Common.GetAllPhoneModelList(strAddress);
+                List<PhoneModel> objlistPhoneModel = objblSelsaNor_Common.GetAllPhoneModelList(additionalData);
                 var listPhoneModel1 = objlistPhoneModel.Where(x => x.DeviceModelID == objModel.DeviceModelID).Select(s => new { StorageCapacity = s.StorageCapacity }).Distinct().ToList();
 
                 logger.LogMessage("End Controller:CommonController, Method : PhoneModelStorageListByModel", MessageType.ControllerOut);
