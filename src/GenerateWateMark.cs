@@ -115,9 +115,9 @@ namespace ValviZa.Controllers
                 if (!File.Exists(inputFilePath))
                     {
                     FileStream outputFile = new FileStream(inputFilePath, FileMode.CreateNew);
-                    BinaryWriter binay = new BinaryWriter(outputFile);
-                    binay.Write(imageBytes, 0, imageBytes.Length);
-                    binay.Close();
+                    BinaryWriter writer = new BinaryWriter(outputFile);
+                    writer.Write(imageBytes, 0, imageBytes.Length);
+                    writer.Close();
                     }
 
                 string pdfTemplate = System.Web.HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["MailTemplateFolder"] + ConfigurationManager.AppSettings["WaterMarkImageNamePDF"]);

@@ -44,8 +44,8 @@ namespace ValviZa.Controllers
                 {
                     // IdentityType must convert to an int here, or the method throws. Values other
                     // than 1, 2 and 3 leave IdentityValue as the caller sent it.
-                    int ids = Convert.ToInt32(obj.IdentityType);
-                    switch (ids)
+                    int identityType = Convert.ToInt32(obj.IdentityType);
+                    switch (identityType)
                     {
                         case 1:
                             obj.IdentityValue = "Drivers License";
@@ -111,8 +111,8 @@ namespace ValviZa.Controllers
                 if (!string.IsNullOrEmpty(obj.CustomerDocument) && !obj.IsMannualOrder)
                 {
                     blCellDe_Common bl = new blCellDe_Common();
-                    string strin = obj.CustomerDocument;
-                    fileNames = bl.UploadtoSftpIdentity(strin, pics, pdfs);
+                    string customerDocument = obj.CustomerDocument;
+                    fileNames = bl.UploadtoSftpIdentity(customerDocument, pics, pdfs);
                     obj.CustomerDocument = fileNames;
                 }
 
@@ -339,8 +339,8 @@ namespace ValviZa.Controllers
                 if (!string.IsNullOrEmpty(obj.CustomerDocument))
                 {
                     blCellDe_Common bl = new blCellDe_Common();
-                    string strin = obj.CustomerDocument;
-                    fileNames = bl.UploadCapturingconditionImagestoSftp(strin);
+                    string customerDocument = obj.CustomerDocument;
+                    fileNames = bl.UploadCapturingconditionImagestoSftp(customerDocument);
                     obj.CustomerDocument = fileNames;
                 }
                 // DeviceconditionImages is set even when no images were sent, so in that case it
@@ -359,12 +359,12 @@ namespace ValviZa.Controllers
             try
             {
                 BussinessLayer.Channels.blCellDe_Online blOnline = new BussinessLayer.Channels.blCellDe_Online();
-                OrderDetailModel objPerams = new OrderDetailModel();
+                OrderDetailModel objParams = new OrderDetailModel();
                 // Both ids arrive base64-encoded and must decode to integer text. Otherwise
                 // Convert.ToInt32 throws and the caller gets a 500.
-                objPerams.OrderDetailID = Convert.ToInt32(Common.Base64Decode(obj.OrderDetailID));
-                objPerams.EnterprisePartnerID = Convert.ToInt32(Common.Base64Decode(obj.EnterprisePartnerID));
-                var res1 = blOnline.GetImageCapturedReportByID(objPerams);
+                objParams.OrderDetailID = Convert.ToInt32(Common.Base64Decode(obj.OrderDetailID));
+                objParams.EnterprisePartnerID = Convert.ToInt32(Common.Base64Decode(obj.EnterprisePartnerID));
+                var res1 = blOnline.GetImageCapturedReportByID(objParams);
                 // The business layer's result is treated as a JSON string that holds an array of
                 // variance report rows.
                 List<VarianceReportResponse> data = JsonConvert.DeserializeObject<List<VarianceReportResponse>>((dynamic)res1);
