@@ -190,12 +190,12 @@ namespace ValviZa.Controllers
             try
             {
 
-                string wharehouseFolderPath = System.Configuration.ConfigurationManager.AppSettings["DiagnosticReportsFolder"];
+                string reportsFolderPath = System.Configuration.ConfigurationManager.AppSettings["DiagnosticReportsFolder"];
 
 
-                if (!Directory.Exists(wharehouseFolderPath))
+                if (!Directory.Exists(reportsFolderPath))
                 {
-                    Directory.CreateDirectory(wharehouseFolderPath);
+                    Directory.CreateDirectory(reportsFolderPath);
                 }//if ends here
 
               
@@ -221,9 +221,9 @@ namespace ValviZa.Controllers
                     }//for loop ends here
                 }//if ends
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                logger.LogMessage("API:ValviZa, Method : UploadWarehouse_xReport , Call to UploadWarehouse_xReport Exception : " + exx.Message.ToString(), MessageType.Error);
+                logger.LogMessage("API:ValviZa, Method : UploadWarehouse_xReport , Call to UploadWarehouse_xReport Exception : " + ex.Message.ToString(), MessageType.Error);
                 return Request.CreateResponse(HttpStatusCode.InternalServerError);
 
             }
