@@ -131,7 +131,7 @@ namespace ValviZa.Controllers
                 using (Bitmap image = new Bitmap(Image.FromFile(pdfTemplate)))
                     {
                     image.MakeTransparent(Color.White);
-                    var pdfImage = iTextSharp.text.Image.GetInstance((Image)image, ImageFormat.Png);
+                    var pdfImage = iTextSharp.text.Image.GetInstance(image, ImageFormat.Png);
                     // myDoc is a new Document, so this centring uses its default page size and not
                     // the size of each page in the uploaded PDF; the image then sits 75 points
                     // right of centre.

@@ -30,9 +30,9 @@ namespace ValviZa.Controllers
                 blSelsaNor_Warehouse warehouseBL = new blSelsaNor_Warehouse();
 
                 FilterData filter = new FilterData();
-                filter.SearchFilter = ((dynamic)obj).SearchFilter;
-                filter.SearchText = ((dynamic)obj).SearchText;
-                filter.DeviceStatus = ((dynamic)obj).DeviceStatus;
+                filter.SearchFilter = obj.SearchFilter;
+                filter.SearchText = obj.SearchText;
+                filter.DeviceStatus = obj.DeviceStatus;
               
 
 
