@@ -38,7 +38,6 @@ namespace ValviZa.Controllers
 
                 List<string> pics = new List<string>();
                 List<string> pdfs = new List<string>();
-                List<CustomerEncryptDocument> obj1 = new List<CustomerEncryptDocument>();
 
                 if (!string.IsNullOrEmpty(obj.CustomerDocument) && !obj.IsMannualOrder)
                 {
@@ -367,7 +366,7 @@ namespace ValviZa.Controllers
                 var res1 = blOnline.GetImageCapturedReportByID(objParams);
                 // The business layer's result is treated as a JSON string that holds an array of
                 // variance report rows.
-                List<VarianceReportResponse> data = JsonConvert.DeserializeObject<List<VarianceReportResponse>>((dynamic)res1);
+                List<VarianceReportResponse> data = JsonConvert.DeserializeObject<List<VarianceReportResponse>>(res1);
                 return data;
             }
             catch (Exception ex)
