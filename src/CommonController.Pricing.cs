@@ -44,7 +44,6 @@ namespace ValviZa.Controllers
 			try
 			{
 				logger.LogMessage("Start Controller:CommonController, Method : GetDeviceImage", MessageType.INFO);
-				HttpRequestHeaders reqHeaders = base.Request.Headers;
                 object result = JsonConvert.DeserializeObject<object>(new blSelsaNor_Common().GetDeviceImage(obj));
 				logger.LogMessage("End Controller:CommonController, Method : GetDeviceImage", MessageType.DEBUG);
 				return result;

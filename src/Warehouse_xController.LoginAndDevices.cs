@@ -111,7 +111,6 @@ namespace ValviZa.Controllers
                 blSelsaNor_Warehouse_x blJalriraObj = new blSelsaNor_Warehouse_x();
                 object response = blJalriraObj.SaveDeviceInformation(obj);
                 logger.LogMessage("API:ValviZa, Method : AddDeviceInfo , Success", MessageType.Information);
-                _ = new PriceRequest();
 
                 logger.LogMessage("API:ValviZa, Method : GetAllPhoneModelWithALias , Success", MessageType.Information);
                 return response;
