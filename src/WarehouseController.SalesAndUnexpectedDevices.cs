@@ -148,7 +148,6 @@ namespace ValviZa.Controllers
                     {
                         item.SellerFName = CryptoLib.Crypto.DecryptString(item.SellerFName) + " " + CryptoLib.Crypto.DecryptString(item.SellerLName);
                         item.SellerLName = CryptoLib.Crypto.DecryptString(item.SellerLName);
-                        item.IdentityType = item.IdentityType;
                         item.EmailId = CryptoLib.Crypto.DecryptString(item.EmailId);
                         item.Address1 = CryptoLib.Crypto.DecryptString(item.Address1);
                         item.Address2 = CryptoLib.Crypto.DecryptString(item.Address2);
@@ -159,7 +158,6 @@ namespace ValviZa.Controllers
                         item.StateCode = CryptoLib.Crypto.DecryptString(item.StateCode);
                         item.IDnumber = CryptoLib.Crypto.DecryptString(item.IDnumber);
                         item.PlaceNumber = CryptoLib.Crypto.DecryptString(item.PlaceNumber);
-                        item.Country = item.Country;
                     }
                     return objFinalResult[0];
                 }
