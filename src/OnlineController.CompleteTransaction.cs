@@ -47,7 +47,7 @@ namespace ValviZa.Controllers
                 }
                 if (obj.DeviceCategoryID == 0)
                 {
-                    obj.DeviceCategoryID = 1;
+                    obj.DeviceCategoryID = (int)ValviZa.Enums.DeviceCategory.MobilePhones;
                 }
                 BussinessLayer.Channels.blCellDe_Online objModule = new BussinessLayer.Channels.blCellDe_Online();
                 string customerdocument = string.Empty;

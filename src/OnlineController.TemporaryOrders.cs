@@ -119,9 +119,7 @@ namespace ValviZa.Controllers
                 //If the device category is not selected while placing an order from website then by default it will be Mobile.
                 if (obj.DeviceCategoryID == 0)
                 {
-                    // Zero means no category was chosen, and 1 stands for Mobile as the comment
-                    // above says.
-                    obj.DeviceCategoryID = 1;
+                    obj.DeviceCategoryID = (int)ValviZa.Enums.DeviceCategory.MobilePhones;
                 }
 
                 //currency Symble Encode
