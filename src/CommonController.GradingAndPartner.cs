@@ -34,7 +34,7 @@ namespace ValviZa.Controllers
                 List<Grading> GetData = common.getGradingDetail(obj);
 
 
-                var GetGradeDist = (from s in GetData
+                var distinctGrades = (from s in GetData
                                    select new Grading
                                    {
                                        EnterprisePartnerID = s.EnterprisePartnerID, EnterprisePartner = s.EnterprisePartner, TestTypeID = s.TestTypeID,
@@ -44,7 +44,7 @@ namespace ValviZa.Controllers
                                        TestToolTipDetail = s.TestToolTipDetail, LanguageID = s.LanguageID
                                    }).Distinct();
 
-                var GetGradeDist1 = GetGradeDist.
+                var uniqueGrades = distinctGrades.
                                 GroupBy(o => new { o.EnterprisePartnerID, o.EnterprisePartner, o.TestTypeID, o.TestType, o.TestID, o.Test,o.TestDetail,o.TestImageID,
                                 o.TestProfileID,o.TestProfile ,o.VisibleInFrontEnd,o.TestSummaryDetail,o.TestSequenceID,o.PercentageDeduction,o.TestToolTipDetail,
                                     o.LanguageID
@@ -53,7 +53,7 @@ namespace ValviZa.Controllers
 
                 logger.LogMessage("End Controller:CommonController, Method : GradingDetail", MessageType.INFO);
 
-                return GetGradeDist1;
+                return uniqueGrades;
 
             }
             catch (Exception ex)

@@ -42,10 +42,10 @@ namespace ValviZa.Controllers
                 blSelsaNor_Common objblSelsaNor_Common = new blSelsaNor_Common(additionalData);
 
                 List<PhoneModel> objlistPhoneModel = objblSelsaNor_Common.GetAllPhoneModelList(additionalData);
-                var listPhoneModel1 = objlistPhoneModel.Where(x => x.DeviceModelID == objModel.DeviceModelID).Select(s => new { StorageCapacity = s.StorageCapacity }).Distinct().ToList();
+                var storageCapacities = objlistPhoneModel.Where(x => x.DeviceModelID == objModel.DeviceModelID).Select(s => new { StorageCapacity = s.StorageCapacity }).Distinct().ToList();
 
                 logger.LogMessage("End Controller:CommonController, Method : PhoneModelStorageListByModel", MessageType.ControllerOut);
-                return listPhoneModel1;
+                return storageCapacities;
                 
 
 
