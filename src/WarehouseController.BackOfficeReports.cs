@@ -26,9 +26,9 @@ namespace ValviZa.Controllers
                 var headers = this.Request.Headers;
                 blSelsaNor_Common objcomm = new blSelsaNor_Common();
                 var resultResponse = objcomm.getPhoneModelList();
-                List<PhoneModel> gresults = JsonConvert.DeserializeObject<List<PhoneModel>>(resultResponse);
-                List<DeviceStatusResponse> deviceStatusResponse1 = deviceStatusResponse.Where(x => x.SKUID == 0).ToList<DeviceStatusResponse>();
-                List<DeviceStatusResponse> deviceStatusResponse2 = deviceStatusResponse.Join(gresults, f => f.SKUID, s => s.SKUID, (f, s) => new DeviceStatusResponse
+                List<PhoneModel> phoneModels = JsonConvert.DeserializeObject<List<PhoneModel>>(resultResponse);
+                List<DeviceStatusResponse> rowsWithoutModel = deviceStatusResponse.Where(x => x.SKUID == 0).ToList<DeviceStatusResponse>();
+                List<DeviceStatusResponse> rowsWithModel = deviceStatusResponse.Join(phoneModels, f => f.SKUID, s => s.SKUID, (f, s) => new DeviceStatusResponse
                 {
                     EnterprisePartnerID = f.EnterprisePartnerID,
                     OrderID = f.OrderID,
@@ -42,7 +42,7 @@ namespace ValviZa.Controllers
                     DeviceStatus = f.DeviceStatus,
                     Date = f.Date
                 }).ToList<DeviceStatusResponse>().Distinct().OrderByDescending(x => x.OrderDetailID).ToList<DeviceStatusResponse>();
-                List<DeviceStatusResponse> deviceStatusResponse3 = deviceStatusResponse2.GroupBy(x => new
+                List<DeviceStatusResponse> distinctRows = rowsWithModel.GroupBy(x => new
                 {
                     x.EnterprisePartnerID,
                     x.BoxID,
@@ -55,8 +55,8 @@ namespace ValviZa.Controllers
                     x.DeviceStatus,
                     x.Date
                 }).Select(grp => grp.First<DeviceStatusResponse>()).ToList<DeviceStatusResponse>();
-                deviceStatusResponse3.AddRange(deviceStatusResponse1);
-                return deviceStatusResponse3.OrderByDescending(x => x.OrderDetailID).ToList<DeviceStatusResponse>();
+                distinctRows.AddRange(rowsWithoutModel);
+                return distinctRows.OrderByDescending(x => x.OrderDetailID).ToList<DeviceStatusResponse>();
             }
             catch (Exception exception)
             {
@@ -78,8 +78,8 @@ namespace ValviZa.Controllers
                 blSelsaNor_Common objcomm = new blSelsaNor_Common();
                 List<EnterpriseChannelMappingDetails> channels = objcomm.GetEnterpriseChannels();
                 List<PhoneModel> phoneModels = objcomm.GetDeviceModel(null);
-                List<VarianceReportResponse> varianceReportResponse1 = varianceReportResponse.Where(x => x.SKUID == 0).ToList<VarianceReportResponse>();
-                varianceReportResponse1 = varianceReportResponse1.Where(x => x.QuotedDeviceVendor != null).ToList<VarianceReportResponse>();
+                List<VarianceReportResponse> rowsWithoutModel = varianceReportResponse.Where(x => x.SKUID == 0).ToList<VarianceReportResponse>();
+                rowsWithoutModel = rowsWithoutModel.Where(x => x.QuotedDeviceVendor != null).ToList<VarianceReportResponse>();
                 List<VarianceReportResponse> varianceReportResponses = varianceReportResponse.Join(phoneModels, f => f.SKUID, s => s.SKUID, (f, s) => new { f, s }).Join(channels, a => a.f.EnterprisePartnerID, t => t.EnterprisePartnerID, (a, t) => new VarianceReportResponse
                 {
                     EnterprisePartnerID = a.f.EnterprisePartnerID,
@@ -106,7 +106,7 @@ namespace ValviZa.Controllers
                     OrderDetailStatus = a.f.OrderDetailStatus,
                     FailedTest = a.f.FailedTest
                 }).ToList<VarianceReportResponse>();
-                varianceReportResponse1 = varianceReportResponse1.Join(channels, f => f.EnterprisePartnerID, t => t.EnterprisePartnerID, (f, t) => new VarianceReportResponse
+                rowsWithoutModel = rowsWithoutModel.Join(channels, f => f.EnterprisePartnerID, t => t.EnterprisePartnerID, (f, t) => new VarianceReportResponse
                 {
                     EnterprisePartnerID = f.EnterprisePartnerID,
                     Channel = t.EnterprisePartner,
@@ -130,7 +130,7 @@ namespace ValviZa.Controllers
                     OrderDetailStatus = f.OrderDetailStatus,
                     FailedTest = f.FailedTest
                 }).ToList<VarianceReportResponse>();
-                varianceReportResponses.AddRange(varianceReportResponse1);
+                varianceReportResponses.AddRange(rowsWithoutModel);
                 return varianceReportResponses;
             }
             catch (Exception exception)
