@@ -86,9 +86,9 @@ namespace ValviZa.Controllers
             try
             {
                 HttpRequestHeaders ReqHeader = Request.Headers;
-                blCellDe_Common bllSaveInspection = new blCellDe_Common();
+                blCellDe_Common bllLabel = new blCellDe_Common();
                 GetLabelResponseModel BPDetailData = new GetLabelResponseModel();
-                BPDetailData = bllSaveInspection.CreateBPACLabel(OrderDetailID);
+                BPDetailData = bllLabel.CreateBPACLabel(OrderDetailID);
                 return BPDetailData;
             }
             catch (Exception ex)
