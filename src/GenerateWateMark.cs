@@ -115,9 +115,9 @@ namespace ValviZa.Controllers
                 if (!File.Exists(inputFilePath))
                     {
                     FileStream outputFile = new FileStream(inputFilePath, FileMode.CreateNew);
-                    BinaryWriter binay = new BinaryWriter(outputFile);
-                    binay.Write(imageBytes, 0, imageBytes.Length);
-                    binay.Close();
+                    BinaryWriter writer = new BinaryWriter(outputFile);
+                    writer.Write(imageBytes, 0, imageBytes.Length);
+                    writer.Close();
                     }
 
                 string pdfTemplate = System.Web.HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["MailTemplateFolder"] + ConfigurationManager.AppSettings["WaterMarkImageNamePDF"]);
@@ -131,7 +131,7 @@ namespace ValviZa.Controllers
                 using (Bitmap image = new Bitmap(Image.FromFile(pdfTemplate)))
                     {
                     image.MakeTransparent(Color.White);
-                    var pdfImage = iTextSharp.text.Image.GetInstance((Image)image, ImageFormat.Png);
+                    var pdfImage = iTextSharp.text.Image.GetInstance(image, ImageFormat.Png);
                     // myDoc is a new Document, so this centring uses its default page size and not
                     // the size of each page in the uploaded PDF; the image then sits 75 points
                     // right of centre.
