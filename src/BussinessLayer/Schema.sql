@@ -1,7 +1,7 @@
 -- The one schema of both programs, applied at start; tables are named after the model classes.
 PRAGMA journal_mode=WAL;
 
--- Phone catalogue (shared by the support tool and the Common jobs)
+-- Phone catalogue (shared by the support tool and the Common service)
 CREATE TABLE IF NOT EXISTS DeviceVendor (
     DeviceVendorID INTEGER PRIMARY KEY AUTOINCREMENT,
     DeviceVendor TEXT NOT NULL UNIQUE COLLATE NOCASE
@@ -91,7 +91,7 @@ CREATE TABLE IF NOT EXISTS WarehouseTestGroup (
     UNIQUE (WarehouseID, TestGroup)
 );
 
--- Partner price lists, device locations, tradability requests and the mail queue (issue 4, part C)
+-- Partner price lists, device locations, tradability requests and the mail queue
 CREATE TABLE IF NOT EXISTS PartnerPrice (
     PartnerPriceID INTEGER PRIMARY KEY AUTOINCREMENT,
     EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
@@ -129,7 +129,7 @@ CREATE TABLE IF NOT EXISTS EmailQueue (
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- TAC codes, device images, grading tests, mCheck results and tracked IPs (issue 4, part B)
+-- TAC codes, device images, grading tests, mCheck results and tracked IPs
 CREATE TABLE IF NOT EXISTS PhoneModelTac (
     TAC TEXT NOT NULL,
     DeviceModelID INTEGER NOT NULL REFERENCES PhoneModel(DeviceModelID),
@@ -200,7 +200,7 @@ INSERT OR IGNORE INTO Grading (GradingID, EnterprisePartnerID, TestTypeID, TestT
     (5, 1, 1, 'Functional', 3, 'Battery', 'Battery holds its charge', 1, 'Standard', 3, 10, 'Checked by mCheck', 1),
     (6, 1, 2, 'Cosmetic', 4, 'Body condition', 'No cracks or deep scratches', 1, 'Standard', 4, 20, 'Checked by the store', NULL);
 
--- Payment file generation (issue 19): customers, orders and their payment information (shared with the Online issues), payment types, payment files and their rows
+-- Payment file generation: customers, orders and their payment information (shared with the online orders), payment types, payment files and their rows
 CREATE TABLE IF NOT EXISTS Customer (
     CustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
     EnterprisePartnerID INTEGER,
@@ -316,7 +316,7 @@ INSERT OR IGNORE INTO OrderDetail (OrderDetailID, OrderID, IMEI, SerialNumber, D
     (9031, 903, '353288110000031', 'SN9031', 1, 340, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:00:00'),
     (9032, 903, '358538110000032', 'SN9032', 4, 270, 'Accepted', '2026-11-04 11:00:00', '2026-11-12 09:30:00'),
     (9033, 903, '354071150000033', 'SN9033', 3, 430, 'Quoted', '2026-11-04 11:00:00', NULL);
--- Retail stores: store trade-ins and their back of house (boxes, lost devices, asset tags, notifications), rejected temporary retail orders (issue 17)
+-- Retail stores: store trade-ins and their back of house (boxes, lost devices, asset tags, notifications), rejected temporary retail orders
 CREATE TABLE IF NOT EXISTS RetailBox (
     BoxID INTEGER PRIMARY KEY AUTOINCREMENT,
     StoreID INTEGER NOT NULL REFERENCES Store(StoreID),
@@ -371,7 +371,7 @@ CREATE TABLE IF NOT EXISTS RetailTempOrderRejected (
     Reason TEXT,
     CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
--- Corporate trade-in (issue 16): customers, supervisors and their customers, partners' mail settings, baskets of quoted devices, orders, carrier shipments and tracking events; countries and currencies
+-- Corporate trade-in: customers, supervisors and their customers, partners' mail settings, baskets of quoted devices, orders, carrier shipments and tracking events; countries and currencies
 CREATE TABLE IF NOT EXISTS CorporateCustomer (
     CorporateCustomerID INTEGER PRIMARY KEY AUTOINCREMENT,
     EnterprisePartnerID INTEGER NOT NULL REFERENCES EnterprisePartner(EnterprisePartnerID),
@@ -467,7 +467,7 @@ INSERT OR IGNORE INTO Currency (CurrencyID, Currency, CurrencyCode, CurrencySymb
     (1, 'Australian dollar', 'AUD', '$'), (2, 'Euro', 'EUR', '€'), (3, 'Pound sterling', 'GBP', '£'), (4, 'US dollar', 'USD', '$'), (5, 'New Zealand dollar', 'NZD', '$');
 INSERT OR IGNORE INTO Country (CountryID, Country, CountryCode, CurrencyID) VALUES
     (1, 'Australia', 'AU', 1), (2, 'Germany', 'DE', 2), (3, 'Ireland', 'IE', 2), (4, 'United Kingdom', 'GB', 3), (5, 'United States', 'US', 4), (6, 'New Zealand', 'NZ', 5);
--- Customers, due diligence, newsletter, warehouse inspection results, test tooltips, location notifications (issue 7)
+-- Customers, due diligence, newsletter, warehouse inspection results, test tooltips, location notifications
 CREATE TABLE IF NOT EXISTS DuediligenceQuestion (
     DuediligenceQuestionID INTEGER PRIMARY KEY AUTOINCREMENT,
     EnterprisePartnerID INTEGER NOT NULL,
@@ -509,9 +509,9 @@ INSERT OR IGNORE INTO DuediligenceQuestion (DuediligenceQuestionID, EnterprisePa
     (3, 1, 'Where did you buy the device?', 0, 3);
 INSERT OR IGNORE INTO PartnerSupportEmail (EnterprisePartnerID, SupportEmail) VALUES (1, 'support@demo-partner.example');
 
--- Warehouse_x (issue 12): warehouses and their users with their roles, the orders and order details looked up, the
+-- Warehouse_x: warehouses and their users with their roles, the orders and order details looked up, the
 -- devices the Warehouse_x app registers, their diagnostic test results, warehouse process logs and uploaded reports.
--- Customer, Orders and OrderDetail are issue 19's; Warehouse, WarehouseUser and DeviceLockStatus as issue 10 has them;
+-- Customer, Orders and OrderDetail are those of the payment files; Warehouse, WarehouseUser and DeviceLockStatus those of the warehouse;
 -- WarehouseUserRole gives a warehouse user the role and subscriber product of the Warehouse_x app.
 CREATE TABLE IF NOT EXISTS DeviceLockStatus (
     IMEI TEXT PRIMARY KEY,
@@ -598,7 +598,7 @@ CREATE TABLE IF NOT EXISTS Warehouse_xReport (
     FileName TEXT NOT NULL,
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
--- Warehouse_x, part 2 (issue 13): the permissions of each role, the faulty images of a device's failed tests, batches of devices
+-- Warehouse_x roles and devices: the permissions of each role, the faulty images of a device's failed tests, batches of devices
 CREATE TABLE IF NOT EXISTS RolePermission (
     RoleID INTEGER NOT NULL REFERENCES Roles(RoleID),
     Permission TEXT NOT NULL COLLATE NOCASE,
@@ -620,7 +620,7 @@ CREATE TABLE IF NOT EXISTS Warehouse_xBatch (
     CreatedDateUTC DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     PRIMARY KEY (BatchID, DeviceID)
 );
--- Demo rows no route of these jobs creates (ids 121 and up): a second enterprise and partner; a customer of each partner
+-- Demo rows no route creates (ids 121 and up): a second enterprise and partner; a customer of each partner
 -- with an order (the customer is the order detail's CreatedBy); a warehouse of each enterprise; roles; warehouse users with
 -- passwords encrypted with the shipped CryptoKey: wx.admin / wx-admin-1, wx.inspector / wx-inspector-1, wx.other / wx-other-1
 INSERT OR IGNORE INTO Enterprise (EnterpriseID, Enterprise) VALUES (121, 'Warehouse_x Other Enterprise');
@@ -638,8 +638,8 @@ INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Pas
     (122, 121, 'wx.inspector', 'J3Aznp64zkgt9gVkXmYDR6A+tolqvY7XyIl6HAuO2nQ='),
     (123, 122, 'wx.other', '/AXTPMtfIPEcS0Ebe4Qxt0qY+xzF7aQp7tO/3qMnZvk=');
 INSERT OR IGNORE INTO WarehouseUserRole (WarehouseUserID, UserRoleID, SubscriberProductID) VALUES (121, 1, 1), (122, 2, 1), (123, 1, 1);
--- Warehouse (issue 10): warehouses and their users (passwords encrypted with CryptoLib; the seeded user's is "warehouse-demo" under the shipped
--- CryptoKey), the Grading tests a device category gets, orders and their devices (Orders/OrderDetail, shared with the Online jobs),
+-- Warehouse: warehouses and their users (passwords encrypted with CryptoLib; the seeded user's is "warehouse-demo" under the shipped
+-- CryptoKey), the Grading tests a device category gets, orders and their devices (Orders/OrderDetail, shared with the online orders),
 -- FMIP and lost/stolen state per IMEI, inspections, boxes, pictures of failed tests and the latest label of each device
 CREATE TABLE IF NOT EXISTS WarehouseGrading (
     GradingID INTEGER NOT NULL REFERENCES Grading(GradingID),
@@ -694,7 +694,7 @@ INSERT OR IGNORE INTO WarehouseUser (WarehouseUserID, WarehouseID, UserName, Pas
 -- Device category 1 (phones: type 1 smartphones, type 2 tablets) gets every demo test, category 2 (watches) the battery and body tests
 INSERT OR IGNORE INTO WarehouseGrading (GradingID, DeviceCategoryID, DeviceCategoryType) VALUES
     (1, 1, 1), (2, 1, 1), (3, 1, 1), (4, 1, 1), (5, 1, 1), (6, 1, 1), (1, 1, 2), (2, 1, 2), (5, 1, 2), (6, 1, 2), (5, 2, 1), (6, 2, 1);
--- Warehouse reports (issue 11): customers of the orders (their details encrypted with CryptoLib, shared with the Online jobs),
+-- Warehouse reports: customers of the orders (their details encrypted with CryptoLib, shared with the online orders),
 -- unexpected devices, the partners' channel types, notes on transactions and the sales of devices
 CREATE TABLE IF NOT EXISTS UnexpectedDevice (
     UnexpectedDeviceID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -730,7 +730,7 @@ INSERT OR IGNORE INTO DeviceSale (DeviceSaleID, OrderDetailID, BuyerEmail, SaleP
     (901, 9011, 'dana.buyer@example.com', 420, '2026-12-01 10:00:00'), (902, 9021, 'eli.buyer@example.com', 455, '2026-12-02 11:00:00'),
     (903, 9031, 'dana.buyer@example.com', 410, '2026-12-03 12:00:00');
 
--- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs (issue 15): the teams of a warehouse and their
+-- Warehouse_x teams, users, devices, diagnostics, faulty images and report PDFs: the teams of a warehouse and their
 -- members (a user is in one team at most)
 CREATE TABLE IF NOT EXISTS WarehouseX_Team (
     TeamID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -755,7 +755,7 @@ INSERT OR IGNORE INTO Warehouse_xFaultyImage (FaultyImageID, DeviceID, Diagnosti
     (151, 151, 2, 'images/faulty/WX-DEMO-0001-display-1.jpg'), (152, 151, 2, 'images/faulty/WX-DEMO-0001-display-2.jpg'),
     (153, 151, 4, 'images/faulty/WX-DEMO-0001-front-camera.jpg');
 
--- Online orders and customers (issue 8)
+-- Online orders and customers
 CREATE TABLE IF NOT EXISTS SecretCode (
     EmailAddress TEXT NOT NULL COLLATE NOCASE,
     EnterprisePartnerID INTEGER NOT NULL,
@@ -791,7 +791,7 @@ INSERT OR IGNORE INTO EnterpriseChannelMapping (EnterprisePartnerID, CurrencyID,
 INSERT OR IGNORE INTO Warehouse (WarehouseID, EnterprisePartnerID, Warehouse, Address1, Address2, Address3, City, PostCode, State) VALUES
     (3, 1, 'Demo Warehouse', 'Unit 4', 'Dock Road', '', 'Leeds', 'LS1 4AB', 'West Yorkshire');
 
--- Online lookups, payment, reports, temporary orders, manual IMEI, device images and prepaid numbers (issue 9)
+-- Online lookups, payment, reports, temporary orders, manual IMEI, device images and prepaid numbers
 CREATE TABLE IF NOT EXISTS Language (
     LanguageID INTEGER PRIMARY KEY,
     Language TEXT NOT NULL,
@@ -888,7 +888,7 @@ INSERT OR IGNORE INTO PartnerPaymentType (PaymentTypeID, EnterprisePartnerID, Co
 INSERT OR IGNORE INTO Report (ReportID, LanguageID, ReportName, Description) VALUES
     (1, 1, 'Orders', 'Orders by status'), (2, 1, 'Quotes', 'Warehouse quotes and decisions'), (1, 2, 'Bestellungen', 'Bestellungen nach Status'), (2, 2, 'Angebote', 'Angebote des Lagers und Entscheidungen');
 
--- Shipments and self-service portal (issue 18): carrier shipments and their labels, shipment documents, return batches and kits, order-detail status history, inspections and fault images
+-- Shipments and self-service portal: carrier shipments and their labels, shipment documents, return batches and kits, order-detail status history, inspections and fault images
 CREATE TABLE IF NOT EXISTS PartnerWarehouse (
     EnterprisePartnerID INTEGER PRIMARY KEY,
     Warehouse TEXT, Address1 TEXT, Address2 TEXT, City TEXT, StateCode TEXT, PostCode TEXT
