@@ -2,8 +2,7 @@ using System.Collections.Generic;
 
 namespace SelsaNor_ModelLayer
 {
-    /// <summary>The quote of an inspected device: its model's price at the grade less the deductions of the tests it failed (main's
-    /// CellDe_ModelLayer class of this name may derive from it).</summary>
+    /// <summary>The quote of an inspected device: its model's price at the grade less the deductions of the tests it failed.</summary>
     public class Warehouse_xPhonemodelQuotedPriceResponse : PriceResponseMessage
     {
         public string UDI { get; set; }
