@@ -1,6 +1,5 @@
 using CellDe_ModelLayer;
 using Newtonsoft.Json;
-using X = BussinessLayer.Channels.blSelsaNor_Warehouse_x;
 
 namespace BussinessLayer.Channels
 {
@@ -10,22 +9,22 @@ namespace BussinessLayer.Channels
         /// <summary>The latest order detail of the IMEI {IMEI} (JSON null when none).</summary>
         public string getOrderDetailFromIMEI(object obj)
         {
-            return JsonConvert.SerializeObject(X.OrderDetail((string)X.Body(obj)["IMEI"] ?? ""));
+            return JsonConvert.SerializeObject(blSelsaNor_Warehouse_x.OrderDetail((string)blSelsaNor_Warehouse_x.Body(obj)["IMEI"] ?? ""));
         }
 
         public string CheckUserFromWhichEnterprise(object obj)
         {
-            return new X().CheckUserFromWhichEnterprise(obj);
+            return new blSelsaNor_Warehouse_x().CheckUserFromWhichEnterprise(obj);
         }
 
         public Warehouse_xPhonemodelQuotedPriceResponse GetQuoteInspectPrice(object obj)
         {
-            return X.QuoteInspectedDevice(X.Body(obj));
+            return blSelsaNor_Warehouse_x.QuoteInspectedDevice(blSelsaNor_Warehouse_x.Body(obj));
         }
 
         public string getPhoneVendorDetail(object obj)
         {
-            return JsonConvert.SerializeObject(X.Vendor(X.Body(obj)));
+            return JsonConvert.SerializeObject(blSelsaNor_Warehouse_x.Vendor(blSelsaNor_Warehouse_x.Body(obj)));
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SelsaNor_ModelLayer;
-using X = BussinessLayer.Channels.blSelsaNor_Warehouse_x;
 
 namespace BussinessLayer.Channels
 {
@@ -13,19 +12,19 @@ namespace BussinessLayer.Channels
         /// <summary>The users whom the user {UserID, WarehouseID, UserRoleID (all when 0), SubscriberProductID} sees, as {users}.</summary>
         public string GetAllUsers(Warehouse_UserModel obj)
         {
-            var users = X.UsersOf(obj);
+            var users = blSelsaNor_Warehouse_x.UsersOf(obj);
             return Warehouse_xAnswer(users.Count > 0, users.Count + " users", new CommonRoleEUserModel { users = users });
         }
 
-        public string GetWarehouse_xReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new X().GetWarehouse_xReport(obj), ""); }
+        public string GetWarehouse_xReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new blSelsaNor_Warehouse_x().GetWarehouse_xReport(obj), ""); }
 
-        public string GetWarehouse_x_Lite_Full_Report(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new X().GetWarehouse_x_Lite_Full_Report(obj), ""); }
+        public string GetWarehouse_x_Lite_Full_Report(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new blSelsaNor_Warehouse_x().GetWarehouse_x_Lite_Full_Report(obj), ""); }
 
-        public string GetWarehouse_xliteReport(InspectionReportUDIDetail obj) { return Warehouse_xAnswer(JsonConvert.SerializeObject(new X().GetWarehouse_xliteReport(obj)), "Device not registered"); }
+        public string GetWarehouse_xliteReport(InspectionReportUDIDetail obj) { return Warehouse_xAnswer(JsonConvert.SerializeObject(new blSelsaNor_Warehouse_x().GetWarehouse_xliteReport(obj)), "Device not registered"); }
 
-        public string GetAverageReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new X().GetAverageReport(obj), ""); }
+        public string GetAverageReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new blSelsaNor_Warehouse_x().GetAverageReport(obj), ""); }
 
-        public string GetHourlyReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new X().GetHourlyReport(obj), ""); }
+        public string GetHourlyReport(WarehouseXReportRequestModel obj) { return Warehouse_xAnswer(new blSelsaNor_Warehouse_x().GetHourlyReport(obj), ""); }
 
         /// <summary>Adds the role {Role, Permissions} (RoleID 0) or renames the role RoleID, and sets its permissions.</summary>
         public string AddUpdateRoles(AddUpdateRolePermissionModel obj)
@@ -65,19 +64,19 @@ namespace BussinessLayer.Channels
         /// <summary>The erase of the devices {UDIs} of the Users starts now.</summary>
         public string UpdateEraserStartDate(EraseInspectModel obj)
         {
-            return Devices(X.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "EraseStartDate = CURRENT_TIMESTAMP, EraseEndDate = NULL, EraseStatus = 'Erasing', ErrorMessage = NULL", null, "erasing"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "EraseStartDate = CURRENT_TIMESTAMP, EraseEndDate = NULL, EraseStatus = 'Erasing', ErrorMessage = NULL", null, "erasing"));
         }
 
         /// <summary>The inspection of the devices {UDIs} of the Users starts now.</summary>
         public string UpdateInspectStartDate(EraseInspectModel obj)
         {
-            return Devices(X.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
         }
 
         /// <summary>The inspection of the Warehouse_x Lite devices {UDIs} starts now.</summary>
         public string UpdateInspectStartDate_X_lite(EraseInspectModel obj)
         {
-            return Devices(X.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting", "IsLite = 1"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting", "IsLite = 1"));
         }
 
         public string UpdateInspectStartDate_X_Lite(EraseInspectModel obj) { return UpdateInspectStartDate_X_lite(obj); }
@@ -85,21 +84,21 @@ namespace BussinessLayer.Channels
         /// <summary>The inspection of the one device {UDI} of the Users starts now.</summary>
         public string UpdateInspectSingleStartDate(EraseInspectStatusModel obj)
         {
-            return Devices(X.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
         }
 
         /// <summary>The erase of the device {UDI} stopped on an error {ErrorMessage}.</summary>
         public string UpdateErrorStatus(ErrorSatusModel obj)
         {
             if (string.IsNullOrWhiteSpace(obj?.ErrorMessage)) return Warehouse_xAnswer(false, "ErrorMessage is required");
-            return Devices(X.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, "EraseStatus = 'Error', ErrorMessage = @ErrorMessage, EraseEndDate = CURRENT_TIMESTAMP", new { obj.ErrorMessage }, "in error"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, "EraseStatus = 'Error', ErrorMessage = @ErrorMessage, EraseEndDate = CURRENT_TIMESTAMP", new { obj.ErrorMessage }, "in error"));
         }
 
         /// <summary>The erase of the device {UDI}, once started, ended now with Status Erased or Failed.</summary>
         public string UpdateErasedStatus(EraseInspectStatusModel obj)
         {
             if (obj?.Status != "Erased" && obj?.Status != "Failed") return Warehouse_xAnswer(false, "Status is Erased or Failed");
-            return Devices(X.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "EraseStatus = @Status, EraseEndDate = CURRENT_TIMESTAMP", new { obj.Status }, "erase ended", "EraseStartDate IS NOT NULL"));
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "EraseStatus = @Status, EraseEndDate = CURRENT_TIMESTAMP", new { obj.Status }, "erase ended", "EraseStartDate IS NOT NULL"));
         }
 
         /// <summary>The information the device {UDI} reports once erased replaces what was registered.</summary>
@@ -107,7 +106,7 @@ namespace BussinessLayer.Channels
         {
             var values = JObject.FromObject(obj);
             if (obj.DeviceModelID == 0) values["DeviceModelID"] = null;
-            return Devices(X.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, @"IMEI = @IMEI, SerialNumber = @SerialNumber, DeviceModelID = COALESCE(@DeviceModelID, DeviceModelID),
+            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, @"IMEI = @IMEI, SerialNumber = @SerialNumber, DeviceModelID = COALESCE(@DeviceModelID, DeviceModelID),
                 Make = @Make, Model = @Model, StorageCapacity = @StorageCapacity, Color = @Color, OSVersion = @OSVersion", values, "updated", "EraseStatus = 'Erased'"));
         }
 
