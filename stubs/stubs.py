@@ -2,18 +2,15 @@
 """Stand-in for the servers the programs call and that are not part of them: the SelsaNor master, partner
 and transaction services, the CellDe transaction service (Warehouse_x dashboard figures), the VAS API and MCollect. It answers only the paths the code
 calls, computes each answer from what it holds, and keeps its data in a JSON file (seeded from data.json).
-Also the carriers: the AusPost-style shipping API (shipments with their items' tracking numbers, pickups, tracking).
 
-Also the carriers: the AusPost-style shipping API (shipments, labels and their PDFs), IDT's docket images and labels of
-its consignments, and EPICORE's identity dockets, as PDFs.
+Also the carriers: the AusPost-style shipping API (shipments with their items' tracking numbers, pickups, tracking,
+labels and their PDFs), IDT's docket images and labels of its consignments, and EPICORE's identity dockets, as PDFs.
 
 Usage: stubs.py PORT DATAFILE
 """
 import datetime, json, os, re, shutil, sys, threading
-from urllib.parse import unquote
-
-
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import unquote
 
 HERE = os.path.dirname(os.path.abspath(__file__))
 PORT, DATAFILE = int(sys.argv[1]), sys.argv[2]
@@ -309,6 +306,7 @@ def firmware_dashboard_paths(body, product):
     return reply(True, 'Success', [dict(f, FirmwarePath=firmware_path(f['FirmwareInfoID']))
                                    for f in DATA['firmware_info'] if f['SubscriberProductID'] == int(product)])
 
+
 # SelsaNor transaction service: keeps the leads of devices a partner cannot trade; one IMEI is kept once
 @route('POST', r'/transaction/api/InsertNonTradeAbleLeadDevice')
 def insert_non_tradeable_lead(body):
@@ -323,7 +321,6 @@ def insert_non_tradeable_lead(body):
     save()
     return {'IsSuccess': True, 'Message': 'Lead saved', 'Data': lead, 'Error': None}
 
-# AusPost-style carrier: books shipments (a tracking number an item), pickups of shipments, and answers their tracking events
 
 def pdf(*lines):
     """A one-page PDF that shows the lines of text."""
@@ -341,7 +338,8 @@ def pdf(*lines):
     return (out + 'trailer\n<< /Size %d /Root 1 0 R >>\nstartxref\n%d\n%%%%EOF\n' % (len(objs) + 1, xref)).encode('latin-1', 'replace')
 
 
-# AusPost-style carrier: books shipments (a tracking number an item) and makes their labels
+# AusPost-style carrier: books shipments (a tracking number an item) and pickups of shipments, answers their tracking
+# events and makes their labels
 def now():
     return datetime.datetime.utcnow().strftime('%Y-%m-%dT%H:%M:%S')
 
@@ -403,6 +401,7 @@ def auspost_track(body, ids):
             events.append({'date': s['pickup']['booked'], 'location': where, 'description': 'Pickup booked for ' + s['pickup']['pickup_date']})
         results.append({'tracking_id': tid, 'status': events[-1]['description'], 'events': events})
     return {'tracking_results': results}
+
 
 # VAS API: the SKUs of the warehouse it holds
 @route('GET', r'/vas/api/getWarehouseSKUList')
@@ -472,6 +471,8 @@ def wx_last_disconnect(body):
     save()
     return reply(True, 'Last disconnected device saved', row)
 
+
+# AusPost-style carrier: the labels of its shipments
 def auspost_shipment(shipment_id):
     return next((s for s in DATA.get('auspost_shipments', []) if s['shipment_id'] == shipment_id), None)
 
