@@ -59,24 +59,24 @@ namespace BussinessLayer.Channels
             return JsonConvert.SerializeObject(new CommonRolePermissionModel { Roles = roles });
         }
 
-        private static string Devices(Warehouse_xResponseMessage answer) { return JsonConvert.SerializeObject(answer); }
+        private static string Warehouse_xAnswer(Warehouse_xResponseMessage answer) { return JsonConvert.SerializeObject(answer); }
 
         /// <summary>The erase of the devices {UDIs} of the Users starts now.</summary>
         public string UpdateEraserStartDate(EraseInspectModel obj)
         {
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "EraseStartDate = CURRENT_TIMESTAMP, EraseEndDate = NULL, EraseStatus = 'Erasing', ErrorMessage = NULL", null, "erasing"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "EraseStartDate = CURRENT_TIMESTAMP, EraseEndDate = NULL, EraseStatus = 'Erasing', ErrorMessage = NULL", null, "erasing"));
         }
 
         /// <summary>The inspection of the devices {UDIs} of the Users starts now.</summary>
         public string UpdateInspectStartDate(EraseInspectModel obj)
         {
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
         }
 
         /// <summary>The inspection of the Warehouse_x Lite devices {UDIs} starts now.</summary>
         public string UpdateInspectStartDate_X_lite(EraseInspectModel obj)
         {
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting", "IsLite = 1"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(obj.UDIs, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting", "IsLite = 1"));
         }
 
         public string UpdateInspectStartDate_X_Lite(EraseInspectModel obj) { return UpdateInspectStartDate_X_lite(obj); }
@@ -84,21 +84,21 @@ namespace BussinessLayer.Channels
         /// <summary>The inspection of the one device {UDI} of the Users starts now.</summary>
         public string UpdateInspectSingleStartDate(EraseInspectStatusModel obj)
         {
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "InspectStartDate = CURRENT_TIMESTAMP, InspectEndDate = NULL", null, "inspecting"));
         }
 
         /// <summary>The erase of the device {UDI} stopped on an error {ErrorMessage}.</summary>
         public string UpdateErrorStatus(ErrorSatusModel obj)
         {
             if (string.IsNullOrWhiteSpace(obj?.ErrorMessage)) return Warehouse_xAnswer(false, "ErrorMessage is required");
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, "EraseStatus = 'Error', ErrorMessage = @ErrorMessage, EraseEndDate = CURRENT_TIMESTAMP", new { obj.ErrorMessage }, "in error"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, "EraseStatus = 'Error', ErrorMessage = @ErrorMessage, EraseEndDate = CURRENT_TIMESTAMP", new { obj.ErrorMessage }, "in error"));
         }
 
         /// <summary>The erase of the device {UDI}, once started, ended now with Status Erased or Failed.</summary>
         public string UpdateErasedStatus(EraseInspectStatusModel obj)
         {
             if (obj?.Status != "Erased" && obj?.Status != "Failed") return Warehouse_xAnswer(false, "Status is Erased or Failed");
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "EraseStatus = @Status, EraseEndDate = CURRENT_TIMESTAMP", new { obj.Status }, "erase ended", "EraseStartDate IS NOT NULL"));
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, obj.Users, "EraseStatus = @Status, EraseEndDate = CURRENT_TIMESTAMP", new { obj.Status }, "erase ended", "EraseStartDate IS NOT NULL"));
         }
 
         /// <summary>The information the device {UDI} reports once erased replaces what was registered.</summary>
@@ -106,7 +106,7 @@ namespace BussinessLayer.Channels
         {
             var values = JObject.FromObject(obj);
             if (obj.DeviceModelID == 0) values["DeviceModelID"] = null;
-            return Devices(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, @"IMEI = @IMEI, SerialNumber = @SerialNumber, DeviceModelID = COALESCE(@DeviceModelID, DeviceModelID),
+            return Warehouse_xAnswer(blSelsaNor_Warehouse_x.UpdateDevices(new[] { obj.UDI }, obj.SubscriberProductID, null, @"IMEI = @IMEI, SerialNumber = @SerialNumber, DeviceModelID = COALESCE(@DeviceModelID, DeviceModelID),
                 Make = @Make, Model = @Model, StorageCapacity = @StorageCapacity, Color = @Color, OSVersion = @OSVersion", values, "updated", "EraseStatus = 'Erased'"));
         }
 
