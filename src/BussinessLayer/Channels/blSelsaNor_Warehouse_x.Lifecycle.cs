@@ -14,7 +14,7 @@ namespace BussinessLayer.Channels
         private const string DeviceReportQuery = @"SELECT d.*, ROUND((julianday(d.EraseEndDate) - julianday(d.EraseStartDate)) * 86400) AS EraseSeconds,
             ROUND((julianday(d.InspectEndDate) - julianday(d.InspectStartDate)) * 86400) AS InspectSeconds FROM Warehouse_xDevice d ";
 
-        private static string Sql(DateTime? date)
+        private static string SqliteDate(DateTime? date)
         {
             return date?.ToString("yyyy-MM-dd HH:mm:ss");
         }
@@ -34,7 +34,7 @@ namespace BussinessLayer.Channels
                 ORDER BY d.DeviceID", new
             {
                 Users = users == null ? null : JsonConvert.SerializeObject(users.Select(u => u.UserID)), obj.WarehouseID, obj.SubscriberProductID,
-                IsLite = lite, FromDate = Sql(obj.FromDate), ToDate = Sql(obj.ToDate)
+                IsLite = lite, FromDate = SqliteDate(obj.FromDate), ToDate = SqliteDate(obj.ToDate)
             });
         }
 
@@ -126,8 +126,8 @@ namespace BussinessLayer.Channels
             return UpdateDevices(new[] { request.UDI }, request.SubscriberProductID, null, @"EraseStartDate = @EraseStartDate, EraseEndDate = @EraseEndDate, EraseStatus = @EraseStatus,
                 InspectStartDate = @InspectStartDate, InspectEndDate = @InspectEndDate", new
             {
-                EraseStartDate = Sql(request.EraseStartDate), EraseEndDate = Sql(request.EraseEndDate), request.EraseStatus,
-                InspectStartDate = Sql(request.InspectStartDate), InspectEndDate = Sql(request.InspectEndDate)
+                EraseStartDate = SqliteDate(request.EraseStartDate), EraseEndDate = SqliteDate(request.EraseEndDate), request.EraseStatus,
+                InspectStartDate = SqliteDate(request.InspectStartDate), InspectEndDate = SqliteDate(request.InspectEndDate)
             }, "synchronised");
         }
 
